@@ -1,0 +1,54 @@
+using UnityEngine;
+
+public class HUDCoinAmount : MonoBehaviour 
+{
+    public TMPro.TextMeshPro coinText;
+    private int mTargetCoins = 0;
+    private int mCoinsAmount = 0;
+    private float mCoinAnimationVelocity = 0f;
+
+    void Awake()
+    {
+        MessageKit<int>.addObserver(1024, OnRefreshCoinAmount);
+        MessageKit<int>.addObserver(1025, OnRefreshCoinAmountInstantly);
+    }
+
+	void Start () 
+    {
+
+	}
+	
+
+	void Update () 
+    {
+	    if(mCoinsAmount != mTargetCoins)
+        {
+            // Rounding up means a rising count always gains at least 1 per frame. Example: at 99
+            // aiming for 100, the damped 99.3 becomes 100 rather than staying at 99.
+            mCoinsAmount = Mathf.CeilToInt(Mathf.SmoothDamp(mCoinsAmount, mTargetCoins, ref mCoinAnimationVelocity, 1f));
+            coinText.text = mCoinsAmount.ToString();
+        }
+	}
+
+    void OnDestroy()
+    {
+        MessageKit<int>.removeObserver(1024, OnRefreshCoinAmount);
+        MessageKit<int>.removeObserver(1025, OnRefreshCoinAmountInstantly);
+    }
+
+    void OnRefreshCoinAmount(int amount)
+    {
+        mTargetCoins = amount;
+    }
+
+    /// <summary>
+    /// Sets both values, so Update has nothing left to animate.
+    /// </summary>
+    void OnRefreshCoinAmountInstantly(int amount)
+    {
+        mTargetCoins = amount;
+        mCoinsAmount = amount;
+        coinText.text = mCoinsAmount.ToString();
+    }
+
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows or hides the main menu root on ENABLE_MAIN_MENU. It is hidden at Start.
+/// </summary>
+public class MainMenuUI : MonoBehaviour {
+
+    public GameObject uiRoot;
+
+	void Awake()
+	{
+		MessageKit<bool>.addObserver(MyMessage.ENABLE_MAIN_MENU, OnEnableMainMenu);
+	}
+
+    void Start()
+    {
+		uiRoot.SetActive(false);
+    }
+
+	void OnDestroy()
+	{
+		MessageKit<bool>.removeObserver(MyMessage.ENABLE_MAIN_MENU, OnEnableMainMenu);
+	}
+
+    void Update()
+    {
+    }
+	
+	void OnEnableMainMenu(bool enable)
+	{
+		uiRoot.SetActive(enable);
+	}
+}
