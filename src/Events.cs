@@ -31,6 +31,7 @@ public static class Events
 		public const int DisplayBanner = 3015;
 
 		public const int ShowVideoError = 3016;
+		public const int ReturnToGameplay = 3017;
 	}
 
 	/// <summary>
@@ -134,6 +135,8 @@ public static class Events
 		public const int PurchaseError = 4004;
 		public const int LoadIAPPacksFromParse = 4005;
 		public const int UpdateLocale = 4006;
+		public const int ColourModePackAvailable = 4007;
+		public const int ShowNextLevelCheckIAP = 4008;
 	}
 
 	public static class OnlineEvent
@@ -209,10 +212,14 @@ public static class Events
 		public const int EnableBackButton = 1051;
 		public const int BringInAndroidGPGLoginPopUp = 1052;
 		public const int ForcePanLevelSelectToLocalPosition = 1053;
-		/// <summary>
-		/// Highest UI code so far; the next free number in this block is 1055.
-		/// </summary>
 		public const int TransitionFromGameToLevelSelectComplete = 1054;
+		public const int RecalculateAvailableLevelSelectBoundary = 1055;
+		public const int ShiftClouds = 1056;
+		public const int ShowShareLink = 1057;
+		/// <summary>
+		/// Highest UI code so far; the next free number in this block is 1059.
+		/// </summary>
+		public const int FinishZoomTutorial = 1058;
 
 	}
 }

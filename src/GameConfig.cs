@@ -97,7 +97,7 @@ public class GameConfig : MonoBehaviour
 				LoadConfigFromParse();
 			
 				// set this all to till we can get the config response back
-				MessageKit.post(MyMessages.kConfigResetSoom);
+				MessageKit.post(Events.GameEvents.ReceivedGameConfig);
 			}
 		}
 
@@ -124,7 +124,7 @@ public class GameConfig : MonoBehaviour
 				// always reset the stuff for first session
 				if (Player.instance.GetSessionNumber() == 1)
 				{
-					MessageKit.post(MyMessages.kConfigResetSoom);
+					MessageKit.post(Events.GameEvents.ReceivedGameConfig);
 				}
 			}
 		}
@@ -170,7 +170,7 @@ public class GameConfig : MonoBehaviour
 		iapValues.Add("IAPReplayPack4", mIAPReplayPack4);
 		// Pack sizes are sent to the shop on every load, including the cached-only load for
 		// returning players.
-		MessageKit<Dictionary<string, int>>.post(MyMessages.kShopIAPInfoRecieved, iapValues);
+		MessageKit<Dictionary<string, int>>.post(Events.IAPEvent.LoadIAPPacksFromParse, iapValues);
 		// END IAP
 
 		mLogoToStartZoomTutorial = GetConfigInt("TutorialLogo", mLogoToStartZoomTutorial);
@@ -271,7 +271,7 @@ public class GameConfig : MonoBehaviour
 		ProcessLogoOrder();
 		
 		// Posted last so listeners read fully updated values.
-		MessageKit.post(MyMessages.kConfigUpdated);
+		MessageKit.post(Events.GameEvents.UpdatedGameConfig);
 	}
 	
 	int mBrushSize = 32;

@@ -49,7 +49,7 @@ public class LoadFirstLevelState:SKState<GameStateMachine>
 	float mWaitASec 			= 0.0f;
 	public override void begin ()
 	{
-		MessageKit<LevelData>.addObserver(MyMessages.kLevelLoaded, OnLoadLevel);
+		MessageKit<LevelData>.addObserver(Events.GameEvents.LoadLevel, OnLoadLevel);
 	}
 
 	public override void update (float deltaTime)
@@ -59,7 +59,7 @@ public class LoadFirstLevelState:SKState<GameStateMachine>
 			mLoadingFirstLevel = true;
 			// Guarded so the level load request is posted only once, even though update runs every
 			// frame.
-			MessageKit.post(MyMessages.kMainMenuLoadLevels);
+			MessageKit.post(Events.GameEvents.LoadFirstLevel);
 		}
 		
 		// time between loading and entering game
@@ -80,7 +80,7 @@ public class LoadFirstLevelState:SKState<GameStateMachine>
 	public override void end ()
 	{
 		// Unsubscribes so a later kLevelLoaded does not trigger this state after it has been left.
-		MessageKit<LevelData>.removeObserver(MyMessages.kLevelLoaded, OnLoadLevel);
+		MessageKit<LevelData>.removeObserver(Events.GameEvents.LoadLevel, OnLoadLevel);
 	}
 
 	void OnLoadLevel(LevelData data)

@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 using System.Collections.Generic;
 using System;
 using System.Linq;
@@ -41,16 +39,16 @@ public class LevelManager : MonoBehaviour {
 	void Awake()
 	{
 		GameUtils.Assert ( slideMenuRoot, "assert failed");
-		MessageKit.addObserver(Messages.GENERATE_LEVEL_SELECT,OnUpdateLevelSelect);
-		MessageKit.addObserver(Messages.RECEIVED_GAME_CONFIG, OnReceivedGameConfig);
-		MessageKit.addObserver(Messages.UPDATED_GAME_CONFIG, OnUpdatedGameConfig);
-		MessageKit.addObserver(Messages.MUSIC_MANAGER_TRANSITION_ON_END, OnLoadNextLevel);
-		MessageKit.addObserver(Messages.CHEAT_UNLOCK_LEVELS, OnCheatUnlockLevels);
-		MessageKit<int>.addObserver(Messages.NEW_STARS_EARNED, OnNewStarsEarned);
-		MessageKit.addObserver(Messages.CHEAT_UNLOCK_LEVEL, OnFakeUnlockLevel);
-		MessageKit.addObserver(Messages.CHEAT_COLOR_UNLOCK, OnFakeColorUnlock);
-		MessageKit.addObserver(Messages.TUTORIAL_LOAD_LEVEL_ONE,OnLoadFirstLevel);
-		MessageKit.addObserver(Messages.PLAY_NEXT_AVAILABLE_LEVEL,OnPlayNextAvailableLevel);
+		MessageKit.addObserver(Events.UIEvents.RefreshLevelSelect,OnUpdateLevelSelect);
+		MessageKit.addObserver(Events.GameEvents.ReceivedGameConfig, OnReceivedGameConfig);
+		MessageKit.addObserver(Events.GameEvents.UpdatedGameConfig, OnUpdatedGameConfig);
+		MessageKit.addObserver(Events.GameEvents.LoadNextLevel, OnLoadNextLevel);
+		MessageKit.addObserver(Events.CheatEvents.UnlockLevels, OnCheatUnlockLevels);
+		MessageKit<int>.addObserver(Events.GameEvents.NewStarsEarned, OnNewStarsEarned);
+		MessageKit.addObserver(Events.CheatEvents.FakeUnlockLevel, OnFakeUnlockLevel);
+		MessageKit.addObserver(Events.CheatEvents.FakeColorUnlock, OnFakeColorUnlock);
+		MessageKit.addObserver(Events.GameEvents.LoadFirstLevel,OnLoadFirstLevel);
+		MessageKit.addObserver(Events.GameEvents.PlayNextAvailableLevel,OnPlayNextAvailableLevel);
 	}
 	
 	void Start () {
@@ -61,23 +59,23 @@ public class LevelManager : MonoBehaviour {
 		if(mUpdateBoundariesNextFrame)
 		{
 			mUpdateBoundariesNextFrame = false;
-			MessageKit.post(Messages.MOVE_BOUNDARIES);
-			MessageKit.post(Messages.MOVE_AVAILABLE_BOUNDARIES);
+			MessageKit.post(Events.UIEvents.RecalculateLevelSelectBoundary);
+			MessageKit.post(Events.UIEvents.RecalculateAvailableLevelSelectBoundary);
 		}
 	}
 
 	void OnDestroy()
 	{
-		MessageKit.removeObserver(Messages.GENERATE_LEVEL_SELECT,OnUpdateLevelSelect);
-		MessageKit.removeObserver(Messages.RECEIVED_GAME_CONFIG, OnReceivedGameConfig);
-		MessageKit.removeObserver(Messages.UPDATED_GAME_CONFIG, OnUpdatedGameConfig);
-		MessageKit.removeObserver(Messages.MUSIC_MANAGER_TRANSITION_ON_END, OnLoadNextLevel);
-		MessageKit.removeObserver(Messages.CHEAT_UNLOCK_LEVELS, OnCheatUnlockLevels);
-		MessageKit<int>.removeObserver(Messages.NEW_STARS_EARNED, OnNewStarsEarned);
-		MessageKit.removeObserver(Messages.CHEAT_UNLOCK_LEVEL, OnFakeUnlockLevel);
-		MessageKit.removeObserver(Messages.CHEAT_COLOR_UNLOCK, OnFakeColorUnlock);
-		MessageKit.removeObserver(Messages.TUTORIAL_LOAD_LEVEL_ONE,OnLoadFirstLevel);
-		MessageKit.removeObserver(Messages.PLAY_NEXT_AVAILABLE_LEVEL,OnPlayNextAvailableLevel);
+		MessageKit.removeObserver(Events.UIEvents.RefreshLevelSelect,OnUpdateLevelSelect);
+		MessageKit.removeObserver(Events.GameEvents.ReceivedGameConfig, OnReceivedGameConfig);
+		MessageKit.removeObserver(Events.GameEvents.UpdatedGameConfig, OnUpdatedGameConfig);
+		MessageKit.removeObserver(Events.GameEvents.LoadNextLevel, OnLoadNextLevel);
+		MessageKit.removeObserver(Events.CheatEvents.UnlockLevels, OnCheatUnlockLevels);
+		MessageKit<int>.removeObserver(Events.GameEvents.NewStarsEarned, OnNewStarsEarned);
+		MessageKit.removeObserver(Events.CheatEvents.FakeUnlockLevel, OnFakeUnlockLevel);
+		MessageKit.removeObserver(Events.CheatEvents.FakeColorUnlock, OnFakeColorUnlock);
+		MessageKit.removeObserver(Events.GameEvents.LoadFirstLevel,OnLoadFirstLevel);
+		MessageKit.removeObserver(Events.GameEvents.PlayNextAvailableLevel,OnPlayNextAvailableLevel);
 
 	}
 
@@ -95,9 +93,9 @@ public class LevelManager : MonoBehaviour {
 		if (mFirstLaunch)
 		{
 			mFirstLaunch = false;
-			MessageKit.post(Messages.MOVE_BOUNDARIES);
-			MessageKit.post(Messages.MOVE_AVAILABLE_BOUNDARIES);
-			MessageKit.post(Messages.SNAP_TO_AVAILABLE_BOUNDRIES);
+			MessageKit.post(Events.UIEvents.RecalculateLevelSelectBoundary);
+			MessageKit.post(Events.UIEvents.RecalculateAvailableLevelSelectBoundary);
+			MessageKit.post(Events.UIEvents.PanToLastUnlockedLevel);
 		}
 	}
 
@@ -236,7 +234,7 @@ public class LevelManager : MonoBehaviour {
 		// From here on stageIndex is the position in the filtered logo order, not in the CSV.
 		mStageCount = logoOrder.Count;
 
-		MessageKit<int>.post(Messages.I_FOUND_THIS_MANY_LEVELS, mStageCount);
+		MessageKit<int>.post(Events.GameEvents.UpdateMaxLevels, mStageCount);
 
 		for(int datumCounter = 0; datumCounter < mStageCount; datumCounter++)
 		{
@@ -598,12 +596,12 @@ public class LevelManager : MonoBehaviour {
 						{
 							Debug.Log("JustUnlockedLevelSection");
 							tempSection.SetJustUnlocked(levelSectionCounter);
-							MessageKit.post(Messages.JUST_UNLOCKED_SECTION);
+							MessageKit.post(Events.UIEvents.JustUnlockedLevelSection);
 						}
 						if(GameConfig.instance.ColouringModeEnabled() && !colouringModeLocked && tempSection.IsColouringModeLocked())
 						{
 							tempSection.SetJustUnlockedColouring();
-							MessageKit.post(Messages.UNLOCKED_COLORING_SECTION);
+							MessageKit.post(Events.UIEvents.JustUnlockedColoringSection);
 						}
 
 						LevelSeperator seperator = mLevelSeperators[levelSectionCounter];
@@ -647,9 +645,9 @@ public class LevelManager : MonoBehaviour {
 			nextLevel.palette.Add(clover);
 		}
 		
-		MessageKit<LevelData>.post(Messages.LEVEL_BUTTON_PRESSED,nextLevel);
-		MessageKit<LevelData>.post(Messages.START_LEVEL,nextLevel);
-		MessageKit<bool>.post(Messages.SHOW_SHARE_LINK,false);
+		MessageKit<LevelData>.post(Events.GameEvents.CacheCurrentLevelData,nextLevel);
+		MessageKit<LevelData>.post(Events.GameEvents.LoadLevel,nextLevel);
+		MessageKit<bool>.post(Events.UIEvents.ShowShareLink,false);
 	}
 
 	void OnPlayNextAvailableLevel()
@@ -670,7 +668,7 @@ public class LevelManager : MonoBehaviour {
 					// Negates the button's y within the map so the view scrolls to bring that
 					// button into view.
 					Vector3 levelButtonPos = new Vector3(0,-1*((mLevelSections[levelSectionToCheck].transform.localPosition.y + nextLevelButton.gameObject.transform.localPosition.y)),0);
-					MessageKit<Vector3>.post(Messages.SNAP_TO_SPECIFIC_LOCATION, levelButtonPos);
+					MessageKit<Vector3>.post(Events.UIEvents.ForcePanLevelSelectToLocalPosition, levelButtonPos);
 					if (nextLevelButton.IsAvailable())
 					{
 						nextLevelButton.OnClick();

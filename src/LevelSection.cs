@@ -23,7 +23,7 @@ public class LevelSection : MonoBehaviour
 	{
 		// Subscribed in Awake and removed in OnDestroy so a destroyed section never receives the
 		// message.
-		MessageKit<bool>.addObserver(MESSAGE_TYPE.ENABLE_MAIN_MENU_UI, OnEnableMainMenuUI);
+		MessageKit<bool>.addObserver(Events.UIEvents.EnableMainMenuUI, OnEnableMainMenuUI);
 	}
 		
 	void Start ()
@@ -33,7 +33,7 @@ public class LevelSection : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		MessageKit<bool>.removeObserver(MESSAGE_TYPE.ENABLE_MAIN_MENU_UI, OnEnableMainMenuUI);
+		MessageKit<bool>.removeObserver(Events.UIEvents.EnableMainMenuUI, OnEnableMainMenuUI);
 	}
 
 	/// <summary>
@@ -52,7 +52,7 @@ public class LevelSection : MonoBehaviour
 				// offset the clouds a bit so they aren't on teh banner
 				Vector3 offset = new Vector3( 0, -transform.localPosition.y + 8, 0 );
 				
-				MessageKit<Vector3>.post(MESSAGE_TYPE.SHIFT_CLOUDS, offset);
+				MessageKit<Vector3>.post(Events.UIEvents.ShiftClouds, offset);
 				
 				if( mLevelSeperator != null ) 
 				{
@@ -69,7 +69,7 @@ public class LevelSection : MonoBehaviour
 				// offset the clouds a bit so they aren't on teh banner
 				Vector3 offset = new Vector3( 0, -transform.localPosition.y + 4, 0 );
 				
-				MessageKit<Vector3>.post(MESSAGE_TYPE.SHIFT_CLOUDS, offset);
+				MessageKit<Vector3>.post(Events.UIEvents.ShiftClouds, offset);
 				
 				if( mLevelSeperator != null ) 
 				{
@@ -182,7 +182,7 @@ public class LevelSection : MonoBehaviour
 		// offset the clouds a bit so they aren't on teh banner
 		Vector3 offset = new Vector3( 0, -transform.localPosition.y + 8, 0 );
 		
-		MessageKit<Vector3>.post(MESSAGE_TYPE.SHIFT_CLOUDS, offset);
+		MessageKit<Vector3>.post(Events.UIEvents.ShiftClouds, offset);
 		
 		if( mLevelSeperator != null ) 
 		{
@@ -195,7 +195,7 @@ public class LevelSection : MonoBehaviour
 		// offset the clouds a bit so they aren't on teh banner
 		Vector3 offset = new Vector3( 0, -transform.localPosition.y + 4, 0 );
 		
-		MessageKit<Vector3>.post(MESSAGE_TYPE.SHIFT_CLOUDS, offset);
+		MessageKit<Vector3>.post(Events.UIEvents.ShiftClouds, offset);
 		
 		if( mLevelSeperator != null ) 
 		{

@@ -134,11 +134,11 @@ public class LevelSeperator : MonoBehaviour
 
 		// Posted after every unlock animation; the colour pack event only follows for section
 		// index 1 outside Amazon builds.
-		MessageKit.post(MESSAGE_TYPE.SHOW_NEXT_LEVEL_CHECK_IAP);
+		MessageKit.post(Events.IAPEvent.ShowNextLevelCheckIAP);
 
 		if( mLevelSectionIndex == 1 && !GameConfig.instance.AMAZON_BUILD )
 		{
-			MessageKit.post(MESSAGE_TYPE.IAP_EVENT_COLOUR_MODE_PACK_AVAILABLE);
+			MessageKit.post(Events.IAPEvent.ColourModePackAvailable);
 		}
 	}
 }

@@ -24,8 +24,8 @@ public class LevelTransition : MonoBehaviour
 
 		meshRenderer.material = material;
 
-		MessageKit.addObserver(MESSAGE_TYPE.TAKE_LEVEL_TRANSITION_SCREENSHOT, OnTakeLevelTransitionScreenshot );
-		MessageKit.addObserver(MESSAGE_TYPE.START_LEVEL_TRANSITION, OnStartLevelTransition );
+		MessageKit.addObserver(Events.UIEvents.TakeLevelTransitionScreenshot, OnTakeLevelTransitionScreenshot );
+		MessageKit.addObserver(Events.UIEvents.StartLevelTransition, OnStartLevelTransition );
 
 		gameObject.transform.localPosition = mOffScreenPos;
 	}
@@ -41,8 +41,8 @@ public class LevelTransition : MonoBehaviour
 
 	void OnDestroy()
 	{
-		MessageKit.removeObserver(MESSAGE_TYPE.TAKE_LEVEL_TRANSITION_SCREENSHOT, OnTakeLevelTransitionScreenshot );
-		MessageKit.removeObserver(MESSAGE_TYPE.START_LEVEL_TRANSITION, OnStartLevelTransition );
+		MessageKit.removeObserver(Events.UIEvents.TakeLevelTransitionScreenshot, OnTakeLevelTransitionScreenshot );
+		MessageKit.removeObserver(Events.UIEvents.StartLevelTransition, OnStartLevelTransition );
 	}
 
 	void Update()
@@ -119,7 +119,7 @@ public class LevelTransition : MonoBehaviour
 
 
 		// The level start continues only after the quad covers the screen, hiding the switch.
-		MessageKit.post(MESSAGE_TYPE.PROCEED_START_LEVEL_TRANSITION);
+		MessageKit.post(Events.UIEvents.LevelTransitionScreenShotTaken);
 	}
 
 	void OnStartLevelTransition()

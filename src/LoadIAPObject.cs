@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Adds the Google Play or Amazon store object under this one, chosen by the build flag in

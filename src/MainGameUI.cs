@@ -69,20 +69,20 @@ public class MainGameUI : MonoBehaviour
 		GameUtils.Assert(googlePlayLogin, "assert failed");
 		GameUtils.Assert(colouringModeLabel, "assert failed");
 
-		MessageKit<bool>.addObserver(MyMessage.ENABLE_MAIN_GAME, OnEnableMainGame);
-		MessageKit.addObserver(MyMessage.ON_TRANSITION_FROM_LEVEL_SELECT_TO_GAME, OnTransitionFromLevelSelectToGame);
-		MessageKit.addObserver(MyMessage.ON_TRANSITION_FROM_GAME_TO_LEVEL_SELECT, OnTransitionFromGameToLevelSelect);
-		MessageKit<GameObject>.addObserver(MyMessage.ON_REWARD_COIN, OnRewardCoin);
-		MessageKit<GameObject>.addObserver(MyMessage.ON_LOSE_COIN, OnLoseCoin);
-		MessageKit<Vector3>.addObserver(MyMessage.ON_TRANSITION_STORE_FROM_POS, OnTransitionStoreFromPos);
-		MessageKit<LevelButton>.addObserver(MyMessage.ON_TRANSITION_STORE_FROM_BUTTON, OnStoreFromButton);
-        MessageKit.addObserver(MyMessage.ON_TRANSITION_TO_NEW_LEVEL, OnStartLevelTransition);
-		MessageKit<bool>.addObserver(MyMessage.ON_SET_COLOUR_MODE, OnSetColourMode);
-		MessageKit<bool>.addObserver(MyMessage.ON_SET_VIDEO_REQUIRED_TO_PALETTE_SWAP, OnSetVideoRequiredToPaletteSwap);
-		MessageKit.addObserver(MyMessage.ON_LOAD_TUTORIAL, OnLoadTutorial);
-		MessageKit<bool>.addObserver(MyMessage.ON_ENABLE_BACK_BUTTON, OnEnableBackButton);
-		MessageKit.addObserver(MyMessage.ON_GOOGLE_PLAY_SIGN_IN, OnGooglePlaySignIn);
-		MessageKit.addObserver(MyMessage.ON_GOOGLE_PLAY_SIGNED_OUT, OnGooglePlaySignedOut);
+		MessageKit<bool>.addObserver(Events.UIEvents.EnableMainGameUI, OnEnableMainGame);
+		MessageKit.addObserver(Events.UIEvents.TransitionFromLevelSelectToGame, OnTransitionFromLevelSelectToGame);
+		MessageKit.addObserver(Events.UIEvents.TransitionFromGameToLevelSelect, OnTransitionFromGameToLevelSelect);
+		MessageKit<GameObject>.addObserver(Events.GameEvents.RewardCoin, OnRewardCoin);
+		MessageKit<GameObject>.addObserver(Events.GameEvents.LoseCoin, OnLoseCoin);
+		MessageKit<Vector3>.addObserver(Events.UIEvents.TransitionStoreFromPos, OnTransitionStoreFromPos);
+		MessageKit<LevelButton>.addObserver(Events.UIEvents.TransitionStoreFromButton, OnStoreFromButton);
+        MessageKit.addObserver(Events.UIEvents.StartLevelTransition, OnStartLevelTransition);
+		MessageKit<bool>.addObserver(Events.GameEvents.SetColouringMode, OnSetColourMode);
+		MessageKit<bool>.addObserver(Events.UIEvents.SetVideoRequiredToPaletteSwap, OnSetVideoRequiredToPaletteSwap);
+		MessageKit.addObserver(Events.GameEvents.LoadTutorial, OnLoadTutorial);
+		MessageKit<bool>.addObserver(Events.UIEvents.EnableBackButton, OnEnableBackButton);
+		MessageKit.addObserver(Events.OnlineEvent.GooglePlaySignedIn, OnGooglePlaySignIn);
+		MessageKit.addObserver(Events.OnlineEvent.GooglePlaySignedOut, OnGooglePlaySignedOut);
 
 		// This is captured before any transition moves the canvas. The forward transition always
 		// tweens back to it.
@@ -107,20 +107,20 @@ public class MainGameUI : MonoBehaviour
 	{
 		// This list must mirror Awake. A missed removal leaves the static MessageKit calling a
 		// handler on a destroyed component.
-		MessageKit<bool>.removeObserver(MyMessage.ENABLE_MAIN_GAME, OnEnableMainGame);
-		MessageKit.removeObserver(MyMessage.ON_TRANSITION_FROM_LEVEL_SELECT_TO_GAME, OnTransitionFromLevelSelectToGame);
-		MessageKit.removeObserver(MyMessage.ON_TRANSITION_FROM_GAME_TO_LEVEL_SELECT, OnTransitionFromGameToLevelSelect);
-		MessageKit<GameObject>.removeObserver(MyMessage.ON_REWARD_COIN, OnRewardCoin);
-		MessageKit<GameObject>.removeObserver(MyMessage.ON_LOSE_COIN, OnLoseCoin);
-		MessageKit<Vector3>.removeObserver(MyMessage.ON_TRANSITION_STORE_FROM_POS, OnTransitionStoreFromPos);
-		MessageKit<LevelButton>.removeObserver(MyMessage.ON_TRANSITION_STORE_FROM_BUTTON, OnStoreFromButton);
-		MessageKit.removeObserver(MyMessage.ON_TRANSITION_TO_NEW_LEVEL, OnStartLevelTransition);
-		MessageKit<bool>.removeObserver(MyMessage.ON_SET_COLOUR_MODE, OnSetColourMode);
-		MessageKit<bool>.removeObserver(MyMessage.ON_SET_VIDEO_REQUIRED_TO_PALETTE_SWAP, OnSetVideoRequiredToPaletteSwap);
-		MessageKit.removeObserver(MyMessage.ON_LOAD_TUTORIAL, OnLoadTutorial);
-		MessageKit<bool>.removeObserver(MyMessage.ON_ENABLE_BACK_BUTTON, OnEnableBackButton);
-		MessageKit.removeObserver(MyMessage.ON_GOOGLE_PLAY_SIGN_IN, OnGooglePlaySignIn);
-		MessageKit.removeObserver(MyMessage.ON_GOOGLE_PLAY_SIGNED_OUT, OnGooglePlaySignedOut);
+		MessageKit<bool>.removeObserver(Events.UIEvents.EnableMainGameUI, OnEnableMainGame);
+		MessageKit.removeObserver(Events.UIEvents.TransitionFromLevelSelectToGame, OnTransitionFromLevelSelectToGame);
+		MessageKit.removeObserver(Events.UIEvents.TransitionFromGameToLevelSelect, OnTransitionFromGameToLevelSelect);
+		MessageKit<GameObject>.removeObserver(Events.GameEvents.RewardCoin, OnRewardCoin);
+		MessageKit<GameObject>.removeObserver(Events.GameEvents.LoseCoin, OnLoseCoin);
+		MessageKit<Vector3>.removeObserver(Events.UIEvents.TransitionStoreFromPos, OnTransitionStoreFromPos);
+		MessageKit<LevelButton>.removeObserver(Events.UIEvents.TransitionStoreFromButton, OnStoreFromButton);
+		MessageKit.removeObserver(Events.UIEvents.StartLevelTransition, OnStartLevelTransition);
+		MessageKit<bool>.removeObserver(Events.GameEvents.SetColouringMode, OnSetColourMode);
+		MessageKit<bool>.removeObserver(Events.UIEvents.SetVideoRequiredToPaletteSwap, OnSetVideoRequiredToPaletteSwap);
+		MessageKit.removeObserver(Events.GameEvents.LoadTutorial, OnLoadTutorial);
+		MessageKit<bool>.removeObserver(Events.UIEvents.EnableBackButton, OnEnableBackButton);
+		MessageKit.removeObserver(Events.OnlineEvent.GooglePlaySignedIn, OnGooglePlaySignIn);
+		MessageKit.removeObserver(Events.OnlineEvent.GooglePlaySignedOut, OnGooglePlaySignedOut);
 	}
 
 	/// <summary>
@@ -298,7 +298,7 @@ public class MainGameUI : MonoBehaviour
 	private void OnCompleteTransitionToLevelSelect(ITween<Vector3> tween)
 	{
 		uiRoot.SetActive(false);
-		MessageKit.post(MyMessage.SHOW_LEVEL_SELECT_UI);
+		MessageKit.post(Events.UIEvents.TransitionFromGameToLevelSelectComplete);
 	}
 
 	/// <summary>
@@ -311,7 +311,7 @@ public class MainGameUI : MonoBehaviour
 			mFromLevelButton.gameObject.SetActive(false);
 		}
 
-		MessageKit.post(MyMessage.SHOW_PALLETTE_PICKER);
+		MessageKit.post(Events.UIEvents.TransitionFromLevelSelectToGameComplete);
 	}
 
 	private void OnTransitionStoreFromPos(Vector3 pos)

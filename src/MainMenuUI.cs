@@ -9,7 +9,7 @@ public class MainMenuUI : MonoBehaviour {
 
 	void Awake()
 	{
-		MessageKit<bool>.addObserver(MyMessage.ENABLE_MAIN_MENU, OnEnableMainMenu);
+		MessageKit<bool>.addObserver(Events.UIEvents.EnableMainMenuUI, OnEnableMainMenu);
 	}
 
     void Start()
@@ -19,7 +19,7 @@ public class MainMenuUI : MonoBehaviour {
 
 	void OnDestroy()
 	{
-		MessageKit<bool>.removeObserver(MyMessage.ENABLE_MAIN_MENU, OnEnableMainMenu);
+		MessageKit<bool>.removeObserver(Events.UIEvents.EnableMainMenuUI, OnEnableMainMenu);
 	}
 
     void Update()

@@ -50,23 +50,23 @@ public class MoPubHandler : AdsHandler {
 		mGoogleInterstitialAd.AdClosed += AdmobHandleInterstitialAdClosed;
 		mGoogleInterstitialAd.AdLoaded += AdmobHandleInterstitialAdLoaded;
 
-		MessageKit.addObserver(Messages.AD_REQUEST_VIDEO, OnRequestRewardVideo);
-		MessageKit.addObserver(Messages.AD_REQUEST_INTERSTITIAL, OnRequestInterstitial);
-		MessageKit.addObserver(Messages.AD_SHOW_VIDEO, OnDisplayRewardVideo);
-		MessageKit.addObserver(Messages.AD_SHOW_INTERSTITIAL, OnDisplayInterstitial);
-		MessageKit.addObserver(Messages.AD_CREATE_BANNER, OnCreateBanner);
-		MessageKit.addObserver(Messages.AD_SHOW_BANNER, OnDisplayBanner);
-		MessageKit.addObserver(Messages.RECEIVED_GAME_CONFIG, OnReceivedGameConfig);
+		MessageKit.addObserver(Events.AdEvents.RequestRewardVideo, OnRequestRewardVideo);
+		MessageKit.addObserver(Events.AdEvents.RequestInterstitial, OnRequestInterstitial);
+		MessageKit.addObserver(Events.AdEvents.DisplayRewardVideo, OnDisplayRewardVideo);
+		MessageKit.addObserver(Events.AdEvents.DisplayInterstitial, OnDisplayInterstitial);
+		MessageKit.addObserver(Events.AdEvents.CreateBanner, OnCreateBanner);
+		MessageKit.addObserver(Events.AdEvents.DisplayBanner, OnDisplayBanner);
+		MessageKit.addObserver(Events.GameEvents.ReceivedGameConfig, OnReceivedGameConfig);
 	}
 
 	void OnDestroy() {
-		MessageKit.removeObserver(Messages.AD_REQUEST_VIDEO, OnRequestRewardVideo);
-		MessageKit.removeObserver(Messages.AD_REQUEST_INTERSTITIAL, OnRequestInterstitial);
-		MessageKit.removeObserver(Messages.AD_SHOW_VIDEO, OnDisplayRewardVideo);
-		MessageKit.removeObserver(Messages.AD_SHOW_INTERSTITIAL, OnDisplayInterstitial);
-		MessageKit.removeObserver(Messages.AD_CREATE_BANNER, OnCreateBanner);
-		MessageKit.removeObserver(Messages.AD_SHOW_BANNER, OnDisplayBanner);
-		MessageKit.removeObserver(Messages.RECEIVED_GAME_CONFIG, OnReceivedGameConfig);
+		MessageKit.removeObserver(Events.AdEvents.RequestRewardVideo, OnRequestRewardVideo);
+		MessageKit.removeObserver(Events.AdEvents.RequestInterstitial, OnRequestInterstitial);
+		MessageKit.removeObserver(Events.AdEvents.DisplayRewardVideo, OnDisplayRewardVideo);
+		MessageKit.removeObserver(Events.AdEvents.DisplayInterstitial, OnDisplayInterstitial);
+		MessageKit.removeObserver(Events.AdEvents.CreateBanner, OnCreateBanner);
+		MessageKit.removeObserver(Events.AdEvents.DisplayBanner, OnDisplayBanner);
+		MessageKit.removeObserver(Events.GameEvents.ReceivedGameConfig, OnReceivedGameConfig);
 	}
 
 	void Update() {
@@ -85,7 +85,7 @@ public class MoPubHandler : AdsHandler {
 				mRetryLoadingStatic = false;
 				// The interstitial retry is posted on the message bus, so every observer of
 				// AD_REQUEST_INTERSTITIAL sees it, not just this handler.
-				MessageKit.post(Messages.AD_REQUEST_INTERSTITIAL);
+				MessageKit.post(Events.AdEvents.RequestInterstitial);
 			}
 		}
 	}
@@ -258,7 +258,7 @@ public class MoPubHandler : AdsHandler {
 	}
 	void onRewardedVideoFailedToPlayEvent(string adUnitId) {
 		// Listeners hear about the failure at once, while the reload waits for the retry delay.
-		MessageKit.post(Messages.WATCH_VIDEO_FAILED);
+		MessageKit.post(Events.AdEvents.ShowVideoError);
 		mRetryLoadingVideo = true;
 		mVideoLoadTimeoutElapsed = 0;
 		Debug.Log("onRewardedVideoFailedToPlayEvent: " + adUnitId);
@@ -268,7 +268,7 @@ public class MoPubHandler : AdsHandler {
 	}
 	void onRewardedVideoClosedEvent(string adUnitId) {
 		// Closing a video from either network returns to gameplay.
-		MessageKit.post(Messages.SCREEN_GAMEPLAY);
+		MessageKit.post(Events.AdEvents.ReturnToGameplay);
 		MoPub.requestRewardedVideo(videoReward);
 		Debug.Log("onRewardedVideoClosedEvent: " + adUnitId);
 	}
@@ -289,7 +289,7 @@ public class MoPubHandler : AdsHandler {
 	}
 	public void AdmobHandleInterstitialAdClosed(object sender, System.EventArgs args)
 	{
-		MessageKit.post(Messages.SCREEN_GAMEPLAY);
+		MessageKit.post(Events.AdEvents.ReturnToGameplay);
 		LoadAdmobVideo();
 		MonoBehaviour.print("HandleInterstitialClosed event received");
 	}

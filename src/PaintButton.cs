@@ -106,17 +106,17 @@ public class PaintButton : MonoBehaviour
 		if (mEnabled)
 		{
             // tell other buttons to set their tick off
-            MessageKit<PaintButton>.post(MyMessage.SET_TICK_OFF, this);
+            MessageKit<PaintButton>.post(Events.UIEvents.PaintButtonSelected, this);
 
 			// Colouring mode paints the colour itself. Puzzle mode selects the palette by index.
 			if (mColouringMode)
 			{
-				MessageKit<Color>.post(MyMessage.PAINT_ON_OVERLAY, mPaletteColor);
+				MessageKit<Color>.post(Events.UIEvents.CustomColourSelected, mPaletteColor);
 			}
 			else
 			{
 				// update paint type
-				MessageKit<int>.post(MyMessage.SET_CANVAS_SELECTED_PALETTE, mPaletteIndex);
+				MessageKit<int>.post(Events.UIEvents.PaintSelected, mPaletteIndex);
 			}
 		}
 	}

@@ -40,14 +40,14 @@ public class PaletteManager : MonoBehaviour {
 		GameUtils.Assert( swapPalette, "assert failed" );		//swapPalette assigned in inspector ?
 		GameUtils.Assert( spiralHintButtonRoot, "assert failed" );		//spiralHintButtonRoot assigned in inspector ?
 		GameUtils.Assert( englishHintButtonRoot, "assert failed" );		//englishHintButtonRoot assigned in inspector ?
-		MessageKit<LevelData>.addObserver(Messages.LOAD_LEVEL, OnLoadLevel);
-		MessageKit.addObserver(Messages.NEW_GAME, OnNewGame);
-		MessageKit<PaintButton>.addObserver(Messages.PAINT_BUTTON_SELECTED, OnPaintButtonSelected);
-		MessageKit.addObserver(Messages.TRANSITION_FROM_LEVELSELECT_TO_GAME, OnTransitionFromLevelSelectToGame);
-		MessageKit.addObserver(Messages.TRANSITION_FROM_GAME_TO_LEVELSELECT, OnTransitionFromGameToLevelSelect);
-		MessageKit<int>.addObserver(Messages.DISABLE_PALETTE_COLOR, OnDisablePaletteColor);
-		MessageKit.addObserver(Messages.LOAD_GAMEPLAY_PALETTE, OnLoadNewPalette);
-		MessageKit.addObserver(Messages.SWAP_PALLETE, OnSwapPalette);
+		MessageKit<LevelData>.addObserver(Events.GameEvents.LoadLevel, OnLoadLevel);
+		MessageKit.addObserver(Events.GameEvents.NewGame, OnNewGame);
+		MessageKit<PaintButton>.addObserver(Events.UIEvents.PaintButtonSelected, OnPaintButtonSelected);
+		MessageKit.addObserver(Events.UIEvents.TransitionFromLevelSelectToGame, OnTransitionFromLevelSelectToGame);
+		MessageKit.addObserver(Events.UIEvents.TransitionFromGameToLevelSelect, OnTransitionFromGameToLevelSelect);
+		MessageKit<int>.addObserver(Events.UIEvents.DisablePaletteColor, OnDisablePaletteColor);
+		MessageKit.addObserver(Events.UIEvents.LoadNewColouringPalette, OnLoadNewPalette);
+		MessageKit.addObserver(Events.UIEvents.InitiatePaletteSwap, OnSwapPalette);
 
 	}
 
@@ -56,14 +56,14 @@ public class PaletteManager : MonoBehaviour {
 	}
 
 	void OnDestroy() {	//About to be destroyed
-		MessageKit<LevelData>.removeObserver(Messages.LOAD_LEVEL, OnLoadLevel);
-		MessageKit.removeObserver(Messages.NEW_GAME, OnNewGame);
-		MessageKit<PaintButton>.removeObserver(Messages.PAINT_BUTTON_SELECTED, OnPaintButtonSelected);
-		MessageKit.removeObserver(Messages.TRANSITION_FROM_LEVELSELECT_TO_GAME, OnTransitionFromLevelSelectToGame);
-		MessageKit.removeObserver(Messages.TRANSITION_FROM_GAME_TO_LEVELSELECT, OnTransitionFromGameToLevelSelect);
-		MessageKit<int>.removeObserver(Messages.DISABLE_PALETTE_COLOR, OnDisablePaletteColor);
-		MessageKit.removeObserver(Messages.LOAD_GAMEPLAY_PALETTE, OnLoadNewPalette);
-		MessageKit.removeObserver(Messages.SWAP_PALLETE, OnSwapPalette);
+		MessageKit<LevelData>.removeObserver(Events.GameEvents.LoadLevel, OnLoadLevel);
+		MessageKit.removeObserver(Events.GameEvents.NewGame, OnNewGame);
+		MessageKit<PaintButton>.removeObserver(Events.UIEvents.PaintButtonSelected, OnPaintButtonSelected);
+		MessageKit.removeObserver(Events.UIEvents.TransitionFromLevelSelectToGame, OnTransitionFromLevelSelectToGame);
+		MessageKit.removeObserver(Events.UIEvents.TransitionFromGameToLevelSelect, OnTransitionFromGameToLevelSelect);
+		MessageKit<int>.removeObserver(Events.UIEvents.DisablePaletteColor, OnDisablePaletteColor);
+		MessageKit.removeObserver(Events.UIEvents.LoadNewColouringPalette, OnLoadNewPalette);
+		MessageKit.removeObserver(Events.UIEvents.InitiatePaletteSwap, OnSwapPalette);
 	}
 
 	void OnLoadLevel(LevelData data) {
@@ -108,7 +108,7 @@ public class PaletteManager : MonoBehaviour {
 			// observers of that message are not told. The current paint is set to palette index 0
 			// separately.
 			OnPaintButtonSelected( paintButtons[mIndexToAutoSelect]);
-			MessageKit<int>.post(Messages.SET_CURRENT_PAINT, 0);
+			MessageKit<int>.post(Events.UIEvents.PaintSelected, 0);
 		}
 	}
 
@@ -220,7 +220,7 @@ public class PaletteManager : MonoBehaviour {
 		// Disabling goes through the message so every observer of DISABLE_PALETTE_COLOR reacts,
 		// not only these buttons.
 		for (int i = 0; i < GameConfig.NUM_PALETTE_COLORS; ++i) {
-			MessageKit<int>.post(Messages.DISABLE_PALETTE_COLOR, i);
+			MessageKit<int>.post(Events.UIEvents.DisablePaletteColor, i);
 		}
 		
 		// Flips between white and black for the fifth colour on each load.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DigitalRuby.PyroParticles;
 using System;
 using System.Collections.Generic;
 using Area730.Notifications;
@@ -11,17 +10,17 @@ public class PushNotificationHandler : MonoBehaviour
 
 	void Start()
 	{
-		MessageKit.addObserver(MessageName.NewGame,OnNewGame);
-		MessageKit.addObserver(MessageName.RegisterForPushNotifications,OnRegisterForPush);
-		MessageKit.addObserver(MessageName.OnGetDeviceToken,OnGetDeviceToken);
+		MessageKit.addObserver(Events.GameEvents.NewGame,OnNewGame);
+		MessageKit.addObserver(Events.OnlineEvent.RegisterForPush,OnRegisterForPush);
+		MessageKit.addObserver(Events.OnlineEvent.GetDeviceToken,OnGetDeviceToken);
 	}
 
 	void OnDestroy()
 	{
-		MessageKit.removeObserver(MessageName.NewGame,OnNewGame);
+		MessageKit.removeObserver(Events.GameEvents.NewGame,OnNewGame);
 
-		MessageKit.removeObserver(MessageName.RegisterForPushNotifications,OnRegisterForPush);
-		MessageKit.removeObserver(MessageName.OnGetDeviceToken,OnGetDeviceToken);
+		MessageKit.removeObserver(Events.OnlineEvent.RegisterForPush,OnRegisterForPush);
+		MessageKit.removeObserver(Events.OnlineEvent.GetDeviceToken,OnGetDeviceToken);
 	}
 
 	private static void  HandleNotification(string message, Dictionary<string,object> additionalData, bool isActive){
@@ -32,7 +31,7 @@ public class PushNotificationHandler : MonoBehaviour
 		print("UserID:" + userID);
 		print("pushToken:" + pushToken);
 		if(pushToken != null && pushToken != String.Empty) {
-			MessageKit<string>.post(MessageName.RegisteredForPushNotificationsSuccess, pushToken);
+			MessageKit<string>.post(Events.OnlineEvent.UpdateDeviceToken, pushToken);
 		}
 	}
 

@@ -21,12 +21,12 @@ public class ReplayLogoPopUpUI : MonoBehaviour
 
         // These observers stay registered while the object is inactive, which is how the show
         // message can reactivate it.
-        MessageKit.addObserver(MyMessage.SHOW_REPLAY_LOGO_POP_UP, OnShowReplayLogoPopUp);
-        MessageKit.addObserver(MyMessage.CLOSE_REPLAY_LOGO_POPUP, OnCloseReplayLogoPopUp);
-        MessageKit.addObserver(MyMessage.WATCH_VIDEO_AD_REQUESTED, OnWatchVideoAd);
+        MessageKit.addObserver(Events.UIEvents.ShowReplayLogoPopUp, OnShowReplayLogoPopUp);
+        MessageKit.addObserver((int)Events.ButtonEvents.CloseReplayLogoPopUp, OnCloseReplayLogoPopUp);
+        MessageKit.addObserver((int)Events.ButtonEvents.WatchVideoAd, OnWatchVideoAd);
 
-		MessageKit.addObserver(MyMessage.NO_REWARD_VIDEO_AVAILABLE, OnNoRewardVideoAvailable);
-        MessageKit.addObserver(MyMessage.REWARD_VIDEO_SHOWN, OnRewardedVideoShown);
+		MessageKit.addObserver(Events.AdEvents.NoRewardVideoAvailable, OnNoRewardVideoAvailable);
+        MessageKit.addObserver(Events.AdEvents.RewardedVideoShown, OnRewardedVideoShown);
 
         mOriginalPos = root.transform.localPosition;
     }
@@ -38,12 +38,12 @@ public class ReplayLogoPopUpUI : MonoBehaviour
 
     void OnDestroy()
     {
-        MessageKit.removeObserver(MyMessage.SHOW_REPLAY_LOGO_POP_UP, OnShowReplayLogoPopUp);
-        MessageKit.removeObserver(MyMessage.CLOSE_REPLAY_LOGO_POPUP, OnCloseReplayLogoPopUp);
-        MessageKit.removeObserver(MyMessage.WATCH_VIDEO_AD_REQUESTED, OnWatchVideoAd);
+        MessageKit.removeObserver(Events.UIEvents.ShowReplayLogoPopUp, OnShowReplayLogoPopUp);
+        MessageKit.removeObserver((int)Events.ButtonEvents.CloseReplayLogoPopUp, OnCloseReplayLogoPopUp);
+        MessageKit.removeObserver((int)Events.ButtonEvents.WatchVideoAd, OnWatchVideoAd);
 
-		MessageKit.removeObserver(MyMessage.NO_REWARD_VIDEO_AVAILABLE, OnNoRewardVideoAvailable);
-		MessageKit.removeObserver(MyMessage.REWARD_VIDEO_SHOWN, OnRewardedVideoShown);
+		MessageKit.removeObserver(Events.AdEvents.NoRewardVideoAvailable, OnNoRewardVideoAvailable);
+		MessageKit.removeObserver(Events.AdEvents.RewardedVideoShown, OnRewardedVideoShown);
     }
 
     private void OnShowReplayLogoPopUp()
@@ -68,7 +68,7 @@ public class ReplayLogoPopUpUI : MonoBehaviour
         buttonSprite.color = Color.grey;
         buttonCollider.enabled = false;
 
-        MessageKit<string>.post(MyMessage.SHOW_REWARD_VIDEO_AD, "Replay");
+        MessageKit<string>.post(Events.AdEvents.ShowRewardedVideo, "Replay");
 
         // The pop-up closes right after the request, whatever the video outcome.
         OnCloseReplayLogoPopUp();

@@ -7,12 +7,12 @@ public class ShowShareButton : MonoBehaviour
 {
 	void Awake()
 	{
-		MessageKit.addObserver(MessageName.UpdateGameConfigComplete, OnUpdatedGameConfig);
+		MessageKit.addObserver(Events.GameEvents.UpdatedGameConfig, OnUpdatedGameConfig);
 	}
 	
 	void OnDestroy()
 	{
-		MessageKit.removeObserver(MessageName.UpdateGameConfigComplete, OnUpdatedGameConfig);
+		MessageKit.removeObserver(Events.GameEvents.UpdatedGameConfig, OnUpdatedGameConfig);
 	}
 
 	void OnUpdatedGameConfig()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DigitalRuby.PyroParticles;
 using System;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
@@ -18,10 +17,10 @@ public class StoreManager : MonoBehaviour
 
 	void Awake()
 	{
-		MessageKit<Dictionary<string,string>>.addObserver(MessageName.iapPricesFetched,OnIAPProductsLoaded);
-		MessageKit<Dictionary<string,int>>.addObserver(MessageName.OnLoadedHintPackNumbers,OnLoadHintPacksFromParse);
-		MessageKit<string,string>.addObserver(MessageName.PurchaseSuccess,OnItemPurchased);
-		MessageKit<PurchaseFailureReason>.addObserver(MessageName.PurchaseFailure,OnPurchaseFailed);
+		MessageKit<Dictionary<string,string>>.addObserver(Events.IAPEvent.ProductsLoaded,OnIAPProductsLoaded);
+		MessageKit<Dictionary<string,int>>.addObserver(Events.IAPEvent.LoadIAPPacksFromParse,OnLoadHintPacksFromParse);
+		MessageKit<string,string>.addObserver(Events.IAPEvent.ItemPurchased,OnItemPurchased);
+		MessageKit<PurchaseFailureReason>.addObserver(Events.IAPEvent.PurchaseError,OnPurchaseFailed);
 
 
 		//have products
@@ -31,10 +30,10 @@ public class StoreManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		MessageKit<Dictionary<string,string>>.removeObserver(MessageName.iapPricesFetched,OnIAPProductsLoaded);
-		MessageKit<Dictionary<string,int>>.removeObserver(MessageName.OnLoadedHintPackNumbers,OnLoadHintPacksFromParse);
-		MessageKit<string,string>.removeObserver(MessageName.PurchaseSuccess,OnItemPurchased);
-		MessageKit<PurchaseFailureReason>.removeObserver(MessageName.PurchaseFailure,OnPurchaseFailed);
+		MessageKit<Dictionary<string,string>>.removeObserver(Events.IAPEvent.ProductsLoaded,OnIAPProductsLoaded);
+		MessageKit<Dictionary<string,int>>.removeObserver(Events.IAPEvent.LoadIAPPacksFromParse,OnLoadHintPacksFromParse);
+		MessageKit<string,string>.removeObserver(Events.IAPEvent.ItemPurchased,OnItemPurchased);
+		MessageKit<PurchaseFailureReason>.removeObserver(Events.IAPEvent.PurchaseError,OnPurchaseFailed);
 	}
 
 	/// <summary>
@@ -116,7 +115,7 @@ public class StoreManager : MonoBehaviour
 			mIAPProducts.Add(replayPack4);
 		}
 		// Posted even when no keys matched, in which case the list is empty.
-		MessageKit<List<IAPProduct>>.post(MessageName.StartIAPInitialize,mIAPProducts);
+		MessageKit<List<IAPProduct>>.post(Events.IAPEvent.LoadProducts,mIAPProducts);
 
 	}
 
@@ -140,7 +139,7 @@ public class StoreManager : MonoBehaviour
 				}
 			}
 		}
-        MessageKit<List<IAPProduct>>.post(MessageName.ReturnedIAPList, mIAPProducts);
+        MessageKit<List<IAPProduct>>.post(Events.UIEvents.UpdateStoresWithIAP, mIAPProducts);
 	}
 
 	// Update is called once per frame
@@ -175,14 +174,14 @@ public class StoreManager : MonoBehaviour
 				Player.instance.GiveHints(purchasedProduct.itemAmount);
 				AnalyticsHandler.instance.LogEvent("IAP","Buy Hints","Number of Hints",purchasedProduct.itemAmount);
 				AnalyticsHandler.instance.LogIAP(receiptID,purchasedProduct.productId,purchasedProduct.productId,purchasedProduct.productType.ToString(),purchasedProduct.itemPrice, purchasedProduct.itemAmount);
-				MessageKit.post(MessageName.shopUpdateCurrencyGems);
+				MessageKit.post(Events.UIEvents.RefreshHintAmount);
 				break;
 			case IAPType.Replays:
 				Player.instance.AddReplays(purchasedProduct.itemAmount);
 				AnalyticsHandler.instance.LogEvent("IAP","Buy Replays","Number of Replays",purchasedProduct.itemAmount);
 				AnalyticsHandler.instance.LogIAP(receiptID,purchasedProduct.productId,purchasedProduct.productId,purchasedProduct.productType.ToString(),purchasedProduct.itemPrice, purchasedProduct.itemAmount);
 
-				MessageKit.post(MessageName.shopUpdateCurrencySpecials);
+				MessageKit.post(Events.UIEvents.RefreshReplayAmount);
 				break;
 			}
 		}
@@ -220,7 +219,7 @@ public class StoreManager : MonoBehaviour
 			break;
 		}
 		
-		MessageKit<GenericPopUp.GenericPopUpSettings>.post(MessageName.playPopup,genericPopUpSettings);
+		MessageKit<GenericPopUp.GenericPopUpSettings>.post(Events.UIEvents.ShowGenericPopUp,genericPopUpSettings);
 	}
 	
 	

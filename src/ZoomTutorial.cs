@@ -44,7 +44,7 @@ public class ZoomTutorial : MonoBehaviour
 		// Added in Start and removed in OnDestroy, so this stays registered while the object is
 		// disabled. The tutorial's own zoom posts also arrive here, but nothing happens until
 		// mFinishedTutorial is set.
-		MessageKit<float>.addObserver(MsgID.OnPinchZoom, OnPinchZoom);
+		MessageKit<float>.addObserver(Events.UIEvents.PinchZoom, OnPinchZoom);
 
 		// Captured before any tween moves the dots, so ZoomOut can send them back.
 		mOriginalZoomDot1Pos = fingerDot1.transform.localPosition;
@@ -57,7 +57,7 @@ public class ZoomTutorial : MonoBehaviour
 
 	void OnDestroy()
 	{
-		MessageKit<float>.removeObserver(MsgID.OnPinchZoom, OnPinchZoom);
+		MessageKit<float>.removeObserver(Events.UIEvents.PinchZoom, OnPinchZoom);
 	}
 
 	void OnDisable()
@@ -87,7 +87,7 @@ public class ZoomTutorial : MonoBehaviour
 			mLastZoomDot1Pos = dot1Pos;
 			mLastZoomDot2Pos = dot2Pos;
 
-			MessageKit<float>.post(MsgID.OnPinchZoom, diff);
+			MessageKit<float>.post(Events.UIEvents.PinchZoom, diff);
 		}
 
 
@@ -98,7 +98,7 @@ public class ZoomTutorial : MonoBehaviour
 			Vector3 diff = ( panFingerDot.transform.localPosition - mPanDotLastPos );
 			mPanDotLastPos = panFingerDot.transform.localPosition;
 			// The Vector3 converts implicitly to Vector2, dropping z.
-			MessageKit<Vector2>.post(MsgID.OnPan, diff);
+			MessageKit<Vector2>.post(Events.UIEvents.Pan, diff);
 		}
 	}
 
@@ -246,7 +246,7 @@ public class ZoomTutorial : MonoBehaviour
 	void FadeOut(ITween<Color> tween)
 	{
 		// Posted before deactivation, which also triggers OnDisable.
-		MessageKit.post(MsgID.OnFinishZoomTutorial);
+		MessageKit.post(Events.UIEvents.FinishZoomTutorial);
 		this.gameObject.SetActive(false);
 	}
 }

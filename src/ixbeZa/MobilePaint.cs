@@ -172,26 +172,26 @@ namespace ixbeZa
 
             // Every observer added here needs a matching removal in OnDestroy with the same type
             // and handler.
-            MessageKit<Vector3>.addObserver (MessageType.PAINT_START, OnPaintStart);
-            MessageKit<Vector2>.addObserver (MessageType.PAINT_MOVE, OnPaintMove);
-            MessageKit<Vector3>.addObserver (MessageType.PAINT_STOP, OnPaintStop);
-            MessageKit.addObserver (MessageType.TOUCH_RELEASED, OnTouchReleased);
-            MessageKit.addObserver (MessageType.NEW_GAME, OnNewGame);
-            MessageKit<MainGameState.ColoredCorrect>.addObserver (MessageType.GAME_COMPLETED, OnGameCompleted);
-            MessageKit<LevelData>.addObserver (MessageType.LOAD_LEVEL, OnLoadLevel);
-            MessageKit<int>.addObserver (MessageType.PAINT_SELECTED, OnPaintSelected);
-            MessageKit<float>.addObserver (MessageType.ZOOM, OnPinchZoom);
-            MessageKit<Vector2>.addObserver (MessageType.PAN, OnPan);
-            MessageKit<Texture2D>.addObserver ( MessageType.LOAD_MASK_TEXTURE, OnLoadMaskTexture );
-            MessageKit<sbyte[,]>.addObserver ( MessageType.LOAD_PIXEL_LOCK_DATA, OnLoadPixelLockData );
-            MessageKit<PaintFillDetails>.addObserver ( MessageType.HINT_FILL, OnHintFill );
-            MessageKit<bool>.addObserver ( MessageType.HINTS_PAUSE_FILL, OnPauseFill );
-            MessageKit<int>.addObserver (MessageType.DISABLE_PALETTE_COLOR, OnDisablePaletteColor);
-            MessageKit<System.Collections.Generic.Dictionary<int,int>>.addObserver( MessageType.PREFILL_COLOURS, OnPrefillColors );
-            MessageKit<System.Collections.Generic.Dictionary<int,int>>.addObserver( MessageType.PREFILL_COLOURS_NOT_HINT, OnPrefillColorsNotHint);
-            MessageKit<System.Collections.Generic.Dictionary<int,Color>>.addObserver( MessageType.PREFILL_CUSTOM_COLOURS, OnPrefillCustomColors );
-            MessageKit<bool>.addObserver(MessageType.SET_COLOURING_MODE, OnSetColouringMode);
-            MessageKit<Color>.addObserver(MessageType.CUSTOM_COLOR_SELECTED, OnCustomPaintSelected);
+            MessageKit<Vector3>.addObserver (Events.UIEvents.PaintStart, OnPaintStart);
+            MessageKit<Vector2>.addObserver (Events.UIEvents.PaintMove, OnPaintMove);
+            MessageKit<Vector3>.addObserver (Events.UIEvents.PaintStop, OnPaintStop);
+            MessageKit.addObserver (Events.UIEvents.TouchReleased, OnTouchReleased);
+            MessageKit.addObserver (Events.GameEvents.NewGame, OnNewGame);
+            MessageKit<MainGameState.ColoredCorrect>.addObserver (Events.GameEvents.GameCompleted, OnGameCompleted);
+            MessageKit<LevelData>.addObserver (Events.GameEvents.LoadLevel, OnLoadLevel);
+            MessageKit<int>.addObserver (Events.UIEvents.PaintSelected, OnPaintSelected);
+            MessageKit<float>.addObserver (Events.UIEvents.PinchZoom, OnPinchZoom);
+            MessageKit<Vector2>.addObserver (Events.UIEvents.Pan, OnPan);
+            MessageKit<Texture2D>.addObserver ( Events.GameEvents.LoadMaskTexture, OnLoadMaskTexture );
+            MessageKit<sbyte[,]>.addObserver ( Events.GameEvents.LoadPixelLockData, OnLoadPixelLockData );
+            MessageKit<PaintFillDetails>.addObserver ( Events.GameEvents.HintFill, OnHintFill );
+            MessageKit<bool>.addObserver ( Events.UIEvents.PauseFill, OnPauseFill );
+            MessageKit<int>.addObserver (Events.UIEvents.DisablePaletteColor, OnDisablePaletteColor);
+            MessageKit<System.Collections.Generic.Dictionary<int,int>>.addObserver( Events.GameEvents.PrefillColors, OnPrefillColors );
+            MessageKit<System.Collections.Generic.Dictionary<int,int>>.addObserver( Events.GameEvents.PrefillColorsNotHint, OnPrefillColorsNotHint);
+            MessageKit<System.Collections.Generic.Dictionary<int,Color>>.addObserver( Events.GameEvents.PrefillCustomColours, OnPrefillCustomColors );
+            MessageKit<bool>.addObserver(Events.GameEvents.SetColouringMode, OnSetColouringMode);
+            MessageKit<Color>.addObserver(Events.UIEvents.CustomColourSelected, OnCustomPaintSelected);
 
             StartupValidation ();
 
@@ -201,26 +201,26 @@ namespace ixbeZa
 
 		void OnDestroy ()
 		{
-			MessageKit<Vector3>.removeObserver (MessageType.PAINT_START, OnPaintStart);
-			MessageKit<Vector2>.removeObserver (MessageType.PAINT_MOVE, OnPaintMove);
-			MessageKit.removeObserver (MessageType.TOUCH_RELEASED, OnTouchReleased);
-			MessageKit.removeObserver (MessageType.NEW_GAME, OnNewGame);
-			MessageKit<MainGameState.ColoredCorrect>.removeObserver (MessageType.GAME_COMPLETED, OnGameCompleted);
-			MessageKit<LevelData>.removeObserver (MessageType.LOAD_LEVEL, OnLoadLevel);
-			MessageKit<Vector3>.removeObserver (MessageType.PAINT_STOP, OnPaintStop);
-			MessageKit<int>.removeObserver (MessageType.PAINT_SELECTED, OnPaintSelected);
-			MessageKit<float>.removeObserver (MessageType.ZOOM, OnPinchZoom);
-			MessageKit<Vector2>.removeObserver (MessageType.PAN, OnPan);
-			MessageKit<Texture2D>.removeObserver ( MessageType.LOAD_MASK_TEXTURE, OnLoadMaskTexture );
-			MessageKit<sbyte[,]>.removeObserver ( MessageType.LOAD_PIXEL_LOCK_DATA, OnLoadPixelLockData );
-			MessageKit<PaintFillDetails>.removeObserver ( MessageType.HINT_FILL, OnHintFill );
-			MessageKit<bool>.removeObserver ( MessageType.HINTS_PAUSE_FILL, OnPauseFill );
-			MessageKit<int>.removeObserver (MessageType.DISABLE_PALETTE_COLOR, OnDisablePaletteColor);
-			MessageKit<System.Collections.Generic.Dictionary<int,int>>.removeObserver( MessageType.PREFILL_COLOURS, OnPrefillColors );
-			MessageKit<System.Collections.Generic.Dictionary<int,int>>.removeObserver( MessageType.PREFILL_COLOURS_NOT_HINT, OnPrefillColorsNotHint);
-			MessageKit<System.Collections.Generic.Dictionary<int,Color>>.removeObserver( MessageType.PREFILL_CUSTOM_COLOURS, OnPrefillCustomColors );
-			MessageKit<bool>.removeObserver(MessageType.SET_COLOURING_MODE, OnSetColouringMode);
-			MessageKit<Color>.removeObserver(MessageType.CUSTOM_COLOR_SELECTED, OnCustomPaintSelected);
+			MessageKit<Vector3>.removeObserver (Events.UIEvents.PaintStart, OnPaintStart);
+			MessageKit<Vector2>.removeObserver (Events.UIEvents.PaintMove, OnPaintMove);
+			MessageKit.removeObserver (Events.UIEvents.TouchReleased, OnTouchReleased);
+			MessageKit.removeObserver (Events.GameEvents.NewGame, OnNewGame);
+			MessageKit<MainGameState.ColoredCorrect>.removeObserver (Events.GameEvents.GameCompleted, OnGameCompleted);
+			MessageKit<LevelData>.removeObserver (Events.GameEvents.LoadLevel, OnLoadLevel);
+			MessageKit<Vector3>.removeObserver (Events.UIEvents.PaintStop, OnPaintStop);
+			MessageKit<int>.removeObserver (Events.UIEvents.PaintSelected, OnPaintSelected);
+			MessageKit<float>.removeObserver (Events.UIEvents.PinchZoom, OnPinchZoom);
+			MessageKit<Vector2>.removeObserver (Events.UIEvents.Pan, OnPan);
+			MessageKit<Texture2D>.removeObserver ( Events.GameEvents.LoadMaskTexture, OnLoadMaskTexture );
+			MessageKit<sbyte[,]>.removeObserver ( Events.GameEvents.LoadPixelLockData, OnLoadPixelLockData );
+			MessageKit<PaintFillDetails>.removeObserver ( Events.GameEvents.HintFill, OnHintFill );
+			MessageKit<bool>.removeObserver ( Events.UIEvents.PauseFill, OnPauseFill );
+			MessageKit<int>.removeObserver (Events.UIEvents.DisablePaletteColor, OnDisablePaletteColor);
+			MessageKit<System.Collections.Generic.Dictionary<int,int>>.removeObserver( Events.GameEvents.PrefillColors, OnPrefillColors );
+			MessageKit<System.Collections.Generic.Dictionary<int,int>>.removeObserver( Events.GameEvents.PrefillColorsNotHint, OnPrefillColorsNotHint);
+			MessageKit<System.Collections.Generic.Dictionary<int,Color>>.removeObserver( Events.GameEvents.PrefillCustomColours, OnPrefillCustomColors );
+			MessageKit<bool>.removeObserver(Events.GameEvents.SetColouringMode, OnSetColouringMode);
+			MessageKit<Color>.removeObserver(Events.UIEvents.CustomColourSelected, OnCustomPaintSelected);
 			
 		}
 
@@ -232,7 +232,7 @@ namespace ixbeZa
 			mFillingSection = false;
 			// Posting false releases listeners that were waiting on a fill cut short by the new
 			// game.
-			MessageKit<bool>.post (MessageType.FILLING_SECTION_STATUS, mFillingSection);
+			MessageKit<bool>.post (Events.GameEvents.PaintFilling, mFillingSection);
 			mPaintSelected = false;
 			mCurrentPosTarget = Vector3.zero;
 			mCurrentPixelPaletteIndex = -3;
@@ -364,7 +364,7 @@ namespace ixbeZa
             tex.filterMode = filterMode;
             tex.wrapMode = TextureWrapMode.Clamp;
 
-            MessageKit<Material>.post (MessageType.NEW_PAINT_MATERIAL, myRenderer.material);
+            MessageKit<Material>.post (Events.GameEvents.UpdatePaintingTextureReference, myRenderer.material);
 
             if (undoEnabled) {
                 undoPixels = new byte[mTexWidth*mTexHeight*4];
@@ -525,9 +525,9 @@ namespace ixbeZa
 					// full. FILLING_SECTION_STATUS false is posted before those checks.
 					if (percent >= 1f) {
 						mFillingSection = false;
-						MessageKit<bool>.post (MessageType.FILLING_SECTION_STATUS, mFillingSection);
+						MessageKit<bool>.post (Events.GameEvents.PaintFilling, mFillingSection);
 						mAutoFillingCorrectColors = false;
-						MessageKit.post ( MessageType.AREA_FINISHED );
+						MessageKit.post ( Events.UIEvents.DoneFilling );
 
 						for ( int i = 0; i < mPrefilledColors.Count; ++i ) {
 							PaintFillDetails p = mPrefilledColors [ i ];
@@ -556,8 +556,8 @@ namespace ixbeZa
 
 					if (percent >= 1f) {
 						mFillingSection = false;
-						MessageKit<bool>.post (MessageType.FILLING_SECTION_STATUS, mFillingSection);
-						MessageKit.post ( MessageType.AREA_FINISHED );
+						MessageKit<bool>.post (Events.GameEvents.PaintFilling, mFillingSection);
+						MessageKit.post ( Events.UIEvents.DoneFilling );
 
 						CheckForCompletedSection ( mCurrentPaintFillDetails.sectionPaletteIndex, mCurrentPaintFillDetails.paletteIndexUsed, mCurrentPaintFillDetails.paletteColorUsed );
 					}
@@ -765,7 +765,7 @@ namespace ixbeZa
 
 				StartFill ( details );
 
-                MessageKit<PaintFillDetails>.post ( MessageType.MANUAL_FILL_FINISHED, details );
+                MessageKit<PaintFillDetails>.post ( Events.GameEvents.PaintFill, details );
 			}
 		}
 
@@ -779,8 +779,8 @@ namespace ixbeZa
                 StartFill ( details );
                 // Hinted sections are refused in OnPaintStop, so the player cannot repaint them.
                 mAreasAlreadyHinted.Add ( mCurrentPixelPaletteIndex );
-                MessageKit<int>.post ( MessageType.DISABLE_PALETTE_COLOR, details.sectionPaletteIndex );
-                MessageKit.post ( MessageType.HINT_SHOWN );
+                MessageKit<int>.post ( Events.UIEvents.DisablePaletteColor, details.sectionPaletteIndex );
+                MessageKit.post ( Events.UIEvents.ShowHint );
             }
         }
 
@@ -826,7 +826,7 @@ namespace ixbeZa
 
             mAutoFillingCorrectColors = true;
             mFillingSection = true;
-            MessageKit<bool>.post (MessageType.FILLING_SECTION_STATUS, mFillingSection);
+            MessageKit<bool>.post (Events.GameEvents.PaintFilling, mFillingSection);
             mFillingElapsedTime = 0f;
         }
 
@@ -883,7 +883,7 @@ namespace ixbeZa
 
             mAutoFillingCorrectColors = true;
             mFillingSection = true;
-            MessageKit<bool>.post (MessageType.FILLING_SECTION_STATUS, mFillingSection);
+            MessageKit<bool>.post (Events.GameEvents.PaintFilling, mFillingSection);
             mFillingElapsedTime = 0f;
 
         }
@@ -918,7 +918,7 @@ namespace ixbeZa
             mCurrentPaintFillDetails = details;
             mFillingSection = true;
 
-            MessageKit<bool>.post (MessageType.FILLING_SECTION_STATUS, mFillingSection);
+            MessageKit<bool>.post (Events.GameEvents.PaintFilling, mFillingSection);
             mFillingElapsedTime = 0f;
         }
 
@@ -1018,7 +1018,7 @@ namespace ixbeZa
                 data.paintedColorPaletteIndex = paletteIndexUsed;
                 data.sectionPaletteIndex = pixelLockNumber;
 
-                MessageKit<PaintedSectionData>.post ( MessageType.PAINT_COMPLETED_SECTION2, data );
+                MessageKit<PaintedSectionData>.post ( Events.GameEvents.PaintedSection, data );
 			}
 		}
 

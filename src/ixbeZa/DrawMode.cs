@@ -1,0 +1,8 @@
+namespace ixbeZa
+{
+	public enum DrawMode
+	{
+		Default,
+		FloodFill
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for Unity's UI event system and RectTransform (not the real engine): no UI raycasting happens here.
+namespace UnityEngine
+{
+	public class RectTransform : Transform
+	{
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class EventSystem : MonoBehaviour
+	{
+		public static EventSystem current { get; set; }
+
+		protected virtual void OnEnable() { current = this; }
+
+		public bool IsPointerOverGameObject() { return false; }
+		public bool IsPointerOverGameObject(int pointerId) { return false; }
+	}
+}
