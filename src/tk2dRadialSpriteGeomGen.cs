@@ -25,8 +25,8 @@ public class tk2dRadialSpriteGeomGen
 	// Fill vertex, normal, tangent, and uv arrays given a sprite definition
 	public static void SetRadialSpriteGeom(Vector3[] pos, Vector2[] uv, Vector3[] norm, Vector4[] tang, int offset, tk2dSpriteDefinition spriteDef, Vector3 scale)
 	{		
-		// Midpoint of corners 0 and 3.
-		Vector3 refCenter = (spriteDef.positions[3] - spriteDef.positions[0]) * 0.5f + spriteDef.positions[0];
+		// Midpoint of corners 0 and 3, scaled like the corners.
+		Vector3 refCenter = Vector3.Scale((spriteDef.positions[3] - spriteDef.positions[0]) * 0.5f + spriteDef.positions[0], scale);
 		// Half of each edge from corner 0, after scaling; corner 0 at (0,0) and corner 1 at (2,0)
 		// with scale 1 give (1,0).
 		Vector3 offset1 = Vector3.Scale(spriteDef.positions[1] - spriteDef.positions[0],scale) * 0.5f;

@@ -3,12 +3,12 @@ using Xunit;
 
 public class RadialSpriteGeomTests
 {
-	// A 4 x 2 quad centred on the origin, corners in tk2d order: bottom-left, bottom-right,
-	// top-left, top-right.
+	// A 4 x 2 quad anchored at its bottom-left corner, corners in tk2d order: bottom-left,
+	// bottom-right, top-left, top-right.
 	static tk2dSpriteDefinition Quad()
 	{
 		tk2dSpriteDefinition def = new tk2dSpriteDefinition();
-		def.positions = new Vector3[] { new Vector3(-2, -1, 0), new Vector3(2, -1, 0), new Vector3(-2, 1, 0), new Vector3(2, 1, 0) };
+		def.positions = new Vector3[] { new Vector3(0, 0, 0), new Vector3(4, 0, 0), new Vector3(0, 2, 0), new Vector3(4, 2, 0) };
 		def.uvs = new Vector2[] { new Vector2(0.25f, 0.5f), new Vector2(0.75f, 0.5f), new Vector2(0.25f, 1f), new Vector2(0.75f, 1f) };
 		def.normals = new Vector3[] { new Vector3(0, 0, -1), new Vector3(0, 0, -2), new Vector3(0, 0, -3), new Vector3(0, 0, -4) };
 		def.tangents = new Vector4[] { new Vector4(1, 0, 0, -1), new Vector4(2, 0, 0, -1), new Vector4(3, 0, 0, -1), new Vector4(4, 0, 0, -1) };
@@ -57,22 +57,22 @@ public class RadialSpriteGeomTests
 		Vector4[] tang = new Vector4[8];
 		tk2dRadialSpriteGeomGen.SetRadialSpriteGeom(pos, uv, norm, tang, 3, Quad(), new Vector3(1.5f, 2f, 1f));
 
-		// Corners scaled: the 4 x 2 quad becomes 6 x 4.
-		Same(-3, -2, 0, pos[0]);
-		Same(3, -2, 0, pos[3]);
-		Same(-3, 2, 0, pos[12]);
-		Same(3, 2, 0, pos[15]);
+		// Corners scaled: the 4 x 2 quad becomes 6 x 4, its centre (3, 2).
+		Same(0, 0, 0, pos[0]);
+		Same(6, 0, 0, pos[3]);
+		Same(0, 4, 0, pos[12]);
+		Same(6, 4, 0, pos[15]);
 		foreach (int i in new int[] { 5, 6, 9, 10 })
-			Same(0, 0, 0, pos[i]);
+			Same(3, 2, 0, pos[i]);
 		// Edge midpoints: bottom, left, right, top.
-		Same(0, -2, 0, pos[1]);
-		Same(0, -2, 0, pos[2]);
-		Same(-3, 0, 0, pos[4]);
-		Same(-3, 0, 0, pos[8]);
-		Same(3, 0, 0, pos[7]);
-		Same(3, 0, 0, pos[11]);
-		Same(0, 2, 0, pos[13]);
-		Same(0, 2, 0, pos[14]);
+		Same(3, 0, 0, pos[1]);
+		Same(3, 0, 0, pos[2]);
+		Same(0, 2, 0, pos[4]);
+		Same(0, 2, 0, pos[8]);
+		Same(6, 2, 0, pos[7]);
+		Same(6, 2, 0, pos[11]);
+		Same(3, 4, 0, pos[13]);
+		Same(3, 4, 0, pos[14]);
 
 		Same(0.25f, 0.5f, uv[0]);
 		Same(0.75f, 0.5f, uv[3]);
