@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -42,8 +41,8 @@ public static class Scenes
 		cam.orthographic = true;
 		cam.orthographicSize = 5;
 
-		BuildManagers(root);
-		MobilePaint paint = BuildCanvasAndUI(root, cam);
+		LevelManager levels = BuildManagers(root);
+		BuildUI(root, cam, levels);
 		BuildPrototype(root);
 
 		foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true))
@@ -52,7 +51,7 @@ public static class Scenes
 		return root;
 	}
 
-	static void BuildManagers(GameObject root)
+	static LevelManager BuildManagers(GameObject root)
 	{
 		GameObject managers = Child(root, "Managers");
 		Child<GameConfig>(managers, "GameConfig");
@@ -74,32 +73,48 @@ public static class Scenes
 		LevelManager levels = Child<LevelManager>(managers, "LevelManager");
 		levels.levelSectionPrefab = LevelSectionPrefab();
 		levels.levelLockPrefab = Prefab("LevelLock", typeof(LevelSeperator));
-		// slideMenuRoot is set with the level select below
-		mLevelManager = levels;
 
 		TrashMan trash = Child<TrashMan>(managers, "TrashMan");
 		trash.recycleBinCollection.Add(new TrashManRecycleBin { prefab = Prefab("Coin", typeof(tk2dSprite)) });
+		return levels;
 	}
 
-	static LevelManager mLevelManager;
-
-	static MobilePaint BuildCanvasAndUI(GameObject root, Camera cam)
+	static void BuildUI(GameObject root, Camera cam, LevelManager levels)
 	{
 		GameObject ui = Child(root, "UI");
 
 		// level select
 		MainMenuUI menu = Child<MainMenuUI>(ui, "MainMenuUI");
 		menu.uiRoot = Child(menu.gameObject, "LevelSelect");
-		mLevelManager.slideMenuRoot = Child(menu.uiRoot, "SlideMenu");
+		levels.slideMenuRoot = Child(menu.uiRoot, "SlideMenu");
 
 		// game UI
 		MainGameUI game = Child<MainGameUI>(ui, "MainGameUI");
 		game.uiRoot = Child(game.gameObject, "GameRoot");
-		game.topRoot = Child(game.uiRoot, "Top");
-		game.bottomRoot = Child(game.uiRoot, "Bottom");
 		game.background = Child<tk2dSprite>(game.uiRoot, "Background");
 		game.backgroundCanvas = Child<tk2dSprite>(game.uiRoot, "BackgroundCanvas");
 		game.canvas = Child(game.uiRoot, "CanvasRoot");
+
+		// painting canvas: first, so it hears NewGame before the palette auto-selects a colour
+		GameObject canvas = Child(game.canvas, "Canvas");
+		canvas.layer = PAINT_LAYER;
+		canvas.AddComponent<MeshFilter>().mesh = new Mesh();
+		MeshRenderer canvasRenderer = canvas.AddComponent<MeshRenderer>();
+		canvasRenderer.material = NewMaterial("CanvasMask");
+		MobilePaint paint = canvas.AddComponent<MobilePaint>();
+		paint.myRenderer = canvasRenderer;
+		paint.maxZoomScale = 4f;
+		paint.paintLayerMask = 1 << PAINT_LAYER;
+		paint.useMaskImage = true;
+		paint.maskTex = new Texture2D(512, 512);
+		paint.playfieldBounds = Box(game.canvas, "Playfield", new Vector2(5.4f, 5.4f));
+		paint.mCanvasBounds = Box(game.canvas, "View", new Vector2(5.6f, 6.4f));
+		paint.mCanvasCollider = canvas.AddComponent<BoxCollider2D>();
+		paint.mCanvasCollider.size = new Vector2(5.4f, 5.4f);
+		canvas.AddComponent<PlayerPaintBrush>().cam = cam;
+
+		game.topRoot = Child(game.uiRoot, "Top");
+		game.bottomRoot = Child(game.uiRoot, "Bottom");
 		game.transitionRoot = Child(game.uiRoot, "TransitionRoot");
 		game.transitionStart = Child(game.uiRoot, "TransitionStart").transform;
 		game.transitionStart.localPosition = new Vector3(0, 12, 0);
@@ -131,30 +146,14 @@ public static class Scenes
 		game.swapPaletteButton = palette.swapPalette;
 		game.videoIconForPaletteSwap = Child<tk2dSprite>(palette.swapPalette, "VideoIcon");
 
-		// painting canvas
-		GameObject canvas = Child(game.canvas, "Canvas");
-		canvas.layer = PAINT_LAYER;
-		canvas.AddComponent<MeshFilter>().mesh = new Mesh();
-		MeshRenderer canvasRenderer = canvas.AddComponent<MeshRenderer>();
-		canvasRenderer.material = NewMaterial("CanvasMask");
-		MobilePaint paint = canvas.AddComponent<MobilePaint>();
-		paint.myRenderer = canvasRenderer;
-		paint.maxZoomScale = 4f;
-		paint.paintLayerMask = 1 << PAINT_LAYER;
-		paint.useMaskImage = true;
-		paint.maskTex = new Texture2D(512, 512);
-		paint.playfieldBounds = Box(game.canvas, "Playfield", new Vector2(5.4f, 5.4f));
-		paint.mCanvasBounds = Box(game.canvas, "View", new Vector2(5.6f, 6.4f));
-		paint.mCanvasCollider = canvas.AddComponent<BoxCollider2D>();
-		paint.mCanvasCollider.size = new Vector2(5.4f, 5.4f);
-		canvas.AddComponent<PlayerPaintBrush>().cam = cam;
-
 		// results screen
 		GameCompleteUI complete = Child<GameCompleteUI>(ui, "GameCompleteUI");
 		complete.root = Child(complete.gameObject, "Root");
 		complete.bottomBar = Child(complete.root, "BottomBar");
 		complete.polaroidRoot = Child(complete.root, "Polaroid");
 		complete.stars = Many<CompleteGameStar>(complete.polaroidRoot, "Star", 3);
+		for (int i = 0; i < complete.stars.Count; i++)
+			complete.stars[i].transform.localPosition = new Vector3(i - 1, -2.5f, 0);
 		complete.continueButton = Button(complete.bottomBar, "Continue", Events.ButtonEvents.CompleteScreenContinue);
 		complete.continueButtonSprite = complete.continueButton.AddComponent<tk2dSprite>();
 		complete.continueButtonCollider = complete.continueButton.AddComponent<BoxCollider2D>();
@@ -225,7 +224,6 @@ public static class Scenes
 		Button(cheats, "LoadTutorial", (Events.ButtonEvents)Events.CheatEvents.LoadTutorial);
 		cheats.SetActive(false);
 		Child<LoadCheatMenu>(ui, "LoadCheatMenu").cheatMenuGameObject = cheats;
-		return paint;
 	}
 
 	static void BuildPrototype(GameObject root)
@@ -374,7 +372,7 @@ public static class Scenes
 		{
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
+				if (f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
 					continue;
 				Type t = f.FieldType;
 				object value = f.GetValue(c);
