@@ -406,7 +406,8 @@ public class GameCompleteUI : MonoBehaviour {
 	}
 
 	void SpawnCoin(Vector3 from, Vector3 to, float delay){
-		
+		GameObject coin = TrashMan.spawn ("Coin", from);
+		coin.transform.ZKpositionTo (to, STAR_ANIMATION_DURATION).setContext (coin).setCompletionHandler (OnCompleteCoinTween).setDelay (delay).start ();
 	}
 
 	void OnCompleteCoinTween(ITween<Vector3> tween){

@@ -928,14 +928,14 @@ namespace ixbeZa
         }
 
         /// <summary>
-        /// Posts PAINT_COMPLETED_SECTION2 when a section counts as done. A palette index at or
-        /// beyond the palette size returns without posting. Wave and instant fills always count as
+        /// Posts PAINT_COMPLETED_SECTION2 when a section counts as done. Outside colouring mode, a
+        /// palette index at or beyond the palette size returns without posting. Wave and instant fills always count as
         /// done; free-brush colouring counts only when getAreaSize, useLockArea and
         /// useMaskLayerOnly are all on and the pixel check passes.
         /// </summary>
         void CheckForCompletedSection ( sbyte pixelLockNumber, sbyte paletteIndexUsed, Color c )
 		{
-			if ( mCurrentPalette.Count <= paletteIndexUsed ) {
+			if ( !mColouringMode && mCurrentPalette.Count <= paletteIndexUsed ) {
 				return;
 			}
 
