@@ -106,25 +106,25 @@ public class GenericPopUp : MonoBehaviour
 
     void OnGenericPopUpButton1()
     {
-        ClosePopUp();
-
         if (buttonClick != null)
         {
             buttonClick();
             // Cleared after the call, so a later press with no new pop-up calls nothing.
             buttonClick = null;
         }
+
+        ClosePopUp();
     }
 
     void OnGenericPopUpButton2()
     {
-        ClosePopUp();
-
         if (buttonClick2 != null)
         {
             buttonClick2();
             buttonClick2 = null;
         }
+
+        ClosePopUp();
     }
 
     void OnCompleteClose(ITween<Vector3> tween)
