@@ -1,5 +1,6 @@
 // Stand-in for Unity's textures and sprites (not the real engine): pixel buffers kept in memory, row 0 at the bottom.
 using System;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -33,7 +34,6 @@ namespace UnityEngine
 		public override int width { get { return mWidth; } }
 		public override int height { get { return mHeight; } }
 
-		int Bpp { get { return format == TextureFormat.RGB24 ? 3 : format == TextureFormat.Alpha8 ? 1 : 4; } }
 
 		int Index(int x, int y)
 		{
@@ -58,29 +58,12 @@ namespace UnityEngine
 		public void SetPixels32(Color32[] colors) { Array.Copy(colors, mPixels, Math.Min(colors.Length, mPixels.Length)); }
 		public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, mPixels.Length); i++) mPixels[i] = colors[i]; }
 
-		// raw bytes in the texture's format, rows from the bottom
+		// RGBA32 bytes, rows from the bottom: the only layout the game loads.
 		public void LoadRawTextureData(byte[] data)
 		{
-			int bpp = Bpp;
-			if (data.Length < mPixels.Length * bpp)
+			if (data.Length < mPixels.Length * 4)
 				throw new ArgumentException("LoadRawTextureData: not enough data provided (will result in overread).");
-			for (int i = 0, j = 0; i < mPixels.Length; i++, j += bpp)
-			{
-				if (bpp == 4 && format == TextureFormat.ARGB32) mPixels[i] = new Color32(data[j + 1], data[j + 2], data[j + 3], data[j]);
-				else if (bpp == 4) mPixels[i] = new Color32(data[j], data[j + 1], data[j + 2], data[j + 3]);
-				else if (bpp == 3) mPixels[i] = new Color32(data[j], data[j + 1], data[j + 2], 255);
-				else mPixels[i] = new Color32(0, 0, 0, data[j]);
-			}
-		}
-
-		public byte[] GetRawTextureData()
-		{
-			byte[] data = new byte[mPixels.Length * 4];
-			for (int i = 0; i < mPixels.Length; i++)
-			{
-				data[i * 4] = mPixels[i].r; data[i * 4 + 1] = mPixels[i].g; data[i * 4 + 2] = mPixels[i].b; data[i * 4 + 3] = mPixels[i].a;
-			}
-			return data;
+			MemoryMarshal.Cast<byte, Color32>(data).Slice(0, mPixels.Length).CopyTo(mPixels);
 		}
 
 		public void Apply() { }
