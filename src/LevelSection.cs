@@ -131,7 +131,7 @@ public class LevelSection : MonoBehaviour
 	/// </summary>
 	public void EnableColliders(bool enable)
 	{
-		BoxCollider2D[] collider = GetComponentsInChildren<BoxCollider2D>();
+		BoxCollider2D[] collider = GetComponentsInChildren<BoxCollider2D>(true);
 		
 		for( int i = 0; i < collider.Length; ++i )
 		{

@@ -113,11 +113,9 @@ public class MainGameState : SKState<GameStateMachine>
 		mWaitingReplayVideo = false;
 		mWaitingPaletteVideo = false;
 		mSwapTimer = 0.0f;
-		if (mVideoRequiredToSwap)
-		{
-			mVideoRequiredToSwap = false;
-			MessageKit<bool>.post(Events.UIEvents.SetVideoRequiredToPaletteSwap, false);
-		}
+		// Every start hides the swap's video icon: the swap is free again.
+		mVideoRequiredToSwap = false;
+		MessageKit<bool>.post(Events.UIEvents.SetVideoRequiredToPaletteSwap, false);
 
 		MessageKit<bool>.post(Events.UIEvents.EnableMainGameUI, true);
 		MessageKit<bool>.post(Events.GameEvents.SetColouringMode, mColouring);

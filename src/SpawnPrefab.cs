@@ -13,9 +13,7 @@ public class SpawnPrefab : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		// Parents the prefab asset itself to this object, not the instance returned by spawn.
-		TrashMan.spawn(prefab);
-		prefab.transform.parent = this.transform;
+		TrashMan.spawn(prefab).transform.parent = this.transform;
 	}
 	
 	// OnDestroy is called when the MonoBehaviour will be destroyed.

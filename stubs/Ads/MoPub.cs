@@ -9,6 +9,8 @@ public static class MoPub
 {
 	/// <summary>Setting: every request fails (the failed event is raised instead of the loaded one).</summary>
 	public static bool requestsFail = false;
+	/// <summary>Setting: a loaded video fails to play when shown.</summary>
+	public static bool videosFailToPlay = false;
 	public static bool bannerShown;
 
 	public static void reportApplicationOpen() { Debug.Log("MoPub: application open"); }
@@ -41,6 +43,11 @@ public class MoPubManager
 
 	static HashSet<string> sLoaded = new HashSet<string>();
 
+	static MoPubManager()
+	{
+		Engine.onReset += () => { sLoaded.Clear(); MoPub.bannerShown = false; };
+	}
+
 	internal static void Request(string adUnitId, bool video)
 	{
 		AdDispatch.Later(() =>
@@ -55,12 +62,12 @@ public class MoPubManager
 		});
 	}
 
-	/// <summary>A loaded video shows, rewards and closes; an unloaded one fails to play. An unloaded interstitial shows nothing.</summary>
+	/// <summary>A loaded video shows, rewards and closes; an unloaded one, or any while videosFailToPlay, fails to play. An unloaded interstitial shows nothing.</summary>
 	internal static void Show(string adUnitId, bool video)
 	{
 		AdDispatch.Later(() =>
 		{
-			if (!sLoaded.Remove(adUnitId))
+			if (!sLoaded.Remove(adUnitId) || (video && MoPub.videosFailToPlay))
 			{
 				if (video) onRewardedVideoFailedToPlayEvent?.Invoke(adUnitId);
 				return;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Social API and Google Play Games (not the real service): sign-in succeeds unless a setting says no; reports are kept in a list and logged.
+// Stand-in for Unity's Social API and Google Play Games (not the real service): sign-in succeeds on the next frame unless a setting says no; reports are kept in a list and logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -47,11 +47,14 @@ namespace UnityEngine.SocialPlatforms
 	{
 		/// <summary>"progress ID VALUE", "score BOARD VALUE", "show achievements", "show leaderboard [ID]".</summary>
 		public static readonly List<string> reports = new List<string>();
+		// Sign-in answers come back on a later frame, as from the real service.
+		static readonly List<Action> sAnswers = new List<Action>();
 		bool mAuthenticated;
 
 		static Local()
 		{
-			Engine.onReset += () => reports.Clear();
+			Engine.onReset += () => { reports.Clear(); sAnswers.Clear(); };
+			Engine.onFrame += () => { Action[] answers = sAnswers.ToArray(); sAnswers.Clear(); foreach (Action a in answers) a(); };
 		}
 
 		public ILocalUser localUser { get { return this; } }
@@ -60,9 +63,12 @@ namespace UnityEngine.SocialPlatforms
 
 		public void Authenticate(Action<bool> callback)
 		{
-			if (!mAuthenticated) mAuthenticated = SignInSucceeds();
-			Debug.Log(GetType().Name + " sign-in " + (mAuthenticated ? "succeeded" : "failed"));
-			callback(mAuthenticated);
+			sAnswers.Add(() =>
+			{
+				if (!mAuthenticated) mAuthenticated = SignInSucceeds();
+				Debug.Log(GetType().Name + " sign-in " + (mAuthenticated ? "succeeded" : "failed"));
+				callback(mAuthenticated);
+			});
 		}
 
 		public void SignOut() { mAuthenticated = false; }
