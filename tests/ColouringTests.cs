@@ -23,15 +23,6 @@ public class ColouringTests
 		return Game.Sections()[0].levelButtons.ToArray();
 	}
 
-	static void Open(int stage)
-	{
-		Game.StepUntil(() => Game.MenuShown, "the level select");
-		Game.Click(Game.Sections()[0].levelButtons[stage]);
-		Game.StepUntil(() => Game.GameShown, "the game");
-		Game.Seconds(1f);
-		Play.Settle();
-	}
-
 	// The painted colour of a section: the canvas at one of its pixels.
 	static Color32 Canvas(int section)
 	{
@@ -49,7 +40,7 @@ public class ColouringTests
 	{
 		LevelButton[] buttons = Launch(sConfig, 3, 3, 3, 3, 3, 3, 3);
 		Assert.All(buttons.Where(b => b.gameObject.activeSelf), b => Assert.True(b.colouringPadlock.activeSelf));
-		Open(1);
+		Play.Open(1);
 		MainGameUI ui = Game.Find<MainGameUI>();
 		Assert.Equal(new[] { true, true, true, false, false, false }, new[] { ui.swapPaletteButton, ui.colouringShareButton,
 			ui.colouringModeLabel.gameObject, ui.hintButton, ui.coinsRoot, ui.gameShareButton }.Select(Shown));
@@ -80,7 +71,7 @@ public class ColouringTests
 		Game.Seconds(1f);
 		Assert.True(Game.GameShown);
 		Game.Click(ui.backButton);
-		Open(1);
+		Play.Open(1);
 		Assert.Equal(new[] { first, second }, new[] { Canvas(0), Canvas(1) });
 	}
 
@@ -91,7 +82,7 @@ public class ColouringTests
 	{
 		LevelButton[] buttons = Launch(colouringConfig ? sConfig : sNoColouring, 3, 3, 3, 3, 3, 3, lastStars);
 		Assert.All(buttons, b => Assert.False(b.colouringPadlock.activeSelf));
-		Open(1);
+		Play.Open(1);
 		MainGameUI ui = Game.Find<MainGameUI>();
 		Assert.Equal(new[] { false, false, true, true }, new[] { ui.swapPaletteButton, ui.colouringModeLabel.gameObject, ui.hintButton, ui.gameShareButton }.Select(Shown));
 		Assert.Equal(Play.Level.palette.Select(c => (Color32)c).OrderBy(c => c.r), Game.Find<PaletteManager>().paintButtons
@@ -102,7 +93,7 @@ public class ColouringTests
 	public void SwapIsFreeUntilTheRefreshTimeThenWaitsForAVideo()
 	{
 		Launch(sConfig, 3, 3, 3, 3, 3, 3, 3);
-		Open(1);
+		Play.Open(1);
 		MainGameUI ui = Game.Find<MainGameUI>();
 		Play.Pick(0);
 		Play.Tap(0);
@@ -138,7 +129,7 @@ public class ColouringTests
 	public void ShareDuringPlayShowsTwoPaletteColoursAndBadges(bool clean)
 	{
 		Launch(clean ? sClean : sConfig, 3);
-		Open(1);
+		Play.Open(1);
 		Game.Click(Game.Find<MainGameUI>().gameShareButton);
 		Game.Step();
 		GameCompleteUI end = Play.EndScreen;
@@ -158,7 +149,7 @@ public class ColouringTests
 	public void ShareAfterZeroStarsGoesBackToTheResults()
 	{
 		Launch(sConfig, 3);
-		Open(1);
+		Play.Open(1);
 		for (int i = 0; i < 3; i++)
 			Play.PickAndTap(1, 0);
 		Play.PickAndTap(0, 0);

@@ -58,6 +58,22 @@ public static class Play
 		Settle();
 	}
 
+	/// <summary>Opens the stage from the level select and waits until its logo takes taps.</summary>
+	public static void Open(int stage)
+	{
+		Game.StepUntil(() => Game.MenuShown, "the level select");
+		Game.Click(Game.Sections()[0].levelButtons[stage]);
+		Ready(stage);
+	}
+
+	/// <summary>Waits until the stage's logo shows and takes taps.</summary>
+	public static void Ready(int stage)
+	{
+		Game.StepUntil(() => Game.GameShown && Level.stageIndex == stage, "the logo");
+		Game.Seconds(1f);
+		Settle();
+	}
+
 	/// <summary>Steps until no fill (a tap's, a hint's or a prefill) runs.</summary>
 	public static void Settle() { Game.StepUntil(() => !Filling, "the fill to end", 1200); }
 

@@ -18,16 +18,7 @@ public class PlayTests
 				PlayerPrefs.SetInt("StarsEarned_" + i, 3);
 			PlayerPrefs.SetInt("CurrentLevelIndex", stage);
 		});
-		Game.StepUntil(() => Game.MenuShown, "the level select");
-		OpenFromMenu(stage);
-	}
-
-	static void OpenFromMenu(int stage)
-	{
-		Game.Click(Game.Sections()[0].levelButtons[stage]);
-		Game.StepUntil(() => Game.GameShown && Play.Level.stageIndex == stage, "the logo");
-		Game.Seconds(1f);
-		Play.Settle();
+		Play.Open(stage);
 	}
 
 	static void Wrong(int taps) { for (int i = 0; i < taps; i++) Play.PickAndTap(1, 0); }
@@ -97,7 +88,7 @@ public class PlayTests
 		Right(0);
 		Wrong(1);
 		BackToMenu(BACK);
-		OpenFromMenu(2);
+		Play.Open(2);
 		Assert.Equal(2, ActiveColours());
 		Right(1, 2);
 		Assert.Equal(3, Play.StarsShown(Play.WaitForEndScreen()));
@@ -219,7 +210,7 @@ public class PlayTests
 		Assert.False(tutorial.gameObject.activeSelf);
 		Assert.True(Player.instance.ZoomTutorialFinished());
 		BackToMenu(BACK);
-		OpenFromMenu(3);
+		Play.Open(3);
 		Assert.Null(Object.FindObjectOfType<ZoomTutorial>());
 	}
 }

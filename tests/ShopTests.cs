@@ -29,13 +29,9 @@ public class ShopTests
 			saved?.Invoke();
 		});
 		if (stage > 0)
-		{
-			Game.StepUntil(() => Game.MenuShown, "the level select");
-			Game.Click(Game.Sections()[0].levelButtons[stage]);
-		}
-		Game.StepUntil(() => Game.GameShown && Play.Level.stageIndex == stage, "the logo");
-		Game.Seconds(1f);
-		Play.Settle();
+			Play.Open(stage);
+		else
+			Play.Ready(stage);
 	}
 
 	static HintButton Hint { get { return Game.Find<MainGameUI>().hintButton.GetComponent<HintButton>(); } }
