@@ -11,11 +11,10 @@ using ixbeZa;
 /// </summary>
 public static class Scenes
 {
-	public const int PAINT_LAYER = 8;
+	const int PAINT_LAYER = 8;
 
 	public static void Register()
 	{
-		SceneManager.Register("Splash", () => BuildSplash());
 		SceneManager.Register("Main", () => BuildMain());
 	}
 

@@ -93,8 +93,7 @@ public class AdManager : MonoBehaviour
 	void OnShowInterstitial()
 	{
 		Player player = Player.instance;
-		int logos = GameConfig.instance.LogoIterationNumberToShowStaticAd();
-		if (player.GetSessionOrLevelDependingOnConfig() >= GameConfig.instance.SessionsRequiredToShowStaticAd() && logos > 0 && player.GetLogosCompletedNumber() >= logos)
+		if (player.GetSessionOrLevelDependingOnConfig() >= GameConfig.instance.SessionsRequiredToShowStaticAd() && player.GetLogosCompletedNumber() >= GameConfig.instance.LogoIterationNumberToShowStaticAd())
 		{
 			player.ResetSessionLogosCompleted();
 			MessageKit.post(Events.AdEvents.DisplayInterstitial);
@@ -103,8 +102,7 @@ public class AdManager : MonoBehaviour
 
 	DateTime GetTime(string key)
 	{
-		long ticks;
-		return long.TryParse(PlayerPrefs.GetString(key, "0"), out ticks) ? new DateTime(ticks) : DateTime.MinValue;
+		return new DateTime(long.Parse(PlayerPrefs.GetString(key, "0")));
 	}
 
 	void RecordVideoWatch()
@@ -145,8 +143,7 @@ public class AdManager : MonoBehaviour
 	/// </summary>
 	public double GetMillisecondsUntilHrVideoWatchExpiry()
 	{
-		DateTime expiry = GetTime("VideoHourExpiry");
-		return expiry == DateTime.MinValue ? 0 : (expiry - DateTime.Now).TotalMilliseconds;
+		return (GetTime("VideoHourExpiry") - DateTime.Now).TotalMilliseconds;
 	}
 
 	/// <summary>

@@ -34,11 +34,6 @@ public class IAPHandler : MonoBehaviour, IStoreListener
 
 	void OnPurchaseItem(string productId)
 	{
-		if (mController == null)
-		{
-			MessageKit<PurchaseFailureReason>.post(Events.IAPEvent.PurchaseError, PurchaseFailureReason.PurchasingUnavailable);
-			return;
-		}
 		mController.InitiatePurchase(productId);
 	}
 

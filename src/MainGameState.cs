@@ -32,7 +32,6 @@ public class MainGameState : SKState<GameStateMachine>
 	bool mFilling;
 	bool mSharing;
 	bool mAskedSignIn;
-	bool mWaitingForScreenshot;
 	bool mNextLevelTransition;
 	bool mWaitingReplayVideo;
 	bool mWaitingPaletteVideo;
@@ -272,8 +271,7 @@ public class MainGameState : SKState<GameStateMachine>
 		int coins = newStars * config.GetStarCoinReward();
 		if (stars == 3 && starsBefore < 3)
 			coins += config.GetPerfectScoreReward();
-		if (coins > 0)
-			player.AddCoins(coins);
+		player.AddCoins(coins);
 
 		player.ResetCorrectPaletteProgress(stage);
 		player.IncrementLogosCompleted();
@@ -297,8 +295,6 @@ public class MainGameState : SKState<GameStateMachine>
 
 	void OnHint()
 	{
-		if (mColouring)
-			return;
 		if (Player.instance.GetNumHintsAvailable() <= 0)
 		{
 			MessageKit.post(Events.UIEvents.ShowHintStore);
@@ -356,15 +352,11 @@ public class MainGameState : SKState<GameStateMachine>
 			MessageKit.post(Events.UIEvents.BringInAndroidGPGLoginPopUp);
 			return;
 		}
-		mWaitingForScreenshot = true;
 		MessageKit.post(Events.UIEvents.TakeLevelTransitionScreenshot);
 	}
 
 	void OnLevelTransitionScreenShotTaken()
 	{
-		if (!mWaitingForScreenshot)
-			return;
-		mWaitingForScreenshot = false;
 		mNextLevelTransition = true;
 		MessageKit.post(Events.UIEvents.CloseGameCompleteScreen);
 		MessageKit.post(Events.GameEvents.LoadNextLevel);
@@ -423,8 +415,6 @@ public class MainGameState : SKState<GameStateMachine>
 
 	void OnSwapPalette()
 	{
-		if (!mColouring)
-			return;
 		if (mVideoRequiredToSwap)
 		{
 			mWaitingPaletteVideo = true;

@@ -12,11 +12,11 @@ public class tk2dRadialSprite : tk2dSprite
 
 	float mVisibleAmount = 1f;
 
-	public Vector3[] meshVertices = new Vector3[16];
-	public Vector2[] meshUvs = new Vector2[16];
-	public Vector3[] meshNormals = new Vector3[16];
-	public Vector4[] meshTangents = new Vector4[16];
-	public int[] meshIndices = new int[54];
+	Vector3[] mVertices = new Vector3[16];
+	Vector2[] mUvs = new Vector2[16];
+	Vector3[] mNormals = new Vector3[16];
+	Vector4[] mTangents = new Vector4[16];
+	int[] mIndices = new int[54];
 
 	public float VisibleAmount
 	{
@@ -28,25 +28,25 @@ public class tk2dRadialSprite : tk2dSprite
 		}
 	}
 
-	public void BuildRadialGeometry()
+	void BuildRadialGeometry()
 	{
 		tk2dSpriteDefinition def = CurrentSprite;
-		tk2dRadialSpriteGeomGen.SetRadialSpriteGeom(meshVertices, meshUvs, meshNormals, meshTangents, 0, def, scale);
-		tk2dRadialSpriteGeomGen.SetRadialSpriteindices(meshIndices, 0, 0, def);
+		tk2dRadialSpriteGeomGen.SetRadialSpriteGeom(mVertices, mUvs, mNormals, mTangents, 0, def, scale);
+		tk2dRadialSpriteGeomGen.SetRadialSpriteindices(mIndices, 0, 0, def);
 
 		// Where the sweep meets the edge, in half-extents from the centre (x right, y up).
 		float angle = mVisibleAmount * 2f * Mathf.PI;
 		Vector2 dir = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle));
 		dir /= Mathf.Max(Mathf.Abs(dir.x), Mathf.Abs(dir.y));
-		Vector3 edgePos = meshVertices[5] + (meshVertices[7] - meshVertices[5]) * dir.x + (meshVertices[14] - meshVertices[5]) * dir.y;
-		Vector2 edgeUv = meshUvs[5] + (meshUvs[7] - meshUvs[5]) * dir.x + (meshUvs[14] - meshUvs[5]) * dir.y;
+		Vector3 edgePos = mVertices[5] + (mVertices[7] - mVertices[5]) * dir.x + (mVertices[14] - mVertices[5]) * dir.y;
+		Vector2 edgeUv = mUvs[5] + (mUvs[7] - mUvs[5]) * dir.x + (mUvs[14] - mUvs[5]) * dir.y;
 
 		for (int i = 0; i < 16; i++)
 		{
 			if (sVertexEighths[i] * 45f > mVisibleAmount * 360f)
 			{
-				meshVertices[i] = edgePos;
-				meshUvs[i] = edgeUv;
+				mVertices[i] = edgePos;
+				mUvs[i] = edgeUv;
 			}
 		}
 	}

@@ -6,13 +6,7 @@ using Xunit;
 
 public class AdTests
 {
-	const string WATCH = "UI/HintStoreUI/StoreRoot/FreeVideo/Watch", OK = "UI/GenericPopUp/Root/Button1";
-	const string REPLAY = "UI/GameCompleteUI/Root/BottomBar/Replay", WATCH_REPLAY = "UI/ReplayLogoPopUpUI/Root/Button";
-
-	static string Config(Action<System.Text.Json.Nodes.JsonObject> edit = null)
-	{
-		return Game.Config(c => { c["ShowGooglePlayGamesLoginPopUp"] = false; edit?.Invoke(c); });
-	}
+	const string WATCH_REPLAY = "UI/ReplayLogoPopUpUI/Root/Button";
 
 	// A player with no hints plays the stage (3 stars on those before it; a new player plays the first logo), in this session.
 	static void Launch(string config, int stage = 2, int session = 1, bool keepPrefs = false, Action saved = null)
@@ -22,43 +16,25 @@ public class AdTests
 			Game.Start(config: config, keepPrefs: keepPrefs);
 			Game.Step(2);
 		}
-		Game.Start(config: config, keepPrefs: keepPrefs, saved: () =>
+		Play.Launch(stage, config, keepPrefs, () =>
 		{
 			PlayerPrefs.SetInt("HintsAmount", 0);
-			for (int i = 0; i < stage; i++)
-				PlayerPrefs.SetInt("StarsEarned_" + i, 3);
-			PlayerPrefs.SetInt("CurrentLevelIndex", stage);
 			saved?.Invoke();
 		});
-		if (stage > 0)
-			Play.Open(stage);
-		else
-			Play.Ready(stage);
-	}
-
-	static int Hints { get { return Player.instance.GetNumHintsAvailable(); } }
-	static GenericPopUp PopUp { get { return Play.At("UI").GetComponentInChildren<GenericPopUp>(true); } }
-
-	// With no hints, the hint button opens the shop.
-	static HintStoreUI OpenShop()
-	{
-		Game.Click(Game.Find<MainGameUI>().hintButton);
-		Game.Seconds(1f);
-		return Game.Find<HintStoreUI>();
 	}
 
 	// Opens the shop, taps "watch a video" and lets it run; returns the hints granted.
 	static int Watch()
 	{
-		OpenShop();
-		int hints = Hints;
-		Play.Click(WATCH);
+		Play.OpenShop();
+		int hints = Play.Hints;
+		Play.Click(Play.WATCH);
 		Game.Seconds(0.5f);
-		return Hints - hints;
+		return Play.Hints - hints;
 	}
 
 	// The pop-up's OK spends the granted hint on the logo.
-	static void Ok() { Play.Click(OK); Play.Settle(); }
+	static void Ok() { Play.Click(Play.OK); Play.Settle(); }
 
 	[Theory]
 	[InlineData(false)]
@@ -71,11 +47,11 @@ public class AdTests
 		MoPub.requestsFail = moPubFails;
 		try
 		{
-			Launch(Config(c => c["HintsRewardedForRewardVideo"] = 3));
+			Launch(Play.Config(c => c["HintsRewardedForRewardVideo"] = 3));
 			Assert.Equal(3, Watch());
 			Assert.Equal(moPubFails ? 0 : 1, moPubVideos);
-			Assert.True(PopUp.gameObject.activeSelf);
-			Assert.Equal(new[] { "Free Hints", "Received 3 Hints!" }, new[] { PopUp.titleText.text, PopUp.messageText.text });
+			Assert.True(Play.PopUp.gameObject.activeSelf);
+			Assert.Equal(new[] { "Free Hints", "Received 3 Hints!" }, new[] { Play.PopUp.titleText.text, Play.PopUp.messageText.text });
 		}
 		finally { MoPub.requestsFail = false; MoPubManager.onRewardedVideoShownEvent -= onShown; }
 	}
@@ -88,19 +64,19 @@ public class AdTests
 		MoPub.requestsFail = InterstitialAd.requestsFail = !capped;
 		try
 		{
-			Launch(Config(c => c["VideoCapPerHourPerDay"] = "1,6"));
+			Launch(Play.Config(c => c["VideoCapPerHourPerDay"] = "1,6"));
 			if (capped)
 			{
 				Assert.Equal(1, Watch());
 				Ok();
 			}
-			HintStoreUI store = OpenShop();
+			HintStoreUI store = Play.OpenShop();
 			Assert.Matches(capped ? "^59:[0-5][0-9]$" : "^Free$", store.watchVideoButtonText.text);
-			Play.Click(WATCH);
+			Play.Click(Play.WATCH);
 			Assert.True(store.watchVideoButtonCollider.enabled);
 			Game.Seconds(1f);
-			Assert.Equal(0, Hints);
-			Assert.False(PopUp.gameObject.activeSelf);
+			Assert.Equal(0, Play.Hints);
+			Assert.False(Play.PopUp.gameObject.activeSelf);
 		}
 		finally { MoPub.requestsFail = InterstitialAd.requestsFail = false; }
 	}
@@ -108,7 +84,7 @@ public class AdTests
 	[Fact]
 	public void DayCapStopsVideosWithACountdownToMidnightUntilTheNextDay()
 	{
-		string config = Config(c => c["VideoCapPerHourPerDay"] = "5,2");
+		string config = Play.Config(c => c["VideoCapPerHourPerDay"] = "5,2");
 		Launch(config);
 		for (int i = 0; i < 2; i++)
 		{
@@ -133,10 +109,10 @@ public class AdTests
 		MoPub.requestsFail = InterstitialAd.requestsFail = !videoReady;
 		try
 		{
-			Launch(Config(), stage: 0, session: 3);
+			Launch(Play.Config(), stage: 0, session: 3);
 			Play.Tap(0);
 			GameCompleteUI end = Play.WaitForEndScreen();
-			Play.Click(REPLAY);
+			Play.Click(Play.REPLAY);
 			Game.Seconds(0.5f);
 			Assert.True(end.root.activeSelf);
 			Assert.True(Play.At(WATCH_REPLAY).activeInHierarchy);
@@ -159,7 +135,7 @@ public class AdTests
 		MoPub.requestsFail = true;
 		try
 		{
-			Game.Start(config: Config());
+			Game.Start(config: Play.Config());
 			Game.StepUntil(() => failed > 0, "the interstitial load to fail");
 			MoPub.requestsFail = false;
 			Game.Seconds(4.9f);
@@ -178,23 +154,23 @@ public class AdTests
 	[Fact]
 	public void VideoThatFailsToPlayGrantsNothingAndIsRequestedAgainAfterTheRetryDelay()
 	{
-		Launch(Config());
+		Launch(Play.Config());
 		int loaded = 0;
 		Action<string> onLoaded = u => loaded++;
 		MoPubManager.onRewardedVideoLoadedEvent += onLoaded;
 		MoPub.videosFailToPlay = true;
 		try
 		{
-			HintStoreUI store = OpenShop();
-			Play.Click(WATCH);
+			HintStoreUI store = Play.OpenShop();
+			Play.Click(Play.WATCH);
 			Assert.True(store.watchVideoButtonCollider.enabled);
 			MoPub.videosFailToPlay = false;
 			Game.Seconds(4.9f);
 			Assert.Equal(0, loaded);
 			Game.Seconds(0.2f);
 			Assert.Equal(1, loaded);
-			Assert.Equal(0, Hints);
-			Assert.False(PopUp.gameObject.activeSelf);
+			Assert.Equal(0, Play.Hints);
+			Assert.False(Play.PopUp.gameObject.activeSelf);
 		}
 		finally { MoPub.videosFailToPlay = false; MoPubManager.onRewardedVideoLoadedEvent -= onLoaded; }
 	}
@@ -210,14 +186,14 @@ public class AdTests
 		MoPubManager.onInterstitialShownEvent += onShown;
 		try
 		{
-			Launch(Config(c => { c["Banner"] = 2; c["StaticAds"] = "2,2"; }), stage: 0, session: session);
+			Launch(Play.Config(c => { c["Banner"] = 2; c["StaticAds"] = "2,2"; }), stage: 0, session: session);
 			Assert.Equal(banner, MoPub.bannerShown);
 			List<int> seen = new List<int>();
 			foreach (int unused in interstitials)
 			{
 				if (seen.Count > 0)
 				{
-					Play.Click(REPLAY);
+					Play.Click(Play.REPLAY);
 					Play.Settle();
 				}
 				Play.PickAndTap(0, 0);

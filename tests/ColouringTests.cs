@@ -11,17 +11,7 @@ public class ColouringTests
 	static readonly string sClean = Game.Config(c => c["AndroidMaxBuildVersionForOfficialList"] = "0.9");
 
 	// A returning player with these stars on the first stages, at the level after them, in the level select.
-	static LevelButton[] Launch(string config, params int[] stars)
-	{
-		Game.Start(config: config, saved: () =>
-		{
-			for (int i = 0; i < stars.Length; i++)
-				PlayerPrefs.SetInt("StarsEarned_" + i, stars[i]);
-			PlayerPrefs.SetInt("CurrentLevelIndex", stars.Length);
-		});
-		Game.StepUntil(() => Game.MenuShown, "the level select");
-		return Game.Sections()[0].levelButtons.ToArray();
-	}
+	static LevelButton[] Launch(string config, params int[] stars) { return Game.Menu(config, stars.Length, stars)[0].levelButtons.ToArray(); }
 
 	// The painted colour of a section: the canvas at one of its pixels.
 	static Color32 Canvas(int section)
@@ -66,7 +56,7 @@ public class ColouringTests
 		Game.Step();
 		Assert.True(ShareShown(Play.EndScreen));
 		Assert.False(Play.EndScreen.sharePaletteIcon1.gameObject.activeSelf);
-		Play.Click("UI/MainGameUI/GameRoot/Top/Back");
+		Play.Click(Play.BACK);
 		Assert.False(ShareShown(Play.EndScreen));
 		Game.Seconds(1f);
 		Assert.True(Game.GameShown);
@@ -138,7 +128,7 @@ public class ColouringTests
 		Assert.Equal(Play.Level.palette.Select(c => (Color32)c).OrderBy(c => c.r), new[] { end.sharePaletteIcon1, end.sharePaletteIcon2 }
 			.Where(i => i.gameObject.activeSelf).Select(i => (Color32)i.color).OrderBy(c => c.r));
 		Assert.Equal(new[] { !clean, !clean }, new[] { end.googlePlayIcon.activeSelf, end.appleStoreIcon.activeSelf });
-		Play.Click("UI/MainGameUI/GameRoot/Top/Back");
+		Play.Click(Play.BACK);
 		Assert.False(ShareShown(end));
 		Assert.False(end.root.activeSelf);
 		Game.Seconds(1f);
@@ -161,7 +151,7 @@ public class ColouringTests
 		Assert.True(ShareShown(end));
 		Assert.Equal(new[] { true, true, false }, new[] { end.sharePaletteIcon1.gameObject, end.sharePaletteIcon2.gameObject, end.bottomBar }.Select(Shown));
 		Assert.NotEqual(end.sharePaletteIcon1.color, end.sharePaletteIcon2.color);
-		Play.Click("UI/MainGameUI/GameRoot/Top/Back");
+		Play.Click(Play.BACK);
 		Assert.False(ShareShown(end));
 		Game.Seconds(1f);
 		Assert.Equal(new[] { true, true, true }, new[] { end.root, end.bottomBar, end.shareButton }.Select(Shown));

@@ -48,6 +48,19 @@ public static class Game
 		Step();
 	}
 
+	/// <summary>A returning player with these stars on the first stages, at this level index, in the level select.</summary>
+	public static LevelSection[] Menu(string config, int currentLevel, int[] stars, string resources = null)
+	{
+		Start(resources, config, saved: () =>
+		{
+			for (int i = 0; i < stars.Length; i++)
+				PlayerPrefs.SetInt("StarsEarned_" + i, stars[i]);
+			PlayerPrefs.SetInt("CurrentLevelIndex", currentLevel);
+		});
+		StepUntil(() => MenuShown, "the level select");
+		return Sections();
+	}
+
 	public static void Step(int frames = 1)
 	{
 		for (int i = 0; i < frames; i++)
@@ -83,6 +96,15 @@ public static class Game
 	{
 		Assert.True(target.activeInHierarchy, target.name + " is not shown");
 		target.SendMessage("OnClick");
+	}
+
+	/// <summary>A key pressed for a frame, then released.</summary>
+	public static void Key(KeyCode key)
+	{
+		Input.PressKey(key);
+		Step();
+		Input.ReleaseKey(key);
+		Step();
 	}
 
 	public static string TempDir(string name)

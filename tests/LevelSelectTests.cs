@@ -35,18 +35,7 @@ public class LevelSelectTests
 		return dir;
 	}
 
-	// A returning player with these stars on the first stages, at this level index, in the level select.
-	static LevelSection[] Launch(int currentLevel, params int[] stars)
-	{
-		Game.Start(sResources, sConfig, saved: () =>
-		{
-			for (int i = 0; i < stars.Length; i++)
-				PlayerPrefs.SetInt("StarsEarned_" + i, stars[i]);
-			PlayerPrefs.SetInt("CurrentLevelIndex", currentLevel);
-		});
-		Game.StepUntil(() => Game.MenuShown, "the level select");
-		return Game.Sections();
-	}
+	static LevelSection[] Launch(int currentLevel, params int[] stars) { return Game.Menu(sConfig, currentLevel, stars, sResources); }
 
 	static LevelSeperator Banner(LevelSection section) { return section.GetComponentInChildren<LevelSeperator>(true); }
 

@@ -35,14 +35,6 @@ public class OnlineTests
 
 	static readonly bool[] Out = { false, false, true, false, false }, In = { true, true, false, true, true };
 
-	static void Key(KeyCode key)
-	{
-		Input.PressKey(key);
-		Game.Step();
-		Input.ReleaseKey(key);
-		Game.Step();
-	}
-
 	[Fact]
 	public void SigningInShowsAchievementsAndLeaderboardAndSignsInAutomaticallyOnTheNextLaunch()
 	{
@@ -140,10 +132,10 @@ public class OnlineTests
 		Game.StepUntil(() => end.continueButton.activeInHierarchy, "the end screen");
 		Game.Click(end.continueButton);
 		Game.StepUntil(() => end.googleLoginButton.activeInHierarchy && end.cancelButton.activeInHierarchy, "the sign-in prompt");
-		Assert.Equal(0, CurrentLevelDataHolder.instance.GetCurrentLevelData().stageIndex);
+		Assert.Equal(0, Play.Level.stageIndex);
 
 		Game.Click(button == "Continue" ? end.continueButton : end.cancelButton);
-		Game.StepUntil(() => CurrentLevelDataHolder.instance.GetCurrentLevelData().stageIndex == 1 && Game.GameShown, "the next level");
+		Game.StepUntil(() => Play.Level.stageIndex == 1 && Game.GameShown, "the next level");
 		Game.Step(2);
 		Assert.False(end.root.activeSelf);
 		Assert.Equal(signsIn ? In : Out, SignIn());
@@ -161,7 +153,7 @@ public class OnlineTests
 		Assert.Equal(weekend ? new[] { 0, 1 } : new[] { 0 }, ids());
 		Notification picture = AndroidNotifications.scheduled[0];
 		bool tomorrow = DateTime.Now.AddMilliseconds(picture.delay).Date != DateTime.Today;
-		Assert.Equal(tomorrow ? "Get a free replay now!" : "Color in " + CurrentLevelDataHolder.instance.GetCurrentLevelData().levelname + " now!", picture.body);
+		Assert.Equal(tomorrow ? "Get a free replay now!" : "Color in " + Play.Level.levelname + " now!", picture.body);
 		Engine.Pause(false);
 		Assert.Empty(AndroidNotifications.scheduled);
 
@@ -188,11 +180,11 @@ public class OnlineTests
 		Launch();
 		GameObject menu = Game.Find<LoadCheatMenu>().cheatMenuGameObject;
 		Assert.False(menu.activeSelf);
-		Key(KeyCode.M);
+		Game.Key(KeyCode.M);
 		Assert.Equal(Debug.isDebugBuild, menu.activeSelf);
 		foreach (var (key, scale) in new[] { (KeyCode.Alpha1, 0.1f), (KeyCode.Alpha5, 5f), (KeyCode.Alpha9, 25f), (KeyCode.Alpha2, 1f) })
 		{
-			Key(key);
+			Game.Key(key);
 			Assert.Equal(Debug.isDebugBuild ? scale : 1f, Time.timeScale);
 		}
 	}
@@ -203,7 +195,7 @@ public class OnlineTests
 		Launch();
 		LevelButton stage6 = Game.Sections()[0].levelButtons[6];
 		Assert.True(stage6.disabledCover.gameObject.activeSelf);
-		Key(KeyCode.M);
+		Game.Key(KeyCode.M);
 		Game.Click(Game.Find<LoadCheatMenu>().cheatMenuGameObject.transform.Find("UnlockLevels"));
 		Game.Step();
 

@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using ixbeZa;
 using Xunit;
@@ -10,10 +12,48 @@ using Xunit;
 /// </summary>
 public static class Play
 {
+	public const string BACK = "UI/MainGameUI/GameRoot/Top/Back", CONTINUE = "UI/GameCompleteUI/Root/BottomBar/Continue", REPLAY = "UI/GameCompleteUI/Root/BottomBar/Replay";
+	public const string WATCH = "UI/HintStoreUI/StoreRoot/FreeVideo/Watch", OK = "UI/GenericPopUp/Root/Button1";
+
 	public static LevelData Level { get { return CurrentLevelDataHolder.instance.GetCurrentLevelData(); } }
 	public static MobilePaint Paint { get { return Game.Find<MobilePaint>(); } }
 	public static GameCompleteUI EndScreen { get { return Game.Find<GameCompleteUI>(); } }
+	public static GenericPopUp PopUp { get { return At("UI").GetComponentInChildren<GenericPopUp>(true); } }
+	public static int Hints { get { return Player.instance.GetNumHintsAvailable(); } }
 	public static bool Filling { get { return (bool)typeof(MobilePaint).GetField("mFillingSection", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Paint); } }
+
+	/// <summary>The shipped server config with edit applied and no sign-in prompt after a logo.</summary>
+	public static string Config(Action<JsonObject> edit = null)
+	{
+		return Game.Config(c => { c["ShowGooglePlayGamesLoginPopUp"] = false; edit?.Invoke(c); });
+	}
+
+	/// <summary>
+	/// A returning player with 3 stars on the stages before this one plays it (at stage 0, a new
+	/// player plays the first logo); saved runs after those are set.
+	/// </summary>
+	public static void Launch(int stage, string config, bool keepPrefs = false, Action saved = null)
+	{
+		Game.Start(config: config, keepPrefs: keepPrefs, saved: () =>
+		{
+			for (int i = 0; i < stage; i++)
+				PlayerPrefs.SetInt("StarsEarned_" + i, 3);
+			PlayerPrefs.SetInt("CurrentLevelIndex", stage);
+			saved?.Invoke();
+		});
+		if (stage > 0)
+			Open(stage);
+		else
+			Ready(stage);
+	}
+
+	/// <summary>With no hints left, the hint button opens the shop.</summary>
+	public static HintStoreUI OpenShop()
+	{
+		Game.Click(Game.Find<MainGameUI>().hintButton);
+		Game.Seconds(1f);
+		return Game.Find<HintStoreUI>();
+	}
 
 	/// <summary>A scene object by its path under the Main root, e.g. "UI/MainGameUI/GameRoot/Top/Back".</summary>
 	public static GameObject At(string path)

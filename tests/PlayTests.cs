@@ -5,21 +5,10 @@ using Xunit;
 
 public class PlayTests
 {
-	const string BACK = "UI/MainGameUI/GameRoot/Top/Back", CONTINUE = "UI/GameCompleteUI/Root/BottomBar/Continue", REPLAY = "UI/GameCompleteUI/Root/BottomBar/Replay";
-	// No sign-in prompt; rewards of their own, so paid coins can only come from the config.
-	static readonly string sConfig = Game.Config(c => { c["ShowGooglePlayGamesLoginPopUp"] = false; c["StarCoinReward"] = 100; c["PerfectScoreReward"] = 1000; });
+	// Rewards of their own, so paid coins can only come from the config.
+	static readonly string sConfig = Play.Config(c => { c["StarCoinReward"] = 100; c["PerfectScoreReward"] = 1000; });
 
-	// A returning player with 3 stars on the stages before this one opens it from the level select.
-	static void Open(int stage, string config = null)
-	{
-		Game.Start(config: config ?? sConfig, saved: () =>
-		{
-			for (int i = 0; i < stage; i++)
-				PlayerPrefs.SetInt("StarsEarned_" + i, 3);
-			PlayerPrefs.SetInt("CurrentLevelIndex", stage);
-		});
-		Play.Open(stage);
-	}
+	static void Open(int stage, string config = null) { Play.Launch(stage, config ?? sConfig); }
 
 	static void Wrong(int taps) { for (int i = 0; i < taps; i++) Play.PickAndTap(1, 0); }
 	static void Right(params int[] sections) { foreach (int i in sections) Play.PickAndTap(i, i); }
@@ -41,7 +30,7 @@ public class PlayTests
 		GameCompleteUI end = Play.WaitForEndScreen();
 
 		Assert.Equal(3, Play.StarsShown(end));
-		Assert.True(Play.At(CONTINUE).activeInHierarchy);
+		Assert.True(Play.At(Play.CONTINUE).activeInHierarchy);
 		Game.Start(config: sConfig, keepPrefs: true);
 		Game.StepUntil(() => Game.MenuShown, "the level select on the next launch");
 		Assert.Equal(new object[] { 3, true, 1, coins + 3 * 100 + 1000 },
@@ -51,7 +40,6 @@ public class PlayTests
 
 	// Red circle (2 colours) after some wrong taps: stars, the end screen, completion, level index and coins.
 	[Theory]
-	[InlineData(0, 3)]
 	[InlineData(1, 2)]
 	[InlineData(2, 1)]
 	[InlineData(4, 0)]
@@ -67,27 +55,12 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void AWorseReplayKeepsTheBestStarsAndPaysNothing()
-	{
-		Open(1);
-		Right(0, 1);
-		Play.WaitForEndScreen();
-		int coins = Player.instance.GetCoins();
-		Play.Click(REPLAY);
-		Play.Settle();
-		Wrong(3);
-		Right(0, 1);
-		Assert.Equal(0, Play.StarsShown(Play.WaitForEndScreen()));
-		Assert.Equal(new[] { 3, coins }, new[] { Player.instance.GetStarsEarned(1), Player.instance.GetCoins() });
-	}
-
-	[Fact]
 	public void ALogoLeftByTheBackButtonResumesItsRightRegionsWithNoMistakes()
 	{
 		Open(2);
 		Right(0);
 		Wrong(1);
-		BackToMenu(BACK);
+		BackToMenu(Play.BACK);
 		Play.Open(2);
 		Assert.Equal(2, ActiveColours());
 		Right(1, 2);
@@ -101,7 +74,7 @@ public class PlayTests
 		Right(0, 1);
 		Play.WaitForEndScreen();
 		LevelTransition transition = Game.Find<LevelTransition>();
-		Play.Click(CONTINUE);
+		Play.Click(Play.CONTINUE);
 		Game.StepUntil(() => Play.Level.stageIndex == 2, "the next logo");
 		Assert.Equal(new Vector3(0, 0, -500f), transition.transform.localPosition);
 		Assert.Equal(Screen.width, transition.meshRenderer.material.mainTexture.width);
@@ -114,8 +87,8 @@ public class PlayTests
 
 	// Continue after 0 stars, and back from the end screen, both go to the level select showing the new stars.
 	[Theory]
-	[InlineData(3, CONTINUE, 0)]
-	[InlineData(1, BACK, 2)]
+	[InlineData(3, Play.CONTINUE, 0)]
+	[InlineData(1, Play.BACK, 2)]
 	public void LeavingTheEndScreenShowsTheStarsInTheLevelSelect(int wrong, string path, int stars)
 	{
 		Open(1);
@@ -127,33 +100,35 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void AFreeReplayRestartsTheLogoWithItsPaletteReset()
+	public void AFreeReplayRestartsTheLogoWithItsPaletteResetAndAWorseResultKeepsTheBestStars()
 	{
 		Open(1);
 		Right(0, 1);
 		GameCompleteUI end = Play.WaitForEndScreen();
 		Assert.False(end.replayVideoIcon.activeSelf || end.loadReplayShopRoot.activeSelf);
-		int owned = Player.instance.ReplaysOwned();
-		Play.Click(REPLAY);
+		int owned = Player.instance.ReplaysOwned(), coins = Player.instance.GetCoins();
+		Play.Click(Play.REPLAY);
 		Play.Settle();
 		Assert.Equal(new object[] { false, 2, owned }, new object[] { end.root.activeSelf, ActiveColours(), Player.instance.ReplaysOwned() });
+		Wrong(3);
 		Right(0);
 		Game.Seconds(1f);
 		Assert.False(end.root.activeSelf);
 		Right(1);
-		Assert.Equal(3, Play.StarsShown(Play.WaitForEndScreen()));
+		Assert.Equal(0, Play.StarsShown(Play.WaitForEndScreen()));
+		Assert.Equal(new[] { 3, coins }, new[] { Player.instance.GetStarsEarned(1), Player.instance.GetCoins() });
 	}
 
 	[Fact]
 	public void AReplayWithTheReplayCountIconSpendsOneOwnedReplay()
 	{
-		Open(1, Game.Config(c => { c["ShowGooglePlayGamesLoginPopUp"] = false; c["SessionNumberToRequireRewardVideosToReplay"] = 1; c["ShowReplayPopUp"] = "1,1"; c["FurthestLogoFreeReplay"] = false; }));
+		Open(1, Play.Config(c => { c["SessionNumberToRequireRewardVideosToReplay"] = 1; c["ShowReplayPopUp"] = "1,1"; c["FurthestLogoFreeReplay"] = false; }));
 		Right(0, 1);
 		GameCompleteUI end = Play.WaitForEndScreen();
 		int owned = Player.instance.ReplaysOwned();
 		Assert.True(end.loadReplayShopRoot.activeSelf);
 		Assert.Equal(owned.ToString(), end.replayAmount.text);
-		Play.Click(REPLAY);
+		Play.Click(Play.REPLAY);
 		Play.Settle();
 		Assert.Equal(new object[] { owned - 1, false, 2 }, new object[] { Player.instance.ReplaysOwned(), end.root.activeSelf, ActiveColours() });
 	}
@@ -209,7 +184,7 @@ public class PlayTests
 		Game.Seconds(1f);
 		Assert.False(tutorial.gameObject.activeSelf);
 		Assert.True(Player.instance.ZoomTutorialFinished());
-		BackToMenu(BACK);
+		BackToMenu(Play.BACK);
 		Play.Open(3);
 		Assert.Null(Object.FindObjectOfType<ZoomTutorial>());
 	}

@@ -8,14 +8,6 @@ public class SmallPartsTests
 	// 512 x 512 white with a grey square outline at x, y = 200 and 320 (rows from the bottom).
 	const string RING = "iVBORw0KGgoAAAANSUhEUgAAAgAAAAIAAgAAAACbo5OHAAABO0lEQVR42u3bMQ0AIBAEQYIcBKEHPQjCDjj4Dj4kswqmuPbKTq6W5AAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAB+BPSwcR/QZpQNAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAADwArPB3/AAQ3o7nsAEAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAgN8ABwz3wH8IbOcFAAAAAElFTkSuQmCC";
 
-	static void Key(KeyCode key)
-	{
-		Input.PressKey(key);
-		Game.Step();
-		Input.ReleaseKey(key);
-		Game.Step();
-	}
-
 	static GameObject Added(params Type[] components)
 	{
 		GameObject go = new GameObject("Part");
@@ -36,13 +28,13 @@ public class SmallPartsTests
 		Test test = Game.Find<Test>();
 		Assert.Null(test.spriteRenderer.sprite);
 
-		Key(KeyCode.A);
+		Game.Key(KeyCode.A);
 		Texture2D tex = test.spriteRenderer.sprite.texture;
 		Assert.Equal(new[] { 512, 512 }, new[] { tex.width, tex.height });
 		Assert.Equal(new Color32(255, 255, 255, 255), (Color32)tex.GetPixel(256, 256));
 		Assert.Equal(new Color32(85, 85, 85, 255), (Color32)tex.GetPixel(200, 256));
 
-		Key(KeyCode.S);
+		Game.Key(KeyCode.S);
 		foreach (int[] p in new[] { new[] { 256, 256 }, new[] { 201, 201 }, new[] { 319, 319 }, new[] { 201, 319 } })
 			Assert.Equal(Color.black, tex.GetPixel(p[0], p[1]));
 		foreach (int[] p in new[] { new[] { 200, 256 }, new[] { 256, 320 } })

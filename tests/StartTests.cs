@@ -30,7 +30,7 @@ public class StartTests
 		Game.StepUntil(() => Game.GameShown, "the first level");
 
 		Assert.False(Game.MenuShown);
-		Assert.Equal("4_leaf_clover_clean", CurrentLevelDataHolder.instance.GetCurrentLevelData().filenameRoot);
+		Assert.Equal("4_leaf_clover_clean", Play.Level.filenameRoot);
 		Assert.Equal(ORDER, PlayerPrefs.GetString("LogoOrder"));
 		Assert.Equal(777, PlayerPrefs.GetInt("StarCoinReward"));
 		Assert.Equal(ORDER.Split('\n'), MenuLogos());

@@ -1,15 +1,12 @@
 namespace ixbeZa
 {
 	/// <summary>
-	/// Work queue for scan-line flood fills, sized once by MobilePaint.
+	/// Work queue for scan-line flood fills; MobilePaint only builds it.
 	/// </summary>
 	public class FloodFillRangeQueue
 	{
-		public readonly int capacity;
-
 		public FloodFillRangeQueue(int capacity)
 		{
-			this.capacity = capacity;
 		}
 	}
 }

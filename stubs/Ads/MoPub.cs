@@ -28,9 +28,7 @@ public class MoPubManager
 	public class RewardedVideoData
 	{
 		public string adUnitId;
-		public string currencyType;
-		public float amount;
-		public override string ToString() { return adUnitId + " " + amount + " " + currencyType; }
+		public override string ToString() { return adUnitId; }
 	}
 
 #pragma warning disable 67 // the clicked, expanded, collapsed and expired events never happen here
@@ -75,7 +73,7 @@ public class MoPubManager
 			if (video)
 			{
 				onRewardedVideoShownEvent?.Invoke(adUnitId);
-				onRewardedVideoReceivedRewardEvent?.Invoke(new RewardedVideoData { adUnitId = adUnitId, currencyType = "", amount = 0 });
+				onRewardedVideoReceivedRewardEvent?.Invoke(new RewardedVideoData { adUnitId = adUnitId });
 				onRewardedVideoClosedEvent?.Invoke(adUnitId);
 			}
 			else

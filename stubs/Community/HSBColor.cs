@@ -17,12 +17,7 @@ public struct HSBColor
 		this.a = a;
 	}
 
-	public HSBColor(Color col)
-	{
-		this = FromColor(col);
-	}
-
-	public static HSBColor FromColor(Color color)
+	public HSBColor(Color color)
 	{
 		float max = Mathf.Max(color.r, Mathf.Max(color.g, color.b));
 		float min = Mathf.Min(color.r, Mathf.Min(color.g, color.b));
@@ -40,14 +35,14 @@ public struct HSBColor
 			if (hue < 0f)
 				hue += 1f;
 		}
-		return new HSBColor(hue, max > 0f ? delta / max : 0f, max, color.a);
+		this = new HSBColor(hue, max > 0f ? delta / max : 0f, max, color.a);
 	}
 
-	public static Color ToColor(HSBColor hsb)
+	public Color ToColor()
 	{
-		float v = Mathf.Clamp01(hsb.b);
-		float sat = Mathf.Clamp01(hsb.s);
-		float h6 = (hsb.h - Mathf.Floor(hsb.h)) * 6f;
+		float v = Mathf.Clamp01(b);
+		float sat = Mathf.Clamp01(s);
+		float h6 = (h - Mathf.Floor(h)) * 6f;
 		int sector = (int)h6 % 6;
 		float f = h6 - (int)h6;
 		float p = v * (1f - sat);
@@ -55,17 +50,12 @@ public struct HSBColor
 		float t = v * (1f - sat * (1f - f));
 		switch (sector)
 		{
-			case 0: return new Color(v, t, p, hsb.a);
-			case 1: return new Color(q, v, p, hsb.a);
-			case 2: return new Color(p, v, t, hsb.a);
-			case 3: return new Color(p, q, v, hsb.a);
-			case 4: return new Color(t, p, v, hsb.a);
-			default: return new Color(v, p, q, hsb.a);
+			case 0: return new Color(v, t, p, a);
+			case 1: return new Color(q, v, p, a);
+			case 2: return new Color(p, v, t, a);
+			case 3: return new Color(p, q, v, a);
+			case 4: return new Color(t, p, v, a);
+			default: return new Color(v, p, q, a);
 		}
-	}
-
-	public Color ToColor()
-	{
-		return ToColor(this);
 	}
 }

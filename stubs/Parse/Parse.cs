@@ -92,8 +92,8 @@ namespace Parse
 
 	public class ParseUser
 	{
-		/// <summary>The server's accounts (saved copies).</summary>
-		public static readonly List<ParseUser> users = new List<ParseUser>();
+		// The server's accounts (saved copies).
+		static readonly List<ParseUser> sUsers = new List<ParseUser>();
 		public static ParseUser CurrentUser { get; private set; }
 
 		Dictionary<string, object> mData = new Dictionary<string, object>();
@@ -111,46 +111,37 @@ namespace Parse
 
 		public static Task<ParseUser> LogInAsync(string username, string password)
 		{
-			lock (users)
+			ParseUser saved = sUsers.Find(u => u.Username == username && u.mPassword == password);
+			if (saved == null)
 			{
-				ParseUser saved = users.Find(u => u.Username == username && u.mPassword == password);
-				if (saved == null)
-				{
-					return Task.FromException<ParseUser>(new Exception("invalid login parameters"));
-				}
-				CurrentUser = saved.Copy();
-				return Task.FromResult(CurrentUser);
+				return Task.FromException<ParseUser>(new Exception("invalid login parameters"));
 			}
+			CurrentUser = saved.Copy();
+			return Task.FromResult(CurrentUser);
 		}
 
 		public Task SignUpAsync()
 		{
-			lock (users)
+			if (string.IsNullOrEmpty(Username) || string.IsNullOrEmpty(mPassword) || sUsers.Exists(u => u.Username == Username))
 			{
-				if (string.IsNullOrEmpty(Username) || string.IsNullOrEmpty(mPassword) || users.Exists(u => u.Username == Username))
-				{
-					return Task.FromException(new Exception("cannot sign up " + Username));
-				}
-				users.Add(Copy());
-				IsDirty = false;
-				CurrentUser = this;
-				return Task.CompletedTask;
+				return Task.FromException(new Exception("cannot sign up " + Username));
 			}
+			sUsers.Add(Copy());
+			IsDirty = false;
+			CurrentUser = this;
+			return Task.CompletedTask;
 		}
 
 		public Task SaveAsync()
 		{
-			lock (users)
+			int i = sUsers.FindIndex(u => u.Username == Username);
+			if (i < 0)
 			{
-				int i = users.FindIndex(u => u.Username == Username);
-				if (i < 0)
-				{
-					return Task.FromException(new Exception("user not signed up"));
-				}
-				users[i] = Copy();
-				IsDirty = false;
-				return Task.CompletedTask;
+				return Task.FromException(new Exception("user not signed up"));
 			}
+			sUsers[i] = Copy();
+			IsDirty = false;
+			return Task.CompletedTask;
 		}
 
 		ParseUser Copy()
@@ -165,14 +156,7 @@ namespace Parse
 	public class ParseInstallation
 	{
 		public static ParseInstallation CurrentInstallation { get; } = new ParseInstallation();
-		/// <summary>The server's saved installation ids.</summary>
-		public static readonly HashSet<Guid> saved = new HashSet<Guid>();
-		public Guid InstallationId { get; } = Guid.NewGuid();
 
-		public Task SaveAsync()
-		{
-			lock (saved) saved.Add(InstallationId);
-			return Task.CompletedTask;
-		}
+		public Task SaveAsync() { return Task.CompletedTask; }
 	}
 }

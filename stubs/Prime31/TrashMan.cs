@@ -7,14 +7,12 @@ using UnityEngine;
 public class TrashManRecycleBin
 {
 	public GameObject prefab;
-	public int instancesToPreallocate = 5;
 
 	internal Stack<GameObject> mAvailable = new Stack<GameObject>();
 }
 
 public class TrashMan : MonoBehaviour
 {
-	public static TrashMan instance;
 	public List<TrashManRecycleBin> recycleBinCollection = new List<TrashManRecycleBin>();
 
 	static Dictionary<GameObject, TrashManRecycleBin> sBinsByPrefab = new Dictionary<GameObject, TrashManRecycleBin>();
@@ -26,7 +24,6 @@ public class TrashMan : MonoBehaviour
 	{
 		Engine.onReset += () =>
 		{
-			instance = null;
 			sBinsByPrefab.Clear();
 			sBinsByName.Clear();
 			sBinsByInstance.Clear();
@@ -37,27 +34,14 @@ public class TrashMan : MonoBehaviour
 
 	void Awake()
 	{
-		instance = this;
 		foreach (TrashManRecycleBin bin in recycleBinCollection)
 			manageRecycleBin(bin);
 	}
 
-	void OnDestroy()
-	{
-		if (instance == this)
-			instance = null;
-	}
-
-	public static void manageRecycleBin(TrashManRecycleBin bin)
+	static void manageRecycleBin(TrashManRecycleBin bin)
 	{
 		sBinsByPrefab[bin.prefab] = bin;
 		sBinsByName[bin.prefab.name] = bin;
-		for (int i = 0; i < bin.instancesToPreallocate; i++)
-		{
-			GameObject go = createInstance(bin);
-			go.SetActive(false);
-			bin.mAvailable.Push(go);
-		}
 	}
 
 	static GameObject createInstance(TrashManRecycleBin bin)
@@ -68,27 +52,27 @@ public class TrashMan : MonoBehaviour
 		return go;
 	}
 
-	public static GameObject spawn(GameObject go, Vector3 position = default(Vector3), Quaternion rotation = default(Quaternion))
+	public static GameObject spawn(GameObject go, Vector3 position = default(Vector3))
 	{
 		TrashManRecycleBin bin;
 		if (!sBinsByPrefab.TryGetValue(go, out bin))
 		{
-			bin = new TrashManRecycleBin { prefab = go, instancesToPreallocate = 0 };
+			bin = new TrashManRecycleBin { prefab = go };
 			manageRecycleBin(bin);
 		}
-		return spawn(bin, position, rotation);
+		return spawn(bin, position);
 	}
 
-	public static GameObject spawn(string gameObjectName, Vector3 position = default(Vector3), Quaternion rotation = default(Quaternion))
+	public static GameObject spawn(string gameObjectName, Vector3 position = default(Vector3))
 	{
 		TrashManRecycleBin bin;
 		if (sBinsByName.TryGetValue(gameObjectName, out bin))
-			return spawn(bin, position, rotation);
+			return spawn(bin, position);
 		Debug.LogError("TrashMan: no recycle bin for " + gameObjectName);
 		return null;
 	}
 
-	static GameObject spawn(TrashManRecycleBin bin, Vector3 position, Quaternion rotation)
+	static GameObject spawn(TrashManRecycleBin bin, Vector3 position)
 	{
 		GameObject go = null;
 		while (go == null && bin.mAvailable.Count > 0)
@@ -96,8 +80,7 @@ public class TrashMan : MonoBehaviour
 		if (go == null)
 			go = createInstance(bin);
 		go.transform.position = position;
-		// A default (all-zero) rotation means none given.
-		go.transform.rotation = rotation.x == 0f && rotation.y == 0f && rotation.z == 0f && rotation.w == 0f ? Quaternion.identity : rotation;
+		go.transform.rotation = Quaternion.identity;
 		go.SetActive(true);
 		TrashManRecyclableObject recyclable = go.GetComponent<TrashManRecyclableObject>();
 		if (recyclable != null)

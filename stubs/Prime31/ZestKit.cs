@@ -11,10 +11,7 @@ namespace Prime31.ZestKit
 
 	public interface ITweenable
 	{
-		bool tick();
-		bool isRunning();
 		void start();
-		void stop(bool bringToCompletion = false);
 	}
 
 	public interface ITweenControl : ITweenable
@@ -33,7 +30,7 @@ namespace Prime31.ZestKit
 		ITween<T> setIsRelative();
 	}
 
-	public static class EaseHelper
+	internal static class EaseHelper
 	{
 		public static float ease(EaseType easeType, float t)
 		{
@@ -54,59 +51,60 @@ namespace Prime31.ZestKit
 
 	public class ZestKit
 	{
-		public static EaseType defaultEaseType = EaseType.QuartIn;
 		public static readonly ZestKit instance = new ZestKit();
 
-		List<ITweenable> mActiveTweens = new List<ITweenable>();
+		List<ITweenTarget> mActiveTweens = new List<ITweenTarget>();
 
 		ZestKit()
 		{
 			Engine.onFrame += update;
 			Engine.onReset += () =>
 			{
-				foreach (ITweenable tween in mActiveTweens.ToArray())
-					tween.stop();
+				foreach (ITweenTarget tween in mActiveTweens.ToArray())
+					tween.stop(false);
 			};
 		}
 
 		void update()
 		{
-			foreach (ITweenable tween in mActiveTweens.ToArray())
+			foreach (ITweenTarget tween in mActiveTweens.ToArray())
 			{
 				if (tween.isRunning() && tween.tick() && !tween.isRunning())
 					mActiveTweens.Remove(tween);
 			}
 		}
 
-		internal void addTween(ITweenable tween)
+		internal void addTween(ITweenTarget tween)
 		{
 			if (!mActiveTweens.Contains(tween))
 				mActiveTweens.Add(tween);
 		}
 
-		internal void removeTween(ITweenable tween)
+		internal void removeTween(ITweenTarget tween)
 		{
 			mActiveTweens.Remove(tween);
 		}
 
 		public void stopAllTweensWithTarget(object target, bool bringToCompletion = false)
 		{
-			foreach (ITweenable tween in mActiveTweens.ToArray())
+			foreach (ITweenTarget tween in mActiveTweens.ToArray())
 			{
-				var t = tween as ITweenTarget;
-				if (t != null && ReferenceEquals(t.target, target))
+				if (ReferenceEquals(tween.target, target))
 					tween.stop(bringToCompletion);
 			}
 		}
 	}
 
-	internal interface ITweenTarget
+	internal interface ITweenTarget : ITweenable
 	{
 		object target { get; }
+		bool tick();
+		bool isRunning();
+		void stop(bool bringToCompletion);
 	}
 
 	// One tween: reads its from-value at start(), eases toward the to-value after the delay.
-	public class Tween<T> : ITween<T>, ITweenTarget where T : struct
+	internal class Tween<T> : ITween<T>, ITweenTarget where T : struct
 	{
 		object mTarget;
 		Func<T> mGetter;
@@ -115,7 +113,7 @@ namespace Prime31.ZestKit
 		Func<T, T, T> mAdd;
 		T mFrom, mTo, mTargetValue;
 		float mDuration, mDelay, mElapsed;
-		EaseType mEaseType = ZestKit.defaultEaseType;
+		EaseType mEaseType = EaseType.QuartIn;
 		AnimationCurve mAnimationCurve;
 		bool mIsRelative, mIsRunning;
 		Action<ITween<T>> mCompletionHandler;
@@ -156,7 +154,7 @@ namespace Prime31.ZestKit
 			ZestKit.instance.addTween(this);
 		}
 
-		public void stop(bool bringToCompletion = false)
+		public void stop(bool bringToCompletion)
 		{
 			ZestKit.instance.removeTween(this);
 			if (bringToCompletion && mIsRunning)

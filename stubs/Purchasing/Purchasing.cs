@@ -20,9 +20,7 @@ namespace UnityEngine.Purchasing
 	public interface IStoreController
 	{
 		ProductCollection products { get; }
-		void InitiatePurchase(Product product);
 		void InitiatePurchase(string productId);
-		void ConfirmPendingPurchase(Product product);
 	}
 
 	public interface IExtensionProvider { }
@@ -38,20 +36,14 @@ namespace UnityEngine.Purchasing
 	public class ProductMetadata
 	{
 		public string localizedPriceString { get; internal set; }
-		public decimal localizedPrice { get; internal set; }
 		public string isoCurrencyCode { get; internal set; }
-		public string localizedTitle { get; internal set; }
-		public string localizedDescription { get; internal set; }
 	}
 
 	public class Product
 	{
 		public ProductDefinition definition { get; internal set; }
 		public ProductMetadata metadata { get; internal set; }
-		public bool availableToPurchase { get; internal set; }
 		public string transactionID { get; internal set; }
-		public string receipt { get; internal set; }
-		public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 	}
 
 	public class ProductCollection
@@ -68,7 +60,7 @@ namespace UnityEngine.Purchasing
 
 	public class ConfigurationBuilder
 	{
-		public List<ProductDefinition> products = new List<ProductDefinition>();
+		internal List<ProductDefinition> products = new List<ProductDefinition>();
 		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
@@ -109,8 +101,7 @@ namespace UnityEngine.Purchasing
 			Product[] all = builder.products.ConvertAll(d => new Product
 			{
 				definition = d,
-				availableToPurchase = true,
-				metadata = new ProductMetadata { localizedPriceString = "", localizedPrice = 0, isoCurrencyCode = StandardPurchasingModule.currencyCode, localizedTitle = d.id, localizedDescription = "" }
+				metadata = new ProductMetadata { localizedPriceString = "", isoCurrencyCode = StandardPurchasingModule.currencyCode }
 			}).ToArray();
 			listener.OnInitialized(new StoreController(listener, new ProductCollection { all = all }), new ExtensionProvider());
 		}
@@ -120,7 +111,6 @@ namespace UnityEngine.Purchasing
 		class StoreController : IStoreController
 		{
 			IStoreListener mListener;
-			HashSet<string> mPending = new HashSet<string>();
 			public ProductCollection products { get; private set; }
 
 			public StoreController(IStoreListener listener, ProductCollection products)
@@ -129,38 +119,20 @@ namespace UnityEngine.Purchasing
 				this.products = products;
 			}
 
-			public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
-
-			public void InitiatePurchase(Product product)
+			public void InitiatePurchase(string productId)
 			{
-				PurchaseFailureReason reason = PurchaseFailureReason.PaymentDeclined;
-				if (product == null || Array.IndexOf(products.all, product) < 0)
-				{
-					reason = PurchaseFailureReason.ProductUnavailable;
-				}
-				else if (mPending.Contains(product.definition.id))
-				{
-					reason = PurchaseFailureReason.ExistingPurchasePending;
-				}
-				else if (StandardPurchasingModule.sPayNext)
+				Product product = products.WithID(productId);
+				PurchaseFailureReason reason = product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined;
+				if (product != null && StandardPurchasingModule.sPayNext)
 				{
 					StandardPurchasingModule.sPayNext = false;
 					product.transactionID = Guid.NewGuid().ToString("N");
-					product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"ProductId\":\"" + product.definition.id + "\"}";
-					Debug.Log("store: paid " + product.definition.id + " (" + product.transactionID + ")");
-					if (mListener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
-					{
-						mPending.Add(product.definition.id);
-					}
+					Debug.Log("store: paid " + productId + " (" + product.transactionID + ")");
+					mListener.ProcessPurchase(new PurchaseEventArgs(product));
 					return;
 				}
-				Debug.Log("store: purchase of " + (product == null ? "unknown product" : product.definition.id) + " failed: " + reason);
+				Debug.Log("store: purchase of " + productId + " failed: " + reason);
 				mListener.OnPurchaseFailed(product, reason);
-			}
-
-			public void ConfirmPendingPurchase(Product product)
-			{
-				mPending.Remove(product.definition.id);
 			}
 		}
 	}

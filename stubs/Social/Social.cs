@@ -8,20 +8,19 @@ namespace UnityEngine
 {
 	public static class Social
 	{
-		static ISocialPlatform sActive;
+		static Local sActive;
 
 		static Social()
 		{
 			Engine.onReset += () => sActive = null;
 		}
 
-		/// <summary>Unity's local platform until a platform is activated.</summary>
-		public static ISocialPlatform Active { get { return sActive ?? (sActive = new Local()); } set { sActive = value; } }
+		// Unity's local platform until a platform is activated.
+		internal static Local Active { get { return sActive ?? (sActive = new Local()); } set { sActive = value; } }
 		public static ILocalUser localUser { get { return Active.localUser; } }
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
 		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
 		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
-		public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
 	}
 }
 
@@ -33,19 +32,10 @@ namespace UnityEngine.SocialPlatforms
 		void Authenticate(Action<bool> callback);
 	}
 
-	public interface ISocialPlatform
-	{
-		ILocalUser localUser { get; }
-		void ReportProgress(string achievementID, double progress, Action<bool> callback);
-		void ReportScore(long score, string board, Action<bool> callback);
-		void ShowAchievementsUI();
-		void ShowLeaderboardUI();
-	}
-
 	/// <summary>A platform that is its own local user. Reports and UI shows of a signed-in user go into reports.</summary>
-	public class Local : ISocialPlatform, ILocalUser
+	public class Local : ILocalUser
 	{
-		/// <summary>"progress ID VALUE", "score BOARD VALUE", "show achievements", "show leaderboard [ID]".</summary>
+		/// <summary>"progress ID VALUE", "score BOARD VALUE", "show achievements", "show leaderboard ID".</summary>
 		public static readonly List<string> reports = new List<string>();
 		// Sign-in answers come back on a later frame, as from the real service.
 		static readonly List<Action> sAnswers = new List<Action>();
@@ -75,7 +65,6 @@ namespace UnityEngine.SocialPlatforms
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback) { Report("progress " + achievementID + " " + progress, callback); }
 		public void ReportScore(long score, string board, Action<bool> callback) { Report("score " + board + " " + score, callback); }
 		public void ShowAchievementsUI() { Report("show achievements", null); }
-		public void ShowLeaderboardUI() { Report("show leaderboard", null); }
 
 		protected void Report(string what, Action<bool> callback)
 		{

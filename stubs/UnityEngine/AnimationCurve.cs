@@ -24,9 +24,6 @@ namespace UnityEngine
 			set { mKeys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(mKeys, (p, q) => p.time.CompareTo(q.time)); }
 		}
 
-		public int length { get { return mKeys.Length; } }
-		public Keyframe this[int i] { get { return mKeys[i]; } }
-
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
 		{
 			float s = t1 != t0 ? (v1 - v0) / (t1 - t0) : 0f;

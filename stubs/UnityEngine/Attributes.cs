@@ -16,8 +16,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class SpaceAttribute : Attribute
 	{
-		public readonly float height;
-
-		public SpaceAttribute(float height) { this.height = height; }
+		public SpaceAttribute(float height) { }
 	}
 }

@@ -4,8 +4,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
 	public class MeshCollider : Collider
@@ -26,8 +24,6 @@ namespace UnityEngine
 			}
 			set { mMesh = value; }
 		}
-
-		public override Bounds bounds { get { return sharedMesh != null ? Bounds.Transformed(sharedMesh.bounds, transform) : base.bounds; } }
 	}
 
 	public class Collider2D : Behaviour

@@ -12,16 +12,11 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
-		public bool CompareTag(string tag) { return mGameObject.CompareTag(tag); }
-		public void SendMessage(string methodName, object value = null) { mGameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
@@ -47,7 +42,7 @@ namespace UnityEngine
 		// Awake called, OnEnable called (and no OnDisable since), Start called.
 		internal bool mAwoken, mLive, mStarted;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
 		public Coroutine StartCoroutine(string methodName)
 		{
@@ -57,13 +52,8 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Engine.StartCoroutine(this, Engine.Call(this, m, null) as IEnumerator, methodName);
+			return Engine.StartCoroutine(this, Engine.Call(this, m, null) as IEnumerator);
 		}
-
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.mMethod == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.mRoutine == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

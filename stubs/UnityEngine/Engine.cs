@@ -36,14 +36,14 @@ namespace UnityEngine
 					{
 						any = b.mStarted = true;
 						if (Send(b, "Start") is IEnumerator e)
-							StartCoroutine(b, e, "Start");
+							StartCoroutine(b, e);
 					}
 			}
 			RunScripts("Update");
 			RunScripts("LateUpdate");
 			onFrame?.Invoke();
 			foreach (Coroutine c in sCoroutines.ToArray())
-				if (!c.mDone && !c.mEndOfFrame && Time.frameCount >= c.mWaitFrame && Time.time >= c.mWaitUntil && (c.mWaitFor == null || c.mWaitFor.mDone))
+				if (!c.mDone && !c.mEndOfFrame && Time.frameCount >= c.mWaitFrame && (c.mWaitFor == null || c.mWaitFor.mDone))
 					Advance(c);
 			sInEndOfFrame = true;
 			foreach (Coroutine c in sCoroutines.ToArray())
@@ -126,7 +126,7 @@ namespace UnityEngine
 				if (!(list[i] is MonoBehaviour b) || b.mDestroyed)
 					continue;
 				if (!go.activeInHierarchy)
-					StopCoroutines(b, c => true);
+					StopCoroutines(b);
 				else if (!b.mAwoken)
 				{
 					b.mAwoken = true;
@@ -199,7 +199,7 @@ namespace UnityEngine
 					continue;
 				if (c is MonoBehaviour b)
 				{
-					StopCoroutines(b, x => true);
+					StopCoroutines(b);
 					if (b.mLive)
 					{
 						b.mLive = false;
@@ -213,23 +213,23 @@ namespace UnityEngine
 		}
 
 		// Coroutines
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (!owner.gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { mOwner = owner, mRoutine = routine, mMethod = method };
+			var c = new Coroutine { mOwner = owner, mRoutine = routine };
 			sCoroutines.Add(c);
 			Advance(c);
 			return c;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> match)
+		static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in sCoroutines)
-				if (c.mOwner == (object)owner && match(c))
+				if (c.mOwner == (object)owner)
 					c.mDone = true;
 		}
 
@@ -255,17 +255,14 @@ namespace UnityEngine
 			}
 			object y = c.mRoutine.Current;
 			c.mWaitFrame = Time.frameCount + 1;
-			c.mWaitUntil = 0f;
 			c.mWaitFor = null;
 			c.mEndOfFrame = y is WaitForEndOfFrame;
 			if (c.mEndOfFrame)
 				c.mWaitFrame = Time.frameCount + (sInEndOfFrame ? 1 : 0);
-			else if (y is WaitForSeconds w)
-				c.mWaitUntil = Time.time + w.mSeconds;
 			else if (y is Coroutine other)
 				c.mWaitFor = other;
 			else if (y is IEnumerator nested)
-				c.mWaitFor = StartCoroutine(c.mOwner, nested, null);
+				c.mWaitFor = StartCoroutine(c.mOwner, nested);
 			if (c.mWaitFor != null)
 				c.mWaitFrame = 0;
 		}
@@ -320,31 +317,18 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour mOwner;
 		internal IEnumerator mRoutine;
-		internal string mMethod;
 		internal int mWaitFrame;
-		internal float mWaitUntil;
 		internal Coroutine mWaitFor;
 		internal bool mEndOfFrame, mDone;
 
 		internal Coroutine() { }
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float mSeconds;
-
-		public WaitForSeconds(float seconds) { mSeconds = seconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
 	}
 }

@@ -10,11 +10,5 @@ namespace UnityEngine.EventSystems
 {
 	public class EventSystem : MonoBehaviour
 	{
-		public static EventSystem current { get; set; }
-
-		protected virtual void OnEnable() { current = this; }
-
-		public bool IsPointerOverGameObject() { return false; }
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
 	}
 }

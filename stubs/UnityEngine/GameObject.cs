@@ -47,8 +47,6 @@ namespace UnityEngine
 			Engine.Refresh(this);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type)
@@ -70,13 +68,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponents<T>()
-		{
-			var found = new List<T>();
-			Collect(found, false, true);
-			return found.ToArray();
-		}
-
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			T[] all = GetComponentsInChildren<T>(includeInactive);
@@ -86,31 +77,19 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var found = new List<T>();
-			Collect(found, true, includeInactive);
+			Collect(found, includeInactive);
 			return found.ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = mTransform; t != null; t = t.mParent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null && t.gameObject.activeInHierarchy)
-					return c;
-			}
-			return default(T);
-		}
-
-		void Collect<T>(List<T> found, bool children, bool includeInactive)
+		void Collect<T>(List<T> found, bool includeInactive)
 		{
 			if (!includeInactive && !(mInScene ? activeInHierarchy : ActiveInTree()))
 				return;
 			foreach (Component c in mComponents)
 				if (c is T t && !c.mDestroyed)
 					found.Add(t);
-			if (children)
-				foreach (Transform child in mTransform.mChildren)
-					child.gameObject.Collect(found, true, includeInactive);
+			foreach (Transform child in mTransform.mChildren)
+				child.gameObject.Collect(found, includeInactive);
 		}
 
 		bool ActiveInTree() { return mActiveSelf && (mTransform.mParent is null || mTransform.mParent.gameObject.ActiveInTree()); }

@@ -8,7 +8,6 @@ namespace UnityEngine
 		Vector3[] mVertices = new Vector3[0], mNormals = new Vector3[0];
 		Vector2[] mUv = new Vector2[0];
 		Vector4[] mTangents = new Vector4[0];
-		Color[] mColors = new Color[0];
 		int[] mTriangles = new int[0];
 
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
@@ -19,8 +18,6 @@ namespace UnityEngine
 		public int[] triangles { get { return Copy(mTriangles); } set { mTriangles = Copy(value); } }
 		public Vector3[] normals { get { return Copy(mNormals); } set { mNormals = Copy(value); } }
 		public Vector4[] tangents { get { return Copy(mTangents); } set { mTangents = Copy(value); } }
-		public Color[] colors { get { return Copy(mColors); } set { mColors = Copy(value); } }
-		public int vertexCount { get { return mVertices.Length; } }
 		public Bounds bounds { get; set; }
 
 		internal Vector3[] Verts { get { return mVertices; } }
@@ -30,7 +27,7 @@ namespace UnityEngine
 		public void Clear()
 		{
 			mVertices = new Vector3[0]; mNormals = new Vector3[0]; mUv = new Vector2[0];
-			mTangents = new Vector4[0]; mColors = new Color[0]; mTriangles = new int[0];
+			mTangents = new Vector4[0]; mTriangles = new int[0];
 			bounds = new Bounds();
 		}
 
@@ -57,7 +54,7 @@ namespace UnityEngine
 
 		internal Mesh Copy()
 		{
-			return new Mesh { name = name, mVertices = Copy(mVertices), mNormals = Copy(mNormals), mUv = Copy(mUv), mTangents = Copy(mTangents), mColors = Copy(mColors), mTriangles = Copy(mTriangles), bounds = bounds };
+			return new Mesh { name = name, mVertices = Copy(mVertices), mNormals = Copy(mNormals), mUv = Copy(mUv), mTangents = Copy(mTangents), mTriangles = Copy(mTriangles), bounds = bounds };
 		}
 	}
 

@@ -25,13 +25,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original) { return Clone(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, position, rotation); }
-		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Clone(original, parent, worldPositionStays, null, null); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
 
 		// Deferred to the end of the frame, as in Unity.
 		public static void Destroy(Object obj) { Engine.DestroyLater(obj); }
@@ -62,7 +56,7 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+		static Object Clone(Object original)
 		{
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
 			if (!src)
@@ -73,22 +67,10 @@ namespace UnityEngine
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component c && !(c is Transform))
 					CopyFields(c, (Component)pair.Value, map);
-			Transform t = copy.transform, st = src.transform;
-			if (parent != null && !worldPositionStays)
-			{
-				t.mLocalPosition = st.mLocalPosition;
-				t.mLocalRotation = st.mLocalRotation;
-			}
-			else
-			{
-				t.mLocalPosition = position ?? st.position;
-				t.mLocalRotation = rotation ?? st.rotation;
-			}
-			Engine.SetInScene(copy, parent == null || parent.gameObject.mInScene);
-			if (parent != null)
-				t.SetParent(parent, worldPositionStays);
-			else
-				Engine.Refresh(copy);
+			copy.transform.mLocalPosition = src.transform.position;
+			copy.transform.mLocalRotation = src.transform.rotation;
+			Engine.SetInScene(copy, true);
+			Engine.Refresh(copy);
 			return original is GameObject ? copy : map[original];
 		}
 

@@ -3,10 +3,8 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
-
 		// nearest hit on an enabled MeshCollider of an active object on one of the mask's layers
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
 			bool found = false;
@@ -36,11 +34,7 @@ namespace UnityEngine
 					float d = Vector3.Dot(e2, q) / det;
 					if (d < 0f || d > maxDistance || (found && d >= hitInfo.distance)) continue;
 					found = true;
-					hitInfo.point = o + dir * d;
-					hitInfo.normal = Vector3.Cross(e1, e2).normalized;
 					hitInfo.distance = d;
-					hitInfo.triangleIndex = i / 3;
-					hitInfo.collider = c;
 					hitInfo.textureCoord = uv.Length == v.Length ? uv[tri[i]] * (1f - u - w) + uv[tri[i + 1]] * u + uv[tri[i + 2]] * w : Vector2.zero;
 				}
 			}

@@ -12,7 +12,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		Dictionary<string, Texture> mTextures = new Dictionary<string, Texture>();
-		Dictionary<string, Color> mColors = new Dictionary<string, Color>();
 
 		public Material(Shader shader) { this.shader = shader; name = ""; }
 		public Material(Material source)
@@ -20,25 +19,20 @@ namespace UnityEngine
 			name = source.name;
 			shader = source.shader;
 			mTextures = new Dictionary<string, Texture>(source.mTextures);
-			mColors = new Dictionary<string, Color>(source.mColors);
 		}
 
 		public Shader shader { get; set; }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		public void SetTexture(string property, Texture texture) { mTextures[property] = texture; }
 		public Texture GetTexture(string property) { Texture t; return mTextures.TryGetValue(property, out t) ? t : null; }
-		public void SetColor(string property, Color c) { mColors[property] = c; }
-		public Color GetColor(string property) { Color c; return mColors.TryGetValue(property, out c) ? c : Color.white; }
-		public bool HasProperty(string property) { return property == "_MainTex" || mTextures.ContainsKey(property) || mColors.ContainsKey(property); }
+		public bool HasProperty(string property) { return property == "_MainTex" || mTextures.ContainsKey(property); }
 	}
 
 	public class Renderer : Component
 	{
 		[NonSerialized] bool mInstanced;
 
-		public bool enabled { get; set; } = true;
 		public Material sharedMaterial { get; set; }
 
 		// the first read gives this renderer a material of its own (a copy of the shared one)
@@ -75,7 +69,6 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 
 		public override Bounds bounds { get { return sprite != null ? Bounds.Transformed(sprite.bounds, transform) : new Bounds(transform.position, Vector3.zero); } }
 	}
@@ -83,6 +76,5 @@ namespace UnityEngine
 	public class GUITexture : Behaviour
 	{
 		public Texture texture { get; set; }
-		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 	}
 }

@@ -11,11 +11,9 @@ namespace UnityEngine
 	{
 		readonly byte[] mBytes;
 
-		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
 		internal TextAsset(byte[] bytes) { mBytes = bytes; }
 
 		public string text { get { return Encoding.UTF8.GetString(mBytes); } }
-		public byte[] bytes { get { return mBytes; } }
 		public override string ToString() { return text; }
 	}
 

@@ -21,40 +21,32 @@ namespace UnityEngine
 		A = 97, M = 109, S = 115,
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
 	public struct Touch
 	{
 		public int fingerId;
 		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
 	}
 
-	// The host or a test sets the input; a press shows as GetKeyDown/GetMouseButtonDown in the next frame only.
+	// The host or a test sets the input; a press shows as GetKeyDown in the next frame only.
 	public static class Input
 	{
-		static readonly HashSet<int> sHeld = new HashSet<int>(), sDown = new HashSet<int>(), sUp = new HashSet<int>();
-		static readonly List<KeyValuePair<int, bool>> sNext = new List<KeyValuePair<int, bool>>();
+		static readonly HashSet<KeyCode> sHeld = new HashSet<KeyCode>(), sDown = new HashSet<KeyCode>(), sUp = new HashSet<KeyCode>();
+		static readonly List<KeyValuePair<KeyCode, bool>> sNext = new List<KeyValuePair<KeyCode, bool>>();
 
 		public static Vector3 mousePosition { get; set; }
 		public static Touch[] touches { get; set; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 
-		public static void PressKey(KeyCode key) { sNext.Add(new KeyValuePair<int, bool>((int)key, true)); }
-		public static void ReleaseKey(KeyCode key) { sNext.Add(new KeyValuePair<int, bool>((int)key, false)); }
-		public static void SetMouseButton(int button, bool down) { sNext.Add(new KeyValuePair<int, bool>(-1 - button, down)); }
+		public static void PressKey(KeyCode key) { sNext.Add(new KeyValuePair<KeyCode, bool>(key, true)); }
+		public static void ReleaseKey(KeyCode key) { sNext.Add(new KeyValuePair<KeyCode, bool>(key, false)); }
 
-		public static bool GetKey(KeyCode key) { return sHeld.Contains((int)key); }
-		public static bool GetKeyDown(KeyCode key) { return sDown.Contains((int)key); }
-		public static bool GetKeyUp(KeyCode key) { return sUp.Contains((int)key); }
-		public static bool GetMouseButton(int button) { return sHeld.Contains(-1 - button); }
-		public static bool GetMouseButtonDown(int button) { return sDown.Contains(-1 - button); }
-		public static bool GetMouseButtonUp(int button) { return sUp.Contains(-1 - button); }
+		public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return sUp.Contains(key); }
 
 		internal static void BeginFrame()
 		{
-			foreach (KeyValuePair<int, bool> e in sNext)
+			foreach (KeyValuePair<KeyCode, bool> e in sNext)
 			{
 				if (e.Value && sHeld.Add(e.Key))
 					sDown.Add(e.Key);

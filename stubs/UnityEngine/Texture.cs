@@ -34,7 +34,6 @@ namespace UnityEngine
 		public override int width { get { return mWidth; } }
 		public override int height { get { return mHeight; } }
 
-
 		int Index(int x, int y)
 		{
 			if (wrapMode == TextureWrapMode.Clamp)
@@ -56,7 +55,6 @@ namespace UnityEngine
 		public Color32[] GetPixels32() { return (Color32[])mPixels.Clone(); }
 		public Color[] GetPixels() { return Array.ConvertAll(mPixels, p => (Color)p); }
 		public void SetPixels32(Color32[] colors) { Array.Copy(colors, mPixels, Math.Min(colors.Length, mPixels.Length)); }
-		public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, mPixels.Length); i++) mPixels[i] = colors[i]; }
 
 		// RGBA32 bytes, rows from the bottom: the only layout the game loads.
 		public void LoadRawTextureData(byte[] data)
@@ -68,7 +66,6 @@ namespace UnityEngine
 
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		// Nothing is rendered here, so the screen reads as black (transparent where the format has alpha).
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)

@@ -1,10 +1,9 @@
 // Stand-in for Unity's Transform (not the real engine): the hierarchy and position/rotation/scale, world = parent · local.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Vector3 mLocalPosition, mLocalScale = Vector3.one;
 		internal Quaternion mLocalRotation = Quaternion.identity;
@@ -13,14 +12,12 @@ namespace UnityEngine
 
 		protected internal Transform() { }
 
-		public Transform parent { get { return mParent; } set { SetParent(value, true); } }
+		// the world position, rotation and scale stay, as in Unity
+		public Transform parent { get { return mParent; } set { SetParent(value); } }
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int index) { return mChildren[index]; }
-		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 
-		public void SetParent(Transform p) { SetParent(p, true); }
-
-		public void SetParent(Transform p, bool worldPositionStays)
+		void SetParent(Transform p)
 		{
 			if (ReferenceEquals(p, mParent))
 				return;
@@ -35,13 +32,10 @@ namespace UnityEngine
 			mParent?.mChildren.Remove(this);
 			mParent = p;
 			p?.mChildren.Add(this);
-			if (worldPositionStays)
-			{
-				position = pos;
-				rotation = rot;
-				Vector3 ps = p is null ? Vector3.one : p.lossyScale;
-				mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-			}
+			position = pos;
+			rotation = rot;
+			Vector3 ps = p is null ? Vector3.one : p.lossyScale;
+			mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			if (p is not null && p.gameObject.mInScene != go.mInScene)
 				Engine.SetInScene(go, false);
 			Engine.Refresh(go);

@@ -8,7 +8,6 @@ public class tk2dSpriteDefinition
 	public Vector2[] uvs;
 	public Vector3[] normals;
 	public Vector4[] tangents;
-	public int[] indices;
 
 	// A unit quad centred on the origin: corners bottom-left, bottom-right, top-left, top-right.
 	public static tk2dSpriteDefinition Quad(string name)
@@ -20,7 +19,6 @@ public class tk2dSpriteDefinition
 			uvs = new Vector2[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) },
 			normals = new Vector3[] { new Vector3(0f, 0f, -1f), new Vector3(0f, 0f, -1f), new Vector3(0f, 0f, -1f), new Vector3(0f, 0f, -1f) },
 			tangents = new Vector4[] { new Vector4(1f, 0f, 0f, -1f), new Vector4(1f, 0f, 0f, -1f), new Vector4(1f, 0f, 0f, -1f), new Vector4(1f, 0f, 0f, -1f) },
-			indices = new int[] { 0, 3, 1, 2, 3, 0 },
 		};
 	}
 }
