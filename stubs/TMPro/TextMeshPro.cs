@@ -5,19 +5,7 @@ namespace TMPro
 {
 	public class TextMeshPro : MonoBehaviour
 	{
-		[SerializeField] string m_text = "";
-		[SerializeField] Color m_fontColor = Color.white;
-
-		public string text
-		{
-			get { return m_text; }
-			set { m_text = value; }
-		}
-
-		public Color color
-		{
-			get { return m_fontColor; }
-			set { m_fontColor = value; }
-		}
+		public string text { get; set; } = "";
+		public Color color { get; set; } = Color.white;
 	}
 }

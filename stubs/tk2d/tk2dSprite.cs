@@ -25,36 +25,25 @@ public class tk2dSpriteDefinition
 
 public class tk2dBaseSprite : MonoBehaviour
 {
-	[SerializeField] Color _color = Color.white;
-	[SerializeField] Vector3 _scale = Vector3.one;
-	[SerializeField] string _spriteName = "sprite";
+	string mSpriteName = "sprite";
 	tk2dSpriteDefinition mDefinition;
 
-	public Color color
-	{
-		get { return _color; }
-		set { _color = value; }
-	}
-
-	public Vector3 scale
-	{
-		get { return _scale; }
-		set { _scale = value; }
-	}
+	public Color color { get; set; } = Color.white;
+	public Vector3 scale { get; set; } = Vector3.one;
 
 	public tk2dSpriteDefinition CurrentSprite
 	{
 		get
 		{
-			if (mDefinition == null || mDefinition.name != _spriteName)
-				mDefinition = tk2dSpriteDefinition.Quad(_spriteName);
+			if (mDefinition == null || mDefinition.name != mSpriteName)
+				mDefinition = tk2dSpriteDefinition.Quad(mSpriteName);
 			return mDefinition;
 		}
 	}
 
 	public bool SetSprite(string spriteName)
 	{
-		_spriteName = spriteName;
+		mSpriteName = spriteName;
 		return true;
 	}
 }
