@@ -8,11 +8,13 @@ namespace Host
 {
 	/// <summary>
 	/// The start: registers the scenes, builds the splash and runs frames of 1/60 s. With a number of
-	/// seconds it runs that many frames as fast as it can; without, it runs at real time until stopped.
+	/// seconds it runs that many frames as fast as it can; without, it runs at real time until stopped
+	/// with Ctrl+C. Either way the run ends as a player leaving the app: paused, then the prefs saved.
 	/// </summary>
 	static class Program
 	{
 		const float FRAME = 1f / 60f;
+		static volatile bool sStopped;
 
 		static void Main(string[] args)
 		{
@@ -26,8 +28,9 @@ namespace Host
 			}
 			else
 			{
+				Console.CancelKeyPress += (sender, e) => { e.Cancel = true; sStopped = true; };
 				Stopwatch clock = Stopwatch.StartNew();
-				for (long frame = 1; ; frame++)
+				for (long frame = 1; !sStopped; frame++)
 				{
 					Engine.Step(FRAME);
 					int wait = (int)(frame * 1000 / 60 - clock.ElapsedMilliseconds);
@@ -35,6 +38,7 @@ namespace Host
 						Thread.Sleep(wait);
 				}
 			}
+			Engine.Pause(true);
 			PlayerPrefs.Save();
 		}
 	}

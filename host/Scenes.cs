@@ -123,8 +123,10 @@ public static class Scenes
 		game.coinsLosePos = Child(game.uiRoot, "CoinsLosePos").transform;
 		game.coinsLosePos.localPosition = new Vector3(0, -6, 0);
 		game.backButton = Button(game.topRoot, "Back", Events.ButtonEvents.GameBackButton);
-		game.gameShareButton = Button(game.topRoot, "Share", Events.ButtonEvents.ShareGame);
-		game.colouringShareButton = Button(game.topRoot, "ColouringShare", Events.ButtonEvents.ShareGame);
+		// the server's switch shows or hides the share buttons' parent; MainGameUI toggles the buttons
+		GameObject shareButtons = Child<ShowShareButton>(game.topRoot, "ShareButtons").gameObject;
+		game.gameShareButton = Button(shareButtons, "Share", Events.ButtonEvents.ShareGame);
+		game.colouringShareButton = Button(shareButtons, "ColouringShare", Events.ButtonEvents.ShareGame);
 		game.achievementsButtonRoot = Button(game.topRoot, "Achievements", Events.ButtonEvents.LoadAchievements);
 		game.leaderboardsButtonRoot = Button(game.topRoot, "Leaderboards", Events.ButtonEvents.LoadLeaderboards);
 		game.googlePlayLogin = Button(game.topRoot, "GooglePlayLogin", Events.ButtonEvents.GooglePlayLogin);
@@ -165,11 +167,18 @@ public static class Scenes
 		complete.loadReplayShopRoot = Child(complete.replayButton, "ReplayShop");
 		complete.tickIcon = Child(complete.loadReplayShopRoot, "Tick");
 		complete.replayAmount = Child<TMPro.TextMeshPro>(complete.loadReplayShopRoot, "Amount");
-		complete.shareButton = Button(complete.bottomBar, "Share", Events.ButtonEvents.ShareGame);
-		complete.googleLoginButton = Button(complete.bottomBar, "GoogleLogin", Events.ButtonEvents.GooglePlayLogin);
+		complete.shareButton = Button(Child<ShowShareButton>(complete.bottomBar, "ShareButton").gameObject, "Share", Events.ButtonEvents.ShareGame);
+		complete.googleLoginButton = Button(complete.bottomBar, "GoogleLogin", Events.ButtonEvents.CompleteScreenContinue);
 		complete.cancelButton = Button(complete.bottomBar, "Cancel", Events.ButtonEvents.GooglePlayGamesPopUpCancel);
 		complete.backgroundOverlay = Child<tk2dSprite>(complete.root, "Overlay");
 		complete.backgroundOverlay.color = new Color(0, 0, 0, 0.6f);
+		complete.shareRoot = Child(complete.root, "ShareRoot");
+		complete.sharePaletteIcon1 = Child<tk2dSprite>(complete.shareRoot, "PaletteIcon1");
+		complete.sharePaletteIcon2 = Child<tk2dSprite>(complete.shareRoot, "PaletteIcon2");
+		complete.shareQuestion = Child<TMPro.TextMeshPro>(complete.shareRoot, "Question");
+		complete.appleStoreIcon = Child(complete.shareRoot, "AppleStore");
+		complete.googlePlayIcon = Child(complete.shareRoot, "GooglePlay");
+		complete.colorinStamp = Child<TMPro.TextMeshPro>(complete.shareRoot, "Stamp");
 
 		// hint store
 		HintStoreUI store = Child<HintStoreUI>(ui, "HintStoreUI");
@@ -211,8 +220,6 @@ public static class Scenes
 		transition.transitionEndTransform = Child(ui, "LevelTransitionEnd").transform;
 		transition.transitionEndTransform.localPosition = new Vector3(0, -15, -500);
 
-		Child<ShowShareButton>(ui, "ShowShareButton");
-
 		// cheat menu
 		GameObject cheats = Child(ui, "CheatMenu");
 		Button(cheats, "CompleteGame", (Events.ButtonEvents)Events.CheatEvents.COMPLETE_GAME);
@@ -253,7 +260,8 @@ public static class Scenes
 			button.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
 			button.starsRoot = Child(button.gameObject, "Stars");
 			button.stars = Many<Transform>(button.starsRoot, "Star", 3).ConvertAll(t => t.gameObject);
-			button.filledStars = Many<Transform>(button.starsRoot, "FilledStar", 3).ConvertAll(t => t.gameObject);
+			// a filled star sits inside its outline, so hiding or fading the star takes both
+			button.filledStars = button.stars.ConvertAll(star => Child(star, "Filled" + star.name));
 			foreach (GameObject star in button.stars)
 				star.AddComponent<tk2dSprite>();
 			foreach (GameObject star in button.filledStars)
@@ -280,8 +288,8 @@ public static class Scenes
 		tutorial.fingerDot2.transform.localPosition = new Vector3(1.5f, 1.5f, 0);
 		tutorial.fingerDot1ZoomEndPos = Child(prefab, "FingerDot1End");
 		tutorial.fingerDot2ZoomEndPos = Child(prefab, "FingerDot2End");
-		tutorial.fingerDot1ZoomEndPos.transform.localPosition = new Vector3(-0.5f, -0.5f, 0);
-		tutorial.fingerDot2ZoomEndPos.transform.localPosition = new Vector3(0.5f, 0.5f, 0);
+		tutorial.fingerDot1ZoomEndPos.transform.localPosition = new Vector3(-2.5f, -2.5f, 0);
+		tutorial.fingerDot2ZoomEndPos.transform.localPosition = new Vector3(2.5f, 2.5f, 0);
 		tutorial.panFingerDot = Child<tk2dSprite>(prefab, "PanDot");
 		tutorial.fingerDotStep1 = Child(prefab, "PanStep1");
 		tutorial.fingerDotStep2 = Child(prefab, "PanStep2");

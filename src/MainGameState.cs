@@ -29,6 +29,7 @@ public class MainGameState : SKState<GameStateMachine>
 	bool[] mSectionDone;
 	int mMistakes;
 	bool mEnded;
+	bool mFurthestLogo;
 	bool mFilling;
 	bool mSharing;
 	bool mAskedSignIn;
@@ -262,11 +263,7 @@ public class MainGameState : SKState<GameStateMachine>
 		int newStars = Mathf.Max(stars - starsBefore, 0);
 		player.SetStarsEarned(stage, stars);
 		if (stars > 0)
-		{
 			player.SetLevelCompleted(stage);
-			if (player.GetCurrentLevelIndex() <= stage)
-				player.SetCurrentLevelIndex(stage + 1);
-		}
 
 		int coins = newStars * config.GetStarCoinReward();
 		if (stars == 3 && starsBefore < 3)
@@ -284,7 +281,12 @@ public class MainGameState : SKState<GameStateMachine>
 		}
 
 		MessageKit<int>.post(Events.GameEvents.NewStarsEarned, newStars);
+		// The end screen picks the replay icon while this logo still counts as the furthest; the
+		// index moves past it only then, before the level select is refreshed.
+		mFurthestLogo = stage == player.GetCurrentLevelIndex();
 		MessageKit<ColoredCorrect>.post(Events.GameEvents.GameCompleted, result);
+		if (stars > 0 && player.GetCurrentLevelIndex() <= stage)
+			player.SetCurrentLevelIndex(stage + 1);
 		MessageKit.post(Events.UIEvents.RefreshLevelSelect);
 		MessageKit<int>.post(Events.OnlineEvent.TrackLogoAchievement, logosCompleted);
 		int levelSection = stage / LevelManager.STAGES_PER_LEVEL;
@@ -366,10 +368,11 @@ public class MainGameState : SKState<GameStateMachine>
 	{
 		Player player = Player.instance;
 		GameConfig config = GameConfig.instance;
-		// Same rule as GameCompleteUI.OnGameCompleted uses to pick the replay icon.
+		// Same rule as GameCompleteUI.OnGameCompleted used to pick the replay icon, with the
+		// furthest logo as it was then.
 		int sessionOrLevel = player.GetSessionOrLevelDependingOnConfig();
 		bool showsReplay = sessionOrLevel >= config.GetSessionsRequiredToRequireRewardVideosToReplay();
-		if (mLevel.stageIndex == player.GetCurrentLevelIndex() && config.GetFurthestLogoFreeReplayEnabled())
+		if (mFurthestLogo && config.GetFurthestLogoFreeReplayEnabled())
 			showsReplay = false;
 		bool costIcon = config.ShowReplayPopUpOnSessionNumber() > 0 && sessionOrLevel >= config.ShowReplayPopUpOnSessionNumber() && (player.ReplaysUsedThisSession() + 1) % config.ReplayIterationToShowReplayPopUp() == 0;
 

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Listens for the game config update; the handler currently does nothing.
+/// Shows or hides the object it sits on as the game config's ShowShareButton says; it keeps
+/// listening while hidden.
 /// </summary>
 public class ShowShareButton : MonoBehaviour
 {
@@ -17,5 +18,6 @@ public class ShowShareButton : MonoBehaviour
 
 	void OnUpdatedGameConfig()
 	{
+		gameObject.SetActive(GameConfig.instance.ShowShareButton());
 	}
 }

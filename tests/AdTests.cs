@@ -100,7 +100,7 @@ public class AdTests
 		Assert.Equal(1, Watch());
 	}
 
-	// Third session: replaying an earlier logo needs a video (its first replay shows no replay count).
+	// Third session, the furthest logo not free: a replay needs a video (its first replay shows no replay count).
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -109,7 +109,7 @@ public class AdTests
 		MoPub.requestsFail = InterstitialAd.requestsFail = !videoReady;
 		try
 		{
-			Launch(Play.Config(), stage: 0, session: 3);
+			Launch(Play.Config(c => c["FurthestLogoFreeReplay"] = false), stage: 0, session: 3);
 			Play.Tap(0);
 			GameCompleteUI end = Play.WaitForEndScreen();
 			Play.Click(Play.REPLAY);

@@ -22,7 +22,7 @@ public class ColouringTests
 	}
 
 	static Color[] Colours() { return Game.Find<PaletteManager>().paintButtons.Select(b => b.sprite.color).ToArray(); }
-	static bool ShareShown(GameCompleteUI ui) { return ui.root.activeInHierarchy && ui.shareRoot.activeInHierarchy; }
+	static bool ShareShown(GameCompleteUI ui) { return ui.shareRoot.activeInHierarchy; }
 	static bool Shown(GameObject go) { return go.activeInHierarchy; }
 
 	[Fact]
@@ -63,6 +63,39 @@ public class ColouringTests
 		Game.Click(ui.backButton);
 		Play.Open(1);
 		Assert.Equal(new[] { first, second }, new[] { Canvas(0), Canvas(1) });
+	}
+
+	[Fact]
+	public void APerfectLastLogoUnlocksColouringWithPadlocksFadingInAndStarsFadingOut()
+	{
+		Play.Launch(6, sConfig);
+		for (int i = 0; i < Play.Level.palette.Count; i++)
+			Play.PickAndTap(i, i);
+		Play.WaitForEndScreen();
+		Play.Click(Play.BACK);
+		Game.StepUntil(() => Game.MenuShown && !Game.GameShown, "the level select");
+		LevelButton[] buttons = Game.Sections()[0].levelButtons.Where(b => b.gameObject.activeSelf).ToArray();
+		Game.Seconds(4f);
+		Assert.All(buttons, b => Assert.Equal(new[] { 1f, 0f }, new[] { b.colouringPadlock.GetComponent<tk2dSprite>().color.a,
+			b.starsRoot.GetComponentsInChildren<tk2dSprite>(true).Max(s => s.color.a) }));
+		Assert.All(buttons, b => Assert.True(Shown(b.colouringPadlock)));
+	}
+
+	[Fact]
+	public void TheServerSwitchHidesEveryShareButton()
+	{
+		string config = Game.Config(c => c["ShowShareButton"] = false);
+		Launch(config, 3);
+		Play.Open(1);
+		Assert.False(Shown(Game.Find<MainGameUI>().gameShareButton));
+		for (int i = 0; i < 3; i++)
+			Play.PickAndTap(1, 0);
+		Play.PickAndTap(0, 0);
+		Play.PickAndTap(1, 1);
+		Assert.False(Shown(Play.WaitForEndScreen().shareButton));
+		Launch(config, 3, 3, 3, 3, 3, 3, 3);
+		Play.Open(1);
+		Assert.False(Shown(Game.Find<MainGameUI>().colouringShareButton));
 	}
 
 	[Theory]

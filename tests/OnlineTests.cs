@@ -122,9 +122,9 @@ public class OnlineTests
 	}
 
 	[Theory]
-	[InlineData("Continue", true)]
+	[InlineData("GoogleLogin", true)]
 	[InlineData("Cancel", false)]
-	public void TheEndScreenPromptSignsInOnContinueAndPlaysTheNextLevelEitherWay(string button, bool signsIn)
+	public void TheEndScreenPromptSignsInOnItsLoginButtonAndPlaysTheNextLevelEitherWay(string button, bool signsIn)
 	{
 		Launch();
 		CompleteLevel();
@@ -134,7 +134,7 @@ public class OnlineTests
 		Game.StepUntil(() => end.googleLoginButton.activeInHierarchy && end.cancelButton.activeInHierarchy, "the sign-in prompt");
 		Assert.Equal(0, Play.Level.stageIndex);
 
-		Game.Click(button == "Continue" ? end.continueButton : end.cancelButton);
+		Game.Click(button == "GoogleLogin" ? end.googleLoginButton : end.cancelButton);
 		Game.StepUntil(() => Play.Level.stageIndex == 1 && Game.GameShown, "the next level");
 		Game.Step(2);
 		Assert.False(end.root.activeSelf);

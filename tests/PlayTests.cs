@@ -133,6 +133,24 @@ public class PlayTests
 		Assert.Equal(new object[] { owned - 1, false, 2 }, new object[] { Player.instance.ReplaysOwned(), end.root.activeSelf, ActiveColours() });
 	}
 
+	// Replays cost from the first session here; the furthest logo's first result replays free.
+	[Theory]
+	[InlineData(1, true)]
+	[InlineData(2, false)]   // an older logo
+	public void TheFurthestLogoJustFinishedReplaysFreeWithTheSwitchOn(int currentLevel, bool free)
+	{
+		Play.Launch(1, Play.Config(c => c["SessionNumberToRequireRewardVideosToReplay"] = 1), saved: () => PlayerPrefs.SetInt("CurrentLevelIndex", currentLevel));
+		Wrong(1);
+		Right(0, 1);
+		GameCompleteUI end = Play.WaitForEndScreen();
+		Assert.Equal(!free, end.replayVideoIcon.activeSelf);
+		int owned = Player.instance.ReplaysOwned();
+		Play.Click(Play.REPLAY);
+		Play.Settle();
+		Assert.Equal(new object[] { !free, !free, owned }, new object[] { end.root.activeSelf, Play.At("UI/ReplayLogoPopUpUI").activeSelf, Player.instance.ReplaysOwned() });
+		Assert.Equal(2, Player.instance.GetCurrentLevelIndex());
+	}
+
 	static void Pinch(float from, float to, int frames = 5)
 	{
 		for (int f = 0; f < frames; f++)
@@ -178,7 +196,16 @@ public class PlayTests
 	{
 		Open(3);
 		ZoomTutorial tutorial = Game.Find<ZoomTutorial>();
-		Game.Seconds(15f);
+		// The demo zooms in, pans, and zooms back out.
+		float zoomed = 1f, panned = 0f;
+		for (int f = 0; f < 15 * 60; f++)
+		{
+			Game.Step();
+			zoomed = Mathf.Max(zoomed, Play.Paint.transform.localScale.x);
+			panned = Mathf.Max(panned, Play.Paint.transform.localPosition.magnitude);
+		}
+		Assert.True(zoomed > 1.5f && panned > 0.5f, "zoomed " + zoomed + ", panned " + panned);
+		Assert.Equal(1f, Play.Paint.transform.localScale.x, 3);
 		Assert.True(tutorial.gameObject.activeSelf);
 		Pinch(100, 200);
 		Game.Seconds(1f);

@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Area730.Notifications;
 using UnityEngine;
 using Xunit;
 
@@ -49,6 +51,21 @@ public class StartTests
 		Assert.False(Game.GameShown);
 		Assert.Equal(ORDER.Split('\n'), MenuLogos());
 		Assert.Equal(2, Game.Sections()[0].levelButtons[0].filledStars.Count(s => s.activeSelf));
+		Assert.Equal(777, PlayerPrefs.GetInt("StarCoinReward"));
+	}
+
+	[Fact]
+	public void AHostRunEndsAsAPlayerLeavingTheAppWithRemindersScheduledAndTheConfigSaved()
+	{
+		Engine.Reset();
+		string prefs = Path.Combine(Game.TempDir("host"), "playerprefs.json");
+		PlayerPrefs.filePath = prefs;
+		Parse.ParseConfig.filePath = ServerConfig();
+		typeof(Scenes).Assembly.GetType("Host.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { "5" } });
+
+		Assert.Contains(AndroidNotifications.scheduled, n => n.id == 0);
+		PlayerPrefs.filePath = null;
+		PlayerPrefs.filePath = prefs;
 		Assert.Equal(777, PlayerPrefs.GetInt("StarCoinReward"));
 	}
 }

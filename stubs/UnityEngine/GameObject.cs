@@ -77,13 +77,14 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var found = new List<T>();
-			Collect(found, includeInactive);
+			Collect(found, includeInactive, true);
 			return found.ToArray();
 		}
 
-		void Collect<T>(List<T> found, bool includeInactive)
+		// The object called on is always searched; its children only when active, unless includeInactive.
+		void Collect<T>(List<T> found, bool includeInactive, bool self = false)
 		{
-			if (!includeInactive && !(mInScene ? activeInHierarchy : ActiveInTree()))
+			if (!self && !includeInactive && !(mInScene ? activeInHierarchy : ActiveInTree()))
 				return;
 			foreach (Component c in mComponents)
 				if (c is T t && !c.mDestroyed)
