@@ -284,12 +284,12 @@ public static class Scenes
 		tutorial.overlay.color = new Color(0, 0, 0, 0.7f);
 		tutorial.fingerDot1 = Child<tk2dSprite>(prefab, "FingerDot1");
 		tutorial.fingerDot2 = Child<tk2dSprite>(prefab, "FingerDot2");
-		tutorial.fingerDot1.transform.localPosition = new Vector3(-1.5f, -1.5f, 0);
-		tutorial.fingerDot2.transform.localPosition = new Vector3(1.5f, 1.5f, 0);
+		tutorial.fingerDot1.transform.localPosition = new Vector3(-0.5f, -0.5f, 0);
+		tutorial.fingerDot2.transform.localPosition = new Vector3(0.5f, 0.5f, 0);
 		tutorial.fingerDot1ZoomEndPos = Child(prefab, "FingerDot1End");
 		tutorial.fingerDot2ZoomEndPos = Child(prefab, "FingerDot2End");
-		tutorial.fingerDot1ZoomEndPos.transform.localPosition = new Vector3(-2.5f, -2.5f, 0);
-		tutorial.fingerDot2ZoomEndPos.transform.localPosition = new Vector3(2.5f, 2.5f, 0);
+		tutorial.fingerDot1ZoomEndPos.transform.localPosition = new Vector3(-2.5f, -7.5f, 0);
+		tutorial.fingerDot2ZoomEndPos.transform.localPosition = new Vector3(2.5f, 7.5f, 0);
 		tutorial.panFingerDot = Child<tk2dSprite>(prefab, "PanDot");
 		tutorial.fingerDotStep1 = Child(prefab, "PanStep1");
 		tutorial.fingerDotStep2 = Child(prefab, "PanStep2");

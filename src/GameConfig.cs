@@ -37,7 +37,8 @@ public class GameConfig : MonoBehaviour
 
 	
 	bool mInitialized   = false;
-	bool mReceivedConfig = false;
+	// Volatile, so Update sees mConfig, set before it on the fetch's thread, once it sees the flag.
+	volatile bool mReceivedConfig = false;
 	bool mRetryGettingConfig = false;
 	bool mSavedParseValues = false;
 	bool mReceivedParseConfig = false;
@@ -187,9 +188,9 @@ public class GameConfig : MonoBehaviour
 		mLogoOrder        = configLogoOrder;
 
 		Version currVersion = new Version(Player.instance.GetInstallVersion());
-		string sMaxVersion = GetConfigString("AndroidMaxBuildVersionForOfficialList", string.Empty);
-		// The max-version string defaults to empty, and System.Version throws on an empty string.
-		// The Parse config must always supply this key with a dotted version like "1.60".
+		// With no max version fetched or cached, "0.0" leaves every install above it, so the build
+		// stays clean as mCleanBuild's default says.
+		string sMaxVersion = GetConfigString("AndroidMaxBuildVersionForOfficialList", "0.0");
 		Version maxVersion = new Version(sMaxVersion);
 		// Installs at or below the max version use the official dirty list. For example, install
 		// 1.55 against max 1.60 is not clean, while 1.61 is clean and uses CleanLogoOrder.

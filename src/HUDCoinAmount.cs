@@ -23,9 +23,10 @@ public class HUDCoinAmount : MonoBehaviour
     {
 	    if(mCoinsAmount != mTargetCoins)
         {
-            // Rounding up means a rising count always gains at least 1 per frame. Example: at 99
-            // aiming for 100, the damped 99.3 becomes 100 rather than staying at 99.
-            mCoinsAmount = Mathf.CeilToInt(Mathf.SmoothDamp(mCoinsAmount, mTargetCoins, ref mCoinAnimationVelocity, 1f));
+            // Rounding toward the target means the count always moves at least 1 per frame. Example:
+            // at 99 aiming for 100, the damped 99.3 becomes 100; at 101 aiming for 100, 100.7 becomes 100.
+            float damped = Mathf.SmoothDamp(mCoinsAmount, mTargetCoins, ref mCoinAnimationVelocity, 1f);
+            mCoinsAmount = mTargetCoins > mCoinsAmount ? Mathf.CeilToInt(damped) : Mathf.FloorToInt(damped);
             coinText.text = mCoinsAmount.ToString();
         }
 	}

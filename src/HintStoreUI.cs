@@ -191,7 +191,7 @@ public class HintStoreUI : MonoBehaviour
             mShowingRate5StarsPrompt = false;
             watchVideoButtonText.gameObject.SetActive(true);
             watchVideoButtonText.text = "Free";
-            watchVideoText.text = "+1 Hint <#bebebe>| <#77CA15>Watch a video";
+            watchVideoText.text = "+" + GameConfig.instance.GetHintsGivenForRewardVideo() + " Hint <#bebebe>| <#77CA15>Watch a video";
         }
 
         // A cap of zero hides the free-video area. Nothing in this method shows it again.
@@ -208,10 +208,10 @@ public class HintStoreUI : MonoBehaviour
 
     void OnCloseHintStore()
     {
-        // Cleared even when the close request is ignored because the store is still opening.
-        mShowingRate5StarsPrompt = false;
+        // Ignored while the store is still opening, so the rating offer stays in force.
         if (mClosable)
         {
+            mShowingRate5StarsPrompt = false;
             mClosable = false;
 
             storeRoot.transform.ZKlocalPositionTo(new Vector3(hintButton.transform.position.x, hintButton.transform.position.y, gameObject.transform.position.z), 0.3f).start();

@@ -406,8 +406,8 @@ public class LevelManager : MonoBehaviour {
 
 
 		int totalAdded = 0;
-		// Palettes with five or more colours get no decoys. Because every section from 1 up passes
-		// the first check, the loop stops after one decoy.
+		// Palettes with five or more colours get no decoys. Section 1 stops after one decoy, later
+		// sections after two.
 		for(int i = actualSize; i < 5; i++)
 		{
 			int diffOptionIndex = i - actualSize;
@@ -415,7 +415,7 @@ public class LevelManager : MonoBehaviour {
 			{
 				palette.Add(differentOptions[diffOptionIndex]);
 				totalAdded++;
-				if(levelSectionToUse >= 1)
+				if(levelSectionToUse == 1)
 				{
 					if(totalAdded > 0)
 					{

@@ -15,6 +15,9 @@ public class LevelTransition : MonoBehaviour
 	// position that the quad goes when not in use
 	private Vector3 mOffScreenPos = new Vector3(9999, 9999, 9999);
 
+	// The last screenshot, destroyed when the next one replaces it
+	private Texture2D mScreenshot;
+
 	void Awake () 
 	{
 		GameUtils.Assert( meshFilter, "assert failed" );
@@ -111,6 +114,9 @@ public class LevelTransition : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 		
 		Texture2D tex = getScreenshotTexture();
+		if (mScreenshot != null)
+			Destroy(mScreenshot);
+		mScreenshot = tex;
 		meshRenderer.material.mainTexture = tex;
 		
 		// move the quad up front when we have the screenshot

@@ -305,9 +305,9 @@ public class MoPubHandler : AdsHandler {
 		float width = Screen.width / density;
 		float height = Screen.height / density;
 		Debug.Log( "isPhone: Density: " + density + ", Width: " + width + ", Height: " + height );
-		// A screen is a phone if either dimension is below the tablet size. A landscape 1024x768
-		// screen counts as a phone because its height is below 1024.
-		return (width < 768 || height < 1024);
+		// A screen is a phone if its short or long side is below the tablet size, so a tablet is
+		// a tablet in either orientation.
+		return (Mathf.Min(width, height) < 768 || Mathf.Max(width, height) < 1024);
 	}
 
 	bool IsPhoneBanner() {

@@ -201,7 +201,8 @@ public class PaletteManager : MonoBehaviour {
 		{
             paintButtons[i].gameObject.transform.localPosition = new Vector3(paintButtons[i].gameObject.transform.localPosition.x, -3f, paintButtons[i].gameObject.transform.localPosition.z);
             var tween2 = paintButtons[i].gameObject.transform.ZKlocalPositionTo(new Vector3(paintButtons[i].gameObject.transform.localPosition.x, 0f, paintButtons[i].gameObject.transform.localPosition.z), 0.3f).setDelay(0.3f + (paintButtons.Count - i) * 0.025f);
-			if (i == paintButtons.Count - 1)
+			// The stagger runs in reverse here, so the first button lands last and ends the swap.
+			if (i == 0)
 				tween2.setCompletionHandler(OnCompleteSwapping);
 
             tween2.start();

@@ -26,6 +26,7 @@ public class Player : MonoBehaviour {
 	private bool mWentThroughZoomTutorial = false;
 	private bool mGooglePlayGamesAutoLogin = false;
 	private string mParseID;
+	private string mParsePassword;
 	private bool mSeenColouringBookInfoPopUp = false;
 	private DateTime mFreeReplayRefreshExpiry;
 	private ParseState mParseState = ParseState.Finished;
@@ -80,6 +81,11 @@ public class Player : MonoBehaviour {
 		mFreeReplayRefreshExpiry = System.DateTime.Parse (dateRefreshExpiry);
 
 		mWentThroughZoomTutorial = PlayerPrefsX.GetBool ("FinishedZoomTutorial", false);
+
+		// Each install signs in with a random secret of its own, kept on the device, so knowing the
+		// device identifier is not enough to sign in as this player.
+		mParsePassword = PlayerPrefs.GetString ("ParsePassword", Guid.NewGuid ().ToString ("N"));
+		PlayerPrefs.SetString ("ParsePassword", mParsePassword);
 
 		PlayerPrefs.Save ();
 		mParseID = SystemInfo.deviceUniqueIdentifier;
@@ -153,7 +159,7 @@ public class Player : MonoBehaviour {
 
 	void LogInToParse() {
 		try {
-			ParseUser.LogInAsync(mParseID, "YOUR_PARSE_PASSWORD").ContinueWith(t => {
+			ParseUser.LogInAsync(mParseID, mParsePassword).ContinueWith(t => {
 				if (t.IsFaulted || t.IsCanceled){
 					Debug.Log("failed to login " + t.Exception.ToString());
 					// A failed login is treated as having no account yet, so it moves on to
@@ -173,7 +179,7 @@ public class Player : MonoBehaviour {
 	void SignUpToParse() {
 		mParseUser = new ParseUser ();
 		mParseUser.Username = mParseID;
-		mParseUser.Password = "YOUR_PARSE_PASSWORD";
+		mParseUser.Password = mParsePassword;
 
 		try {
 			mParseUser.SignUpAsync ().ContinueWith (t2 => {

@@ -66,6 +66,13 @@ public class Test : MonoBehaviour {
 
         mProcessedPixel = new bool [texWidth, texHeight];
 
+        // The last new game's texture and sprite are let go of before new ones are made.
+        if (mSimplifiedLogo != null)
+        {
+            Destroy(spriteRenderer.sprite);
+            Destroy(mSimplifiedLogo);
+        }
+
         // Set up a new logo texture
         mSimplifiedLogo = new Texture2D(texWidth, texHeight);
         // Get the original texture's pixels
@@ -79,19 +86,18 @@ public class Test : MonoBehaviour {
         {
             for (int x = 0; x < texWidth; x++)
             {
-                // Indexed [y, x] here, but GetConnectedPixels and TestingSomething index [x, y];
-                // this only matches when width equals height.
-                processedpixels[y, x] = originalTexspiceldata[y * texWidth + x];
+                // Indexed [x, y], as the array is sized and as GetConnectedPixels reads it.
+                processedpixels[x, y] = originalTexspiceldata[y * texWidth + x];
             }
         }
 
         mSimplifiedTexturePixels = processedpixels;
 
-        // Rebuilds the flat row-major array from the 2D copy; index / texWidth gives the row and
-        // index % texWidth gives the column.
+        // Rebuilds the flat row-major array from the 2D copy; index % texWidth gives the column and
+        // index / texWidth gives the row.
         for (int index = 0; index < texWidth * texHeight; index++)
         {
-            originalTexspiceldata[index] = processedpixels[index / texWidth, index % texWidth];
+            originalTexspiceldata[index] = processedpixels[index % texWidth, index / texWidth];
         }
 
         mSimplifiedLogo.SetPixels32(originalTexspiceldata);
@@ -106,7 +112,9 @@ public class Test : MonoBehaviour {
 
     void TestingSomething()
     {
-        // OnNewGame must run first; otherwise mOriginalLogo and the pixel arrays are null.
+        // Nothing to fill before OnNewGame has loaded the logo and its pixel arrays.
+        if (mOriginalLogo == null)
+            return;
         int texWidth = mOriginalLogo.width;
         int texHeight = mOriginalLogo.height;
 
@@ -124,7 +132,7 @@ public class Test : MonoBehaviour {
         // width*height array.
         for (int i = 0; i < texWidth * texHeight; i++)
         {
-            updated_texturedata[i] = mSimplifiedTexturePixels[i / texWidth, i % texWidth];
+            updated_texturedata[i] = mSimplifiedTexturePixels[i % texWidth, i / texWidth];
         }
 
         mSimplifiedLogo.SetPixels32(updated_texturedata);
@@ -173,8 +181,7 @@ public class Test : MonoBehaviour {
                     mProcessedPixel[fillPixelPoint.x - 1, fillPixelPoint.y] = true;
                     mFloodFillQueue.Enqueue(new TwoDPoint(fillPixelPoint.x - 1, fillPixelPoint.y));
                 }
-                // GetUpperBound gives the last valid index, width-1 for a square texture, so x+1
-                // stays in range.
+                // GetUpperBound gives the last valid index, width-1, so x+1 stays in range.
                 if (fillPixelPoint.x < mSimplifiedTexturePixels.GetUpperBound(0) && !mProcessedPixel[fillPixelPoint.x + 1, fillPixelPoint.y])
                 {
                     mProcessedPixel[fillPixelPoint.x + 1, fillPixelPoint.y] = true;

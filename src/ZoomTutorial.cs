@@ -81,11 +81,11 @@ public class ZoomTutorial : MonoBehaviour
 			float distance = (dot1Pos - dot2Pos).magnitude;
 			float currDistance = (fingerDot1.transform.localPosition - fingerDot2.transform.localPosition).magnitude;
 
-			// Positive when the dots are closer together than at the start of the zoom step.
+			// Positive when the dots are closer together than on the last frame.
 			float diff = distance - currDistance;
 
-			mLastZoomDot1Pos = dot1Pos;
-			mLastZoomDot2Pos = dot2Pos;
+			mLastZoomDot1Pos = fingerDot1.transform.localPosition;
+			mLastZoomDot2Pos = fingerDot2.transform.localPosition;
 
 			MessageKit<float>.post(Events.UIEvents.PinchZoom, diff);
 		}
@@ -229,6 +229,8 @@ public class ZoomTutorial : MonoBehaviour
 	{
 		if (mFinishedTutorial)
 		{
+			// Cleared so only the first pinch dismisses the tutorial.
+			mFinishedTutorial = false;
 			PropertyTweens.colorPropertyTo(overlay, "color", mOriginalOverlayColor.ClearAlpha(), .5f).start();
 
 			for (int i = 0; i < tipTexts.Count; ++i)

@@ -33,32 +33,32 @@ public class tk2dRadialSpriteGeomGen
 		Vector3 offset2 = Vector3.Scale(spriteDef.positions[2] - spriteDef.positions[0],scale) * 0.5f;
 		
 		
-		// pos and uv are written from index 0, while normals and tangents start at offset.
-		pos[5] = pos[6] = pos[9] = pos[10] = refCenter;
-		pos[0] = Vector3.Scale(spriteDef.positions[0],scale);
-		pos[3] = Vector3.Scale(spriteDef.positions[1],scale);
-		pos[12] = Vector3.Scale(spriteDef.positions[2],scale);
-		pos[15] = Vector3.Scale(spriteDef.positions[3],scale);
+		// Like normals and tangents, pos and uv are written from index offset.
+		pos[offset+5] = pos[offset+6] = pos[offset+9] = pos[offset+10] = refCenter;
+		pos[offset+0] = Vector3.Scale(spriteDef.positions[0],scale);
+		pos[offset+3] = Vector3.Scale(spriteDef.positions[1],scale);
+		pos[offset+12] = Vector3.Scale(spriteDef.positions[2],scale);
+		pos[offset+15] = Vector3.Scale(spriteDef.positions[3],scale);
 		
-		pos[1] = pos[2] = refCenter - offset2;
-		pos[4] = pos[8] = refCenter - offset1;
-		pos[7] = pos[11] = refCenter + offset1;
-		pos[13] = pos[14] = refCenter + offset2;
+		pos[offset+1] = pos[offset+2] = refCenter - offset2;
+		pos[offset+4] = pos[offset+8] = refCenter - offset1;
+		pos[offset+7] = pos[offset+11] = refCenter + offset1;
+		pos[offset+13] = pos[offset+14] = refCenter + offset2;
 		
 		//Uvs
 		Vector2 offset1uv = (spriteDef.uvs[1] - spriteDef.uvs[0]) * 0.5f;
 		Vector2 offset2uv = (spriteDef.uvs[2] - spriteDef.uvs[0]) * 0.5f;
 		
-		uv[5] = uv[6] = uv[9] = uv[10] = spriteDef.uvs[0] + offset1uv + offset2uv;
-		uv[0] = spriteDef.uvs[0];
-		uv[3] = spriteDef.uvs[1];
-		uv[12] = spriteDef.uvs[2];
-		uv[15] = spriteDef.uvs[3];
+		uv[offset+5] = uv[offset+6] = uv[offset+9] = uv[offset+10] = spriteDef.uvs[0] + offset1uv + offset2uv;
+		uv[offset+0] = spriteDef.uvs[0];
+		uv[offset+3] = spriteDef.uvs[1];
+		uv[offset+12] = spriteDef.uvs[2];
+		uv[offset+15] = spriteDef.uvs[3];
 		
-		uv[1] = uv[2] = uv[5] - offset2uv;
-		uv[4] = uv[8] = uv[5] - offset1uv;
-		uv[7] = uv[11] = uv[5] + offset1uv;
-		uv[13] = uv[14] = uv[5] + offset2uv;
+		uv[offset+1] = uv[offset+2] = uv[offset+5] - offset2uv;
+		uv[offset+4] = uv[offset+8] = uv[offset+5] - offset1uv;
+		uv[offset+7] = uv[offset+11] = uv[offset+5] + offset1uv;
+		uv[offset+13] = uv[offset+14] = uv[offset+5] + offset2uv;
 		
 		// Each is copied only when both arrays exist, with normals.Length entries starting at
 		// offset.

@@ -77,12 +77,17 @@ public class PlayTests
 		Play.Click(Play.CONTINUE);
 		Game.StepUntil(() => Play.Level.stageIndex == 2, "the next logo");
 		Assert.Equal(new Vector3(0, 0, -500f), transition.transform.localPosition);
-		Assert.Equal(Screen.width, transition.meshRenderer.material.mainTexture.width);
+		Texture first = transition.meshRenderer.material.mainTexture;
+		Assert.Equal(Screen.width, first.width);
 		Game.Seconds(1f);
 		Assert.Equal(transition.transitionEndTransform.localPosition, transition.transform.localPosition);
 		Assert.Equal(new object[] { "blue_square_clean", true, false, 3 }, new object[] { Play.Level.filenameRoot, Game.GameShown, Play.EndScreen.root.activeSelf, ActiveColours() });
 		Right(0, 1, 2);
 		Assert.Equal(3, Play.StarsShown(Play.WaitForEndScreen()));
+		// The next transition's screenshot replaces the first, which is destroyed.
+		Play.Click(Play.CONTINUE);
+		Game.StepUntil(() => Play.Level.stageIndex == 3, "the logo after");
+		Assert.True(first == null && transition.meshRenderer.material.mainTexture != null);
 	}
 
 	// Continue after 0 stars, and back from the end screen, both go to the level select showing the new stars.
@@ -204,12 +209,19 @@ public class PlayTests
 			zoomed = Mathf.Max(zoomed, Play.Paint.transform.localScale.x);
 			panned = Mathf.Max(panned, Play.Paint.transform.localPosition.magnitude);
 		}
-		Assert.True(zoomed > 1.5f && panned > 0.5f, "zoomed " + zoomed + ", panned " + panned);
+		// Each frame posts only that frame's change, so the zoom follows the dots and no further.
+		Assert.True(zoomed > 1.5f && zoomed < 2f && panned > 0.5f, "zoomed " + zoomed + ", panned " + panned);
 		Assert.Equal(1f, Play.Paint.transform.localScale.x, 3);
 		Assert.True(tutorial.gameObject.activeSelf);
+		int finished = 0;
+		MessageKit.addObserver(Events.UIEvents.FinishZoomTutorial, () => finished++);
 		Pinch(100, 200);
 		Game.Seconds(1f);
 		Assert.False(tutorial.gameObject.activeSelf);
+		// Only the first pinch dismisses it.
+		Pinch(200, 100);
+		Game.Seconds(1f);
+		Assert.Equal(1, finished);
 		Assert.True(Player.instance.ZoomTutorialFinished());
 		BackToMenu(Play.BACK);
 		Play.Open(3);

@@ -51,11 +51,20 @@ public class RadialSpriteGeomTests
 	[Fact]
 	public void GeometryFromCornersWithScale()
 	{
-		Vector3[] pos = new Vector3[16];
-		Vector2[] uv = new Vector2[16];
+		Vector3[] posBuffer = new Vector3[19];
+		Vector2[] uvBuffer = new Vector2[19];
 		Vector3[] norm = new Vector3[8];
 		Vector4[] tang = new Vector4[8];
-		tk2dRadialSpriteGeomGen.SetRadialSpriteGeom(pos, uv, norm, tang, 3, Quad(), new Vector3(1.5f, 2f, 1f));
+		tk2dRadialSpriteGeomGen.SetRadialSpriteGeom(posBuffer, uvBuffer, norm, tang, 3, Quad(), new Vector3(1.5f, 2f, 1f));
+
+		// Positions and uvs land from index 3, as normals and tangents do; the slots before stay default.
+		for (int i = 0; i < 3; i++)
+		{
+			Same(0, 0, 0, posBuffer[i]);
+			Same(0, 0, uvBuffer[i]);
+		}
+		Vector3[] pos = posBuffer[3..];
+		Vector2[] uv = uvBuffer[3..];
 
 		// Corners scaled: the 4 x 2 quad becomes 6 x 4, its centre (3, 2).
 		Same(0, 0, 0, pos[0]);

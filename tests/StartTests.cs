@@ -55,6 +55,15 @@ public class StartTests
 	}
 
 	[Fact]
+	public void FirstLaunchWithoutTheServerPlaysTheFirstLevelWithTheDefaultHintsAndReplays()
+	{
+		Game.Start(config: Path.Combine(Game.TempDir("offline"), "parse-config.json"));
+		Game.StepUntil(() => Game.GameShown, "the first level");
+
+		Assert.Equal(new[] { 5, 5 }, new[] { Play.Hints, Player.instance.ReplaysOwned() });
+	}
+
+	[Fact]
 	public void AHostRunEndsAsAPlayerLeavingTheAppWithRemindersScheduledAndTheConfigSaved()
 	{
 		Engine.Reset();

@@ -330,6 +330,10 @@ namespace ixbeZa
             if (useMaskImage) {
                 mTexWidth = 512;
                 mTexHeight = 512;
+            } else {
+                // Without a mask the canvas takes the override size, or else the screen's.
+                mTexWidth = overrideResolution ? overrideWidth : Screen.width;
+                mTexHeight = overrideResolution ? overrideHeight : Screen.height;
             }
 
             if (myRenderer.material.GetTexture (targetTexture) == null) {
@@ -1184,7 +1188,8 @@ namespace ixbeZa
                         continue;
                     }
 
-                    int xWaveIndex = ( x + xTempOffset2 ) % 512;
+                    // The offset is negative here, so the remainder is brought back into 0..511.
+                    int xWaveIndex = ( ( x + xTempOffset2 ) % 512 + 512 ) % 512;
 
                     if ( mFillWavePixels [ ( y- allCompleteIndex  )* mTexWidth + xWaveIndex].a >0) {
                         int pixel = ( y * mTexWidth + x ) << 2;
@@ -1445,12 +1450,12 @@ namespace ixbeZa
 			mMaskPixels = new byte[mTexWidth*mTexHeight*4];
 
 			Color[] dump = maskTex.GetPixels();
-			for (int cc=0; cc<dump.Length; cc+=4)
+			for (int cc=0; cc<dump.Length; cc++)
 			{
-				mMaskPixels[cc] = (byte)(dump[cc].r*255);
-				mMaskPixels[cc+1] = (byte)(dump[cc].g*255);
-				mMaskPixels[cc+2] = (byte)(dump[cc].b*255);
-				mMaskPixels[cc+3] = (byte)(dump[cc].a*255);
+				mMaskPixels[cc*4] = (byte)(dump[cc].r*255);
+				mMaskPixels[cc*4+1] = (byte)(dump[cc].g*255);
+				mMaskPixels[cc*4+2] = (byte)(dump[cc].b*255);
+				mMaskPixels[cc*4+3] = (byte)(dump[cc].a*255);
 			}
 		}
 
