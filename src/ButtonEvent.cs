@@ -15,7 +15,7 @@ public class ButtonEvent : MonoBehaviour {
 
 	void OnClick(){
 		// The enum value doubles as the MessageKit event id, so enum values must match the ids
-		// observers register, e.g. 0 and 1 in Test.
+		// observers register, e.g. NewGame and FloodFill in Test.
 		MessageKit.post((int)buttonEvent);
 	}
 }

@@ -97,24 +97,24 @@ public class GameCompleteUI : MonoBehaviour {
 
 		// Every observer added here has a matching removal in OnDestroy; keep the two lists in
 		// sync or a destroyed screen keeps receiving posts.
-		MessageKit.addObserver(2001, OnNewGame);
-		MessageKit<MainGameState.ColoredCorrect>.addObserver( 2012, OnGameCompleted );
-		MessageKit.addObserver(1014, OnShowHint);
-		MessageKit<Material>.addObserver(2013, OnUpdatePaintingTextureReference);
-		MessageKit.addObserver(6, OnCompleteScreenContinue);
-		MessageKit.addObserver(22, OnGooglePlayGamesPopUpCancel);
-		MessageKit.addObserver(1016, OnDoneFilling);
-		MessageKit.addObserver(1030, OnCloseGameCompleteScreen);
-		MessageKit<int>.addObserver(2020, OnNewStarsEarned);
-		MessageKit.addObserver(3003, OnNoRewardVideoAvailable);
-		MessageKit.addObserver(1038, OnDisableReplayButtons);
-		MessageKit.addObserver(3001, OnRewardedVideoShown);
-		MessageKit.addObserver(1039, OnActivateShareMode);
-		MessageKit.addObserver(1040, OnDeactivateShareMode);
-		MessageKit<List<Color>>.addObserver(1042, OnUpdateShareColours);
-		MessageKit<bool>.addObserver(2026, SetColouringMode);
-		MessageKit.addObserver(1048, OnRefreshReplayAmount);
-		MessageKit.addObserver(1052, OnBringingGPGLoginPopUp);
+		MessageKit.addObserver(Events.GameEvents.NewGame, OnNewGame);
+		MessageKit<MainGameState.ColoredCorrect>.addObserver( Events.GameEvents.GameCompleted, OnGameCompleted );
+		MessageKit.addObserver(Events.UIEvents.ShowHint, OnShowHint);
+		MessageKit<Material>.addObserver(Events.GameEvents.UpdatePaintingTextureReference, OnUpdatePaintingTextureReference);
+		MessageKit.addObserver((int)Events.ButtonEvents.CompleteScreenContinue, OnCompleteScreenContinue);
+		MessageKit.addObserver((int)Events.ButtonEvents.GooglePlayGamesPopUpCancel, OnGooglePlayGamesPopUpCancel);
+		MessageKit.addObserver(Events.UIEvents.DoneFilling, OnDoneFilling);
+		MessageKit.addObserver(Events.UIEvents.CloseGameCompleteScreen, OnCloseGameCompleteScreen);
+		MessageKit<int>.addObserver(Events.GameEvents.NewStarsEarned, OnNewStarsEarned);
+		MessageKit.addObserver(Events.AdEvents.NoRewardVideoAvailable, OnNoRewardVideoAvailable);
+		MessageKit.addObserver(Events.UIEvents.DisableReplayButtons, OnDisableReplayButtons);
+		MessageKit.addObserver(Events.AdEvents.RewardedVideoShown, OnRewardedVideoShown);
+		MessageKit.addObserver(Events.UIEvents.ActivateShareMode, OnActivateShareMode);
+		MessageKit.addObserver(Events.UIEvents.DeactivateShareMode, OnDeactivateShareMode);
+		MessageKit<List<Color>>.addObserver(Events.UIEvents.UpdateShareColours, OnUpdateShareColours);
+		MessageKit<bool>.addObserver(Events.GameEvents.SetColouringMode, SetColouringMode);
+		MessageKit.addObserver(Events.UIEvents.RefreshReplayAmount, OnRefreshReplayAmount);
+		MessageKit.addObserver(Events.UIEvents.BringInAndroidGPGLoginPopUp, OnBringingGPGLoginPopUp);
 
 
 		mOriginalPolaroidPos = polaroidRoot.transform.localPosition;
@@ -139,24 +139,24 @@ public class GameCompleteUI : MonoBehaviour {
 	}
 	
 	void OnDestroy() {
-		MessageKit.removeObserver(2001, OnNewGame);
-		MessageKit<MainGameState.ColoredCorrect>.removeObserver( 2012, OnGameCompleted );
-		MessageKit.removeObserver(1014, OnShowHint);
-		MessageKit<Material>.removeObserver(2013, OnUpdatePaintingTextureReference);
-		MessageKit.removeObserver(6, OnCompleteScreenContinue);
-		MessageKit.removeObserver(22, OnGooglePlayGamesPopUpCancel);
-		MessageKit.removeObserver(1016, OnDoneFilling);
-		MessageKit.removeObserver(1030, OnCloseGameCompleteScreen);
-		MessageKit<int>.removeObserver(2020, OnNewStarsEarned);
-		MessageKit.removeObserver(3003, OnNoRewardVideoAvailable);
-		MessageKit.removeObserver(1038, OnDisableReplayButtons);
-		MessageKit.removeObserver(3001, OnRewardedVideoShown);
-		MessageKit.removeObserver(1039, OnActivateShareMode);
-		MessageKit.removeObserver(1040, OnDeactivateShareMode);
-		MessageKit<List<Color>>.removeObserver(1042, OnUpdateShareColours);
-		MessageKit<bool>.removeObserver(2026, SetColouringMode);
-		MessageKit.removeObserver(1048, OnRefreshReplayAmount);
-		MessageKit.removeObserver(1052, OnBringingGPGLoginPopUp);
+		MessageKit.removeObserver(Events.GameEvents.NewGame, OnNewGame);
+		MessageKit<MainGameState.ColoredCorrect>.removeObserver( Events.GameEvents.GameCompleted, OnGameCompleted );
+		MessageKit.removeObserver(Events.UIEvents.ShowHint, OnShowHint);
+		MessageKit<Material>.removeObserver(Events.GameEvents.UpdatePaintingTextureReference, OnUpdatePaintingTextureReference);
+		MessageKit.removeObserver((int)Events.ButtonEvents.CompleteScreenContinue, OnCompleteScreenContinue);
+		MessageKit.removeObserver((int)Events.ButtonEvents.GooglePlayGamesPopUpCancel, OnGooglePlayGamesPopUpCancel);
+		MessageKit.removeObserver(Events.UIEvents.DoneFilling, OnDoneFilling);
+		MessageKit.removeObserver(Events.UIEvents.CloseGameCompleteScreen, OnCloseGameCompleteScreen);
+		MessageKit<int>.removeObserver(Events.GameEvents.NewStarsEarned, OnNewStarsEarned);
+		MessageKit.removeObserver(Events.AdEvents.NoRewardVideoAvailable, OnNoRewardVideoAvailable);
+		MessageKit.removeObserver(Events.UIEvents.DisableReplayButtons, OnDisableReplayButtons);
+		MessageKit.removeObserver(Events.AdEvents.RewardedVideoShown, OnRewardedVideoShown);
+		MessageKit.removeObserver(Events.UIEvents.ActivateShareMode, OnActivateShareMode);
+		MessageKit.removeObserver(Events.UIEvents.DeactivateShareMode, OnDeactivateShareMode);
+		MessageKit<List<Color>>.removeObserver(Events.UIEvents.UpdateShareColours, OnUpdateShareColours);
+		MessageKit<bool>.removeObserver(Events.GameEvents.SetColouringMode, SetColouringMode);
+		MessageKit.removeObserver(Events.UIEvents.RefreshReplayAmount, OnRefreshReplayAmount);
+		MessageKit.removeObserver(Events.UIEvents.BringInAndroidGPGLoginPopUp, OnBringingGPGLoginPopUp);
 	}
 
 	void Update(){
@@ -179,13 +179,13 @@ public class GameCompleteUI : MonoBehaviour {
 		// instead of advancing.
 		if (mInAndroidTrophyMode) {
 			root.SetActive (false);	
-			MessageKit.post (6006);
-			MessageKit.post (2032);
+			MessageKit.post (Events.OnlineEvent.SignIn);
+			MessageKit.post (Events.GameEvents.PlayNextAvailableLevel);
 		} else {
 			if (mEarnedStars == true) {
-				MessageKit.post (2021);
+				MessageKit.post (Events.GameEvents.GotoNextLevel);
 			} else {
-				MessageKit.post (2022);
+				MessageKit.post (Events.GameEvents.GotoLevelSelect);
 			}
 		}
 	}
@@ -199,7 +199,7 @@ public class GameCompleteUI : MonoBehaviour {
 		// press.
 		mInAndroidTrophyMode = false;
 
-		MessageKit<bool>.post (1051, true);
+		MessageKit<bool>.post (Events.UIEvents.EnableBackButton, true);
 
 		mInEndGameState = true;
 		mHowManyCorrect = correct;
@@ -398,7 +398,7 @@ public class GameCompleteUI : MonoBehaviour {
 		}
 
 		// Refreshes the coin header immediately, even when no coins are spawned.
-		MessageKit<int>.post (1024, Player.instance.GetCoins());
+		MessageKit<int>.post (Events.UIEvents.RefreshCoinAmount, Player.instance.GetCoins());
 	}		
 
 	void OnCompleteLoading( ITween<Quaternion> tween ) {		
@@ -411,7 +411,7 @@ public class GameCompleteUI : MonoBehaviour {
 	}
 
 	void OnCompleteCoinTween(ITween<Vector3> tween){
-		MessageKit<int>.post (1024, Player.instance.GetCoins());
+		MessageKit<int>.post (Events.UIEvents.RefreshCoinAmount, Player.instance.GetCoins());
 		TrashMan.despawn( tween.context as GameObject);
 	}
 		
@@ -601,6 +601,6 @@ public class GameCompleteUI : MonoBehaviour {
 
 	void OnGooglePlayGamesPopUpCancel(){
 		root.SetActive(false);
-		MessageKit.post (2032);
+		MessageKit.post (Events.GameEvents.PlayNextAvailableLevel);
 	}
 }

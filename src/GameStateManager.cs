@@ -79,7 +79,7 @@ public class LoadFirstLevelState:SKState<GameStateMachine>
 
 	public override void end ()
 	{
-		// Unsubscribes so a later kLevelLoaded does not trigger this state after it has been left.
+		// Unsubscribes so a later LoadLevel does not trigger this state after it has been left.
 		MessageKit<LevelData>.removeObserver(Events.GameEvents.LoadLevel, OnLoadLevel);
 	}
 

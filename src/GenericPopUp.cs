@@ -47,9 +47,9 @@ public class GenericPopUp : MonoBehaviour
         GameUtils.Assert(root, "assert failed");
 
         // Each observer added here must be removed with the same id in OnDestroy.
-        MessageKit<GenericPopUpSettings>.addObserver(1035, OnShowGenericPopUp);
-        MessageKit.addObserver(10, OnGenericPopUpButton1);
-        MessageKit.addObserver(24, OnGenericPopUpButton2);
+        MessageKit<GenericPopUpSettings>.addObserver(Events.UIEvents.ShowGenericPopUp, OnShowGenericPopUp);
+        MessageKit.addObserver((int)Events.ButtonEvents.GenericPopUpButton1, OnGenericPopUpButton1);
+        MessageKit.addObserver((int)Events.ButtonEvents.GenericPopUpButton2, OnGenericPopUpButton2);
         mOriginalPos = root.transform.localPosition;
     }
 
@@ -60,9 +60,9 @@ public class GenericPopUp : MonoBehaviour
 
     void OnDestroy()
     {
-        MessageKit<GenericPopUpSettings>.removeObserver(1035, OnShowGenericPopUp);
-        MessageKit.removeObserver(10, OnGenericPopUpButton1);
-        MessageKit.removeObserver(24, OnGenericPopUpButton2);
+        MessageKit<GenericPopUpSettings>.removeObserver(Events.UIEvents.ShowGenericPopUp, OnShowGenericPopUp);
+        MessageKit.removeObserver((int)Events.ButtonEvents.GenericPopUpButton1, OnGenericPopUpButton1);
+        MessageKit.removeObserver((int)Events.ButtonEvents.GenericPopUpButton2, OnGenericPopUpButton2);
     }
 
     void OnShowGenericPopUp(GenericPopUpSettings settings)

@@ -9,8 +9,8 @@ public class HUDCoinAmount : MonoBehaviour
 
     void Awake()
     {
-        MessageKit<int>.addObserver(1024, OnRefreshCoinAmount);
-        MessageKit<int>.addObserver(1025, OnRefreshCoinAmountInstantly);
+        MessageKit<int>.addObserver(Events.UIEvents.RefreshCoinAmount, OnRefreshCoinAmount);
+        MessageKit<int>.addObserver(Events.UIEvents.RefreshCoinAmountInstantly, OnRefreshCoinAmountInstantly);
     }
 
 	void Start () 
@@ -33,8 +33,8 @@ public class HUDCoinAmount : MonoBehaviour
 
     void OnDestroy()
     {
-        MessageKit<int>.removeObserver(1024, OnRefreshCoinAmount);
-        MessageKit<int>.removeObserver(1025, OnRefreshCoinAmountInstantly);
+        MessageKit<int>.removeObserver(Events.UIEvents.RefreshCoinAmount, OnRefreshCoinAmount);
+        MessageKit<int>.removeObserver(Events.UIEvents.RefreshCoinAmountInstantly, OnRefreshCoinAmountInstantly);
     }
 
     void OnRefreshCoinAmount(int amount)

@@ -12,14 +12,14 @@ public class HintButton : MonoBehaviour
         GameUtils.Assert(amountText, "assert failed");
         GameUtils.Assert(emptyAmountGraphic, "assert failed");
 
-        MessageKit<int>.addObserver(1012, OnRefreshHintAmount);
-        MessageKit.addObserver(2015, OnHint);
+        MessageKit<int>.addObserver(Events.UIEvents.RefreshHintAmount, OnRefreshHintAmount);
+        MessageKit.addObserver(Events.GameEvents.UseUpHint, OnHint);
     }
 
     void OnDestroy()
     {
-        MessageKit<int>.removeObserver(1012, OnRefreshHintAmount);
-        MessageKit.removeObserver(2015, OnHint);
+        MessageKit<int>.removeObserver(Events.UIEvents.RefreshHintAmount, OnRefreshHintAmount);
+        MessageKit.removeObserver(Events.GameEvents.UseUpHint, OnHint);
 
     }
 

@@ -56,18 +56,18 @@ public class HintStoreUI : MonoBehaviour
         GameUtils.Assert(freeVideoRoot, "assert failed");
         GameUtils.Assert(rateStarsRoot, "assert failed");
         
-        MessageKit.addObserver(1013, OnShowHintStore);
-        MessageKit.addObserver(8, OnCloseHintStore);
-        MessageKit.addObserver(7, OnFreeHintWatchVideo);
+        MessageKit.addObserver(Events.UIEvents.ShowHintStore, OnShowHintStore);
+        MessageKit.addObserver((int)Events.ButtonEvents.CloseHintStore, OnCloseHintStore);
+        MessageKit.addObserver((int)Events.ButtonEvents.FreeHintWatchVideo, OnFreeHintWatchVideo);
 
-        MessageKit<List<IAPProduct>>.addObserver(1036, OnUpdateStoreUIWithIAP);
+        MessageKit<List<IAPProduct>>.addObserver(Events.UIEvents.UpdateStoresWithIAP, OnUpdateStoreUIWithIAP);
 
-        MessageKit.addObserver(3001, OnRewardedVideoShown);
-        MessageKit.addObserver(2017, OnReceivedGameConfig);
-        MessageKit.addObserver(3003, OnNoRewardVideoAvailable);
-        MessageKit.addObserver(3006, OnRewardVideoReady);
-        MessageKit.addObserver(3007, OnRewardVideoNotReady);
-        MessageKit.addObserver(3008, OnRewardPlayerWithItem);
+        MessageKit.addObserver(Events.AdEvents.RewardedVideoShown, OnRewardedVideoShown);
+        MessageKit.addObserver(Events.GameEvents.ReceivedGameConfig, OnReceivedGameConfig);
+        MessageKit.addObserver(Events.AdEvents.NoRewardVideoAvailable, OnNoRewardVideoAvailable);
+        MessageKit.addObserver(Events.AdEvents.RewardVideoReady, OnRewardVideoReady);
+        MessageKit.addObserver(Events.AdEvents.RewardVideoNotReady, OnRewardVideoNotReady);
+        MessageKit.addObserver(Events.AdEvents.PreRewardPlayerWithItem, OnRewardPlayerWithItem);
 
         // Product slots stay hidden until IAP data arrives in OnUpdateStoreUIWithIAP.
         foreach(StoreProductHint product in storeProducts)
@@ -100,18 +100,18 @@ public class HintStoreUI : MonoBehaviour
 
     void OnDestroy()
     {
-        MessageKit.removeObserver(1013, OnShowHintStore);
-        MessageKit.removeObserver(8, OnCloseHintStore);
-        MessageKit.removeObserver(7, OnFreeHintWatchVideo);
+        MessageKit.removeObserver(Events.UIEvents.ShowHintStore, OnShowHintStore);
+        MessageKit.removeObserver((int)Events.ButtonEvents.CloseHintStore, OnCloseHintStore);
+        MessageKit.removeObserver((int)Events.ButtonEvents.FreeHintWatchVideo, OnFreeHintWatchVideo);
 
-        MessageKit<List<IAPProduct>>.removeObserver(1036, OnUpdateStoreUIWithIAP);
+        MessageKit<List<IAPProduct>>.removeObserver(Events.UIEvents.UpdateStoresWithIAP, OnUpdateStoreUIWithIAP);
 
-        MessageKit.removeObserver(3001, OnRewardedVideoShown);
-        MessageKit.removeObserver(2017, OnReceivedGameConfig);
-        MessageKit.removeObserver(3003, OnNoRewardVideoAvailable);
-        MessageKit.removeObserver(3006, OnRewardVideoReady);
-        MessageKit.removeObserver(3007, OnRewardVideoNotReady);
-        MessageKit.removeObserver(3008, OnRewardPlayerWithItem);
+        MessageKit.removeObserver(Events.AdEvents.RewardedVideoShown, OnRewardedVideoShown);
+        MessageKit.removeObserver(Events.GameEvents.ReceivedGameConfig, OnReceivedGameConfig);
+        MessageKit.removeObserver(Events.AdEvents.NoRewardVideoAvailable, OnNoRewardVideoAvailable);
+        MessageKit.removeObserver(Events.AdEvents.RewardVideoReady, OnRewardVideoReady);
+        MessageKit.removeObserver(Events.AdEvents.RewardVideoNotReady, OnRewardVideoNotReady);
+        MessageKit.removeObserver(Events.AdEvents.PreRewardPlayerWithItem, OnRewardPlayerWithItem);
     }
 
     /// <summary>
@@ -244,7 +244,7 @@ public class HintStoreUI : MonoBehaviour
             
             mWaitingOnRewardedVideo = true;
 
-            MessageKit<string>.post(3000, "Hint");
+            MessageKit<string>.post(Events.AdEvents.ShowRewardedVideo, "Hint");
         }
     }
 
@@ -264,7 +264,7 @@ public class HintStoreUI : MonoBehaviour
 
             settings.message = "Received " + GameConfig.instance.GetHintsGivenForRewardVideo() + hint;
             settings.buttonClick = OnClickOk;
-            MessageKit<GenericPopUp.GenericPopUpSettings>.post(1035, settings);
+            MessageKit<GenericPopUp.GenericPopUpSettings>.post(Events.UIEvents.ShowGenericPopUp, settings);
         }
     }
 
@@ -311,13 +311,13 @@ public class HintStoreUI : MonoBehaviour
 
             settings.message = "Received " + GameConfig.instance.GetRateForHintsReplays() + hint;
             settings.buttonClick = OnClickOk;
-            MessageKit<GenericPopUp.GenericPopUpSettings>.post(1035, settings);
+            MessageKit<GenericPopUp.GenericPopUpSettings>.post(Events.UIEvents.ShowGenericPopUp, settings);
         }
     }
 
     void OnRewardPlayerWithItem()
     {
-        // Message 3008 must arrive before 3001. OnRewardedVideoShown clears this flag, and after
+        // PreRewardPlayerWithItem must arrive before RewardedVideoShown. OnRewardedVideoShown clears this flag, and after
         // that no hints would be given.
         if (mWaitingOnRewardedVideo)
         {
@@ -327,6 +327,6 @@ public class HintStoreUI : MonoBehaviour
 
     void OnClickOk()
     {
-        MessageKit.post(5);
+        MessageKit.post((int)Events.ButtonEvents.Hint);
     }
 }

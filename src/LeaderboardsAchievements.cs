@@ -14,16 +14,16 @@ public class LeaderboardsAchievements : MonoBehaviour {
 	/// destroyed instance would keep receiving messages.
 	/// </summary>
 	void Start() {
-		MessageKit<int>.addObserver(6000, OnTrackLogoAchievement);
-		MessageKit<int>.addObserver(6003, OnTrackSectionCompletedAchievement);
-		MessageKit.addObserver(6002, OnTrackZoomAchievement);
-		MessageKit<int>.addObserver(6001, OnTrackLeaderboardScore);
-		MessageKit.addObserver(16, OnCoinPressed);
-		MessageKit.addObserver(20, OnLoadAchievements);
-		MessageKit.addObserver(21, OnLoadLeaderboards);
-		MessageKit.addObserver(6004, OnTrackLogosColouredAchievement);
-		MessageKit.addObserver(6006, OnSignIn);
-        MessageKit.addObserver(23, OnSignIn);
+		MessageKit<int>.addObserver(Events.OnlineEvent.TrackLogoAchievement, OnTrackLogoAchievement);
+		MessageKit<int>.addObserver(Events.OnlineEvent.TrackSectionCompletedAchievement, OnTrackSectionCompletedAchievement);
+		MessageKit.addObserver(Events.OnlineEvent.TrackZoomAchievement, OnTrackZoomAchievement);
+		MessageKit<int>.addObserver(Events.OnlineEvent.TrackLeaderboardScore, OnTrackLeaderboardScore);
+		MessageKit.addObserver((int)Events.ButtonEvents.CoinPressed, OnCoinPressed);
+		MessageKit.addObserver((int)Events.ButtonEvents.LoadAchievements, OnLoadAchievements);
+		MessageKit.addObserver((int)Events.ButtonEvents.LoadLeaderboards, OnLoadLeaderboards);
+		MessageKit.addObserver(Events.OnlineEvent.Track5ColourLogoAchievement, OnTrackLogosColouredAchievement);
+		MessageKit.addObserver(Events.OnlineEvent.SignIn, OnSignIn);
+        MessageKit.addObserver((int)Events.ButtonEvents.GooglePlayLogin, OnSignIn);
 
         if (!GameConfig.instance.AMAZON_BUILD)
 		{
@@ -48,16 +48,16 @@ public class LeaderboardsAchievements : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		MessageKit<int>.removeObserver(6000, OnTrackLogoAchievement);
-		MessageKit<int>.removeObserver(6003, OnTrackSectionCompletedAchievement);
-		MessageKit.removeObserver(6002, OnTrackZoomAchievement);
-		MessageKit<int>.removeObserver(6001, OnTrackLeaderboardScore);
-		MessageKit.removeObserver(16, OnCoinPressed);
-		MessageKit.removeObserver(20, OnLoadAchievements);
-		MessageKit.removeObserver(21, OnLoadLeaderboards);
-		MessageKit.removeObserver(6004, OnTrackLogosColouredAchievement);
-		MessageKit.removeObserver(6006, OnSignIn);
-        MessageKit.removeObserver(23, OnSignIn);
+		MessageKit<int>.removeObserver(Events.OnlineEvent.TrackLogoAchievement, OnTrackLogoAchievement);
+		MessageKit<int>.removeObserver(Events.OnlineEvent.TrackSectionCompletedAchievement, OnTrackSectionCompletedAchievement);
+		MessageKit.removeObserver(Events.OnlineEvent.TrackZoomAchievement, OnTrackZoomAchievement);
+		MessageKit<int>.removeObserver(Events.OnlineEvent.TrackLeaderboardScore, OnTrackLeaderboardScore);
+		MessageKit.removeObserver((int)Events.ButtonEvents.CoinPressed, OnCoinPressed);
+		MessageKit.removeObserver((int)Events.ButtonEvents.LoadAchievements, OnLoadAchievements);
+		MessageKit.removeObserver((int)Events.ButtonEvents.LoadLeaderboards, OnLoadLeaderboards);
+		MessageKit.removeObserver(Events.OnlineEvent.Track5ColourLogoAchievement, OnTrackLogosColouredAchievement);
+		MessageKit.removeObserver(Events.OnlineEvent.SignIn, OnSignIn);
+        MessageKit.removeObserver((int)Events.ButtonEvents.GooglePlayLogin, OnSignIn);
     }
 
 	/// <summary>
@@ -250,7 +250,7 @@ public class LeaderboardsAchievements : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Handles both message 6006 and message 23. It calls Authenticate without checking the Amazon
+	/// Handles both SignIn and the GooglePlayLogin button. It calls Authenticate without checking the Amazon
 	/// flag.
 	/// </summary>
 	void OnSignIn()
@@ -272,7 +272,7 @@ public class LeaderboardsAchievements : MonoBehaviour {
 
 	/// <summary>
 	/// Called for every successful sign-in path. It turns automatic sign-in on for later launches
-	/// and posts message 6007.
+	/// and posts GooglePlaySignedIn.
 	/// </summary>
 	void GooglePlaySignedIn()
 	{
@@ -280,11 +280,11 @@ public class LeaderboardsAchievements : MonoBehaviour {
 
 		Player.instance.SetGooglePlayGamesAutoLogin(true);
 
-		MessageKit.post(6007);
+		MessageKit.post(Events.OnlineEvent.GooglePlaySignedIn);
 	}
 
 	/// <summary>
-	/// On resume (pauseStatus false), a sign-in that was lost while away posts message 6008 and
+	/// On resume (pauseStatus false), a sign-in that was lost while away posts GooglePlaySignedOut and
 	/// turns automatic sign-in off, so the next launch does not retry silently.
 	/// </summary>
 	void OnApplicationPause(bool pauseStatus)
@@ -293,7 +293,7 @@ public class LeaderboardsAchievements : MonoBehaviour {
 		{
 			mSignedIn = false;
 
-			MessageKit.post(6008);
+			MessageKit.post(Events.OnlineEvent.GooglePlaySignedOut);
 
 			Player.instance.SetGooglePlayGamesAutoLogin(false);
 		}

@@ -43,7 +43,7 @@ public class LevelButton : MonoBehaviour
     {
         statusText.gameObject.SetActive(false);
 
-        MessageKit.addObserver(5003, UnlockColouringModeAnimation);
+        MessageKit.addObserver(Events.CheatEvents.FakeColoringMode, UnlockColouringModeAnimation);
 
     }
 
@@ -83,33 +83,33 @@ public class LevelButton : MonoBehaviour
 
     void OnDestroy()
     {
-        MessageKit.removeObserver(5003, UnlockColouringModeAnimation);
+        MessageKit.removeObserver(Events.CheatEvents.FakeColoringMode, UnlockColouringModeAnimation);
 
     }
 
     public void OnClick()
     {
         // Disabled buttons post nothing. The four posts go out in this order, with the level data
-        // on both 2004 and 2003.
+        // on both CacheCurrentLevelData and LoadLevel.
         if(!mDisabled)
         {
-            MessageKit<Vector3>.post(1019, gameObject.transform.position);
-            MessageKit<LevelButton>.post(1020, this);
-            MessageKit<LevelData>.post(2004, mLevelData);
-            MessageKit<LevelData>.post(2003, mLevelData);
+            MessageKit<Vector3>.post(Events.UIEvents.TransitionStoreFromPos, gameObject.transform.position);
+            MessageKit<LevelButton>.post(Events.UIEvents.TransitionStoreFromButton, this);
+            MessageKit<LevelData>.post(Events.GameEvents.CacheCurrentLevelData, mLevelData);
+            MessageKit<LevelData>.post(Events.GameEvents.LoadLevel, mLevelData);
 
 
         }
     }
 
     /// <summary>
-    /// Posts the same as OnClick, but without the disabled check and without message 1020.
+    /// Posts the same as OnClick, but without the disabled check and without TransitionStoreFromButton.
     /// </summary>
     public void LoadLevelForFirstTimeUser()
     {
-        MessageKit<Vector3>.post(1019, gameObject.transform.position);
-        MessageKit<LevelData>.post(2004, mLevelData);
-        MessageKit<LevelData>.post(2003, mLevelData);
+        MessageKit<Vector3>.post(Events.UIEvents.TransitionStoreFromPos, gameObject.transform.position);
+        MessageKit<LevelData>.post(Events.GameEvents.CacheCurrentLevelData, mLevelData);
+        MessageKit<LevelData>.post(Events.GameEvents.LoadLevel, mLevelData);
     }
 
     public Vector3 GetBackgroundSpriteOriginalLocalPos()

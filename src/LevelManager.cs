@@ -408,7 +408,7 @@ public class LevelManager : MonoBehaviour {
 		int totalAdded = 0;
 		// Palettes with five or more colours get no decoys. Section 1 stops after one decoy, later
 		// sections after two.
-		for(int i = actualSize; i < 5; i++)
+		for(int i = actualSize; i < GameConfig.NUM_PALETTE_COLORS; i++)
 		{
 			int diffOptionIndex = i - actualSize;
 			if(differentOptions.Count > diffOptionIndex)

@@ -33,7 +33,7 @@ public class MainGameUI : MonoBehaviour
 	public TMPro.TextMeshPro colouringModeLabel;
 
 	/// <summary>
-	/// World position the canvas grows from and shrinks back to. ON_TRANSITION_STORE_FROM_POS sets
+	/// World position the canvas grows from and shrinks back to. TransitionStoreFromPos sets
 	/// it, so that message must arrive before a transition. Otherwise the canvas starts at x 0, y
 	/// 0.
 	/// </summary>
@@ -96,7 +96,7 @@ public class MainGameUI : MonoBehaviour
 		googlePlayLogin.SetActive (false);
 		leaderboardsButtonRoot.SetActive(false);
 		// The sign-in button shows only on non-Amazon builds. Achievements and leaderboards stay
-		// hidden until ON_GOOGLE_PLAY_SIGN_IN.
+		// hidden until GooglePlaySignedIn.
 		if(GameConfig.instance.AMAZON_BUILD == false)
 		{
 			googlePlayLogin.SetActive (true);
@@ -221,8 +221,8 @@ public class MainGameUI : MonoBehaviour
 		canvas.transform.ZKlocalScaleTo(Vector3.one, 0.3f).start();
 
 		// The source button's background sprite is placed 15 units below the canvas z. It flies to
-		// the origin, stretches to 4 by 5 and fades out. Its completion hides the button and opens
-		// the palette picker.
+		// the origin, stretches to 4 by 5 and fades out. Its completion hides the button and posts
+		// TransitionFromLevelSelectToGameComplete.
 		if (mFromLevelButton != null)
 		{
 			tk2dSprite buttonBgSprite = mFromLevelButton.GetBackgroundSprite();
@@ -239,7 +239,7 @@ public class MainGameUI : MonoBehaviour
 		else
 		{
 			// With no source button, this 0.1 s tween to the current position only exists so
-			// OnCompleteButtonTween still runs and the palette picker still shows.
+			// OnCompleteButtonTween still runs and the transition still completes.
 			transform.ZKlocalPositionTo(transform.localPosition, 0.1f).setCompletionHandler(OnCompleteButtonTween).start();
 		}
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows or hides the main menu root on ENABLE_MAIN_MENU. It is hidden at Start.
+/// Shows or hides the main menu root on EnableMainMenuUI. It is hidden at Start.
 /// </summary>
 public class MainMenuUI : MonoBehaviour {
 

@@ -84,7 +84,7 @@ public class MoPubHandler : AdsHandler {
 			if (mStaticLoadTimeoutElapsed > TIMEOUT_RETRY_DURATION) {
 				mRetryLoadingStatic = false;
 				// The interstitial retry is posted on the message bus, so every observer of
-				// AD_REQUEST_INTERSTITIAL sees it, not just this handler.
+				// RequestInterstitial sees it, not just this handler.
 				MessageKit.post(Events.AdEvents.RequestInterstitial);
 			}
 		}

@@ -91,7 +91,7 @@ public class PaletteManager : MonoBehaviour {
 		}
 		mAutoSelectFirstColor = false;
 		// Auto-selection happens only on stage 0 while stage 0 has no stars. It picks the button
-		// holding palette colour 0, which matches SET_CURRENT_PAINT 0 in OnNewGame.
+		// holding palette colour 0, which matches PaintSelected 0 in OnNewGame.
 		if (data.stageIndex == 0 && Player.instance.GetStarsEarned(0) == 0) {
 			mAutoSelectFirstColor = true;
 			mIndexToAutoSelect = randomColourIndices[0];
@@ -104,7 +104,7 @@ public class PaletteManager : MonoBehaviour {
 			paintButtons[i].SetTick(false);
 		}
 		if (mAutoSelectFirstColor) {
-			// Selects the button directly instead of posting PAINT_BUTTON_SELECTED, so other
+			// Selects the button directly instead of posting PaintButtonSelected, so other
 			// observers of that message are not told. The current paint is set to palette index 0
 			// separately.
 			OnPaintButtonSelected( paintButtons[mIndexToAutoSelect]);
@@ -218,7 +218,7 @@ public class PaletteManager : MonoBehaviour {
 	
 	void OnLoadNewPalette()
 	{
-		// Disabling goes through the message so every observer of DISABLE_PALETTE_COLOR reacts,
+		// Disabling goes through the message so every observer of DisablePaletteColor reacts,
 		// not only these buttons.
 		for (int i = 0; i < GameConfig.NUM_PALETTE_COLORS; ++i) {
 			MessageKit<int>.post(Events.UIEvents.DisablePaletteColor, i);
@@ -232,7 +232,7 @@ public class PaletteManager : MonoBehaviour {
 		// Builds four random colours plus white or black at index 4. Buttons past the fifth keep
 		// whatever state the disable loop left them in, and colours beyond the button count are
 		// dropped.
-		for( int i = 0; i < 5; ++i ) {
+		for( int i = 0; i < GameConfig.NUM_PALETTE_COLORS; ++i ) {
 			if( i == 4 ) {
 				if (mShowWhiteForColouring) {
 					colors.Add(Color.white);

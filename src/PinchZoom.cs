@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns two-finger input into zoom amounts (message 1006) and passes drags on as pan moves
-/// (message 1007), depending on whether the current level is in colouring mode.
+/// Turns two-finger input into zoom amounts (PinchZoom) and passes drags on as pan moves
+/// (Pan), depending on whether the current level is in colouring mode.
 /// </summary>
 public class PinchZoom : MonoBehaviour {
 	const float ZOOM_THRESHOLD = 2.0f;
@@ -11,15 +11,15 @@ public class PinchZoom : MonoBehaviour {
 	bool mColouringMode = false;
 
 	void Awake() {
-		MessageKit<Vector2>.addObserver (1049, OnTouchMove);
-		MessageKit.addObserver (1009, OnTouchReleased);
-		MessageKit.addObserver (2001, OnNewGame);
+		MessageKit<Vector2>.addObserver (Events.UIEvents.TouchMove, OnTouchMove);
+		MessageKit.addObserver (Events.UIEvents.TouchReleased, OnTouchReleased);
+		MessageKit.addObserver (Events.GameEvents.NewGame, OnNewGame);
 	}
 
 	void OnDestroy() {
-		MessageKit<Vector2>.removeObserver (1049, OnTouchMove);
-		MessageKit.removeObserver (1009, OnTouchReleased);
-		MessageKit.removeObserver (2001, OnNewGame);
+		MessageKit<Vector2>.removeObserver (Events.UIEvents.TouchMove, OnTouchMove);
+		MessageKit.removeObserver (Events.UIEvents.TouchReleased, OnTouchReleased);
+		MessageKit.removeObserver (Events.GameEvents.NewGame, OnNewGame);
 	}
 
 	void Update() {
@@ -42,9 +42,9 @@ public class PinchZoom : MonoBehaviour {
 			}
 
 			// Once past the threshold, zooming stays latched, so smaller changes keep posting
-			// until touch release (1009) clears it.
+			// until touch release (TouchReleased) clears it.
 			if (mZooming) {
-				MessageKit<float>.post (1006, deltaMagnitudeDiff);
+				MessageKit<float>.post (Events.UIEvents.PinchZoom, deltaMagnitudeDiff);
 			}
 		}
 	}
@@ -71,7 +71,7 @@ public class PinchZoom : MonoBehaviour {
 			}
 
 			if (allowMoving) {
-				MessageKit<Vector2>.post (1007, v);
+				MessageKit<Vector2>.post (Events.UIEvents.Pan, v);
 			}
 		}
 	}

@@ -37,11 +37,11 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	void Awake() {
 		instance = this;
-		MessageKit<int>.addObserver (2016, OnUpdateMaxLevels);
-		MessageKit.addObserver (3001, OnRewardedVideoShown);
-		MessageKit.addObserver (2017, OnReceivedGameConfig);
-		MessageKit<string>.addObserver (4006, OnUpdateLocale);
-		MessageKit<string>.addObserver (6010, OnUpdateDeviceToken);
+		MessageKit<int>.addObserver (Events.GameEvents.UpdateMaxLevels, OnUpdateMaxLevels);
+		MessageKit.addObserver (Events.AdEvents.RewardedVideoShown, OnRewardedVideoShown);
+		MessageKit.addObserver (Events.GameEvents.ReceivedGameConfig, OnReceivedGameConfig);
+		MessageKit<string>.addObserver (Events.IAPEvent.UpdateLocale, OnUpdateLocale);
+		MessageKit<string>.addObserver (Events.OnlineEvent.UpdateDeviceToken, OnUpdateDeviceToken);
 
 		mGooglePlayGamesAutoLogin = PlayerPrefsX.GetBool ("googlePlayGamesAutoLogin", false);
 
@@ -72,7 +72,7 @@ public class Player : MonoBehaviour {
 		mFirstInstalledDate = System.DateTime.Parse(instDate);
 		PlayerPrefs.SetString ("FirstInstalled", instDate);
 
-		MessageKit<int>.post (1025, mCoins);
+		MessageKit<int>.post (Events.UIEvents.RefreshCoinAmountInstantly, mCoins);
 
 		string dateExpiry = PlayerPrefs.GetString ("FreeReplayExpiry", System.DateTime.Now.ToString());
 		mFreeReplayExpiry = System.DateTime.Parse (dateExpiry);
@@ -98,7 +98,7 @@ public class Player : MonoBehaviour {
 		// The defaults come from GameConfig, so hints and replays are loaded only after the config
 		// message. Saved values take precedence.
 		mHintsAvailable = PlayerPrefs.GetInt ("HintsAmount", GameConfig.instance.GetHintsGivenAtStart ());
-		MessageKit<int>.post (1012, mHintsAvailable);
+		MessageKit<int>.post (Events.UIEvents.RefreshHintAmount, mHintsAvailable);
 
 		mReplaysOwned = PlayerPrefs.GetInt ("ReplaysOwned", GameConfig.instance.GetReplaysGivenAtStart());
 	}
@@ -131,7 +131,7 @@ public class Player : MonoBehaviour {
 			mParseState = ParseState.Finished;
 			break;
 		case ParseState.LoggedIn:
-			MessageKit.post (6009);
+			MessageKit.post (Events.OnlineEvent.GetDeviceToken);
 			ParseInstallation.CurrentInstallation.SaveAsync(); // triggers push token saving
 			mParseState = ParseState.Finished;
 			break;
@@ -149,12 +149,12 @@ public class Player : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		MessageKit<int>.removeObserver (2016, OnUpdateMaxLevels);
-		MessageKit.removeObserver (3001, OnRewardedVideoShown);
+		MessageKit<int>.removeObserver (Events.GameEvents.UpdateMaxLevels, OnUpdateMaxLevels);
+		MessageKit.removeObserver (Events.AdEvents.RewardedVideoShown, OnRewardedVideoShown);
 
-		MessageKit.removeObserver(2017, OnReceivedGameConfig);
-		MessageKit<string>.removeObserver (4006, OnUpdateLocale);
-		MessageKit<string>.removeObserver (6010, OnUpdateDeviceToken);
+		MessageKit.removeObserver(Events.GameEvents.ReceivedGameConfig, OnReceivedGameConfig);
+		MessageKit<string>.removeObserver (Events.IAPEvent.UpdateLocale, OnUpdateLocale);
+		MessageKit<string>.removeObserver (Events.OnlineEvent.UpdateDeviceToken, OnUpdateDeviceToken);
 	}
 
 	void LogInToParse() {
@@ -266,14 +266,14 @@ public class Player : MonoBehaviour {
 		mHintsAvailable--;
 		PlayerPrefs.SetInt ("HintsAmount", mHintsAvailable);
 		PlayerPrefs.Save ();
-		MessageKit<int>.post (1012, mHintsAvailable);
+		MessageKit<int>.post (Events.UIEvents.RefreshHintAmount, mHintsAvailable);
 	}
 
 	public void GiveHints(int amount) {
 		mHintsAvailable += amount;
 		PlayerPrefs.SetInt ("HintsAmount", mHintsAvailable);
 		PlayerPrefs.Save ();
-		MessageKit<int>.post (1012, mHintsAvailable);
+		MessageKit<int>.post (Events.UIEvents.RefreshHintAmount, mHintsAvailable);
 	}
 
 	public void SetCurrentLevelIndex(int levelIndex) {
@@ -307,9 +307,9 @@ public class Player : MonoBehaviour {
 	public bool GetSectionCompleted(int levelSection) {
 		// Sections are blocks of 18 levels, capped at the level count. For example, section 2
 		// checks 36 to 53. A section with no levels in range returns true.
-		int startLevel = levelSection * 18;
-		int min = Mathf.Min (startLevel + 18, mNumberLevels);
-		for (int i = levelSection * 18; i < min; i++) {
+		int startLevel = levelSection * LevelManager.STAGES_PER_LEVEL;
+		int min = Mathf.Min (startLevel + LevelManager.STAGES_PER_LEVEL, mNumberLevels);
+		for (int i = levelSection * LevelManager.STAGES_PER_LEVEL; i < min; i++) {
 			if (GetStarsEarned (i) != 3) {
 				return false;
 			}
@@ -318,7 +318,7 @@ public class Player : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns 0 until message 2016 sets the level count. LogosColored behaves the same way.
+	/// Returns 0 until UpdateMaxLevels sets the level count. LogosColored behaves the same way.
 	/// </summary>
 	public int GetTotalStarsEarned() {
 		int total = 0;
@@ -353,7 +353,7 @@ public class Player : MonoBehaviour {
 		mCoins += amount;
 		PlayerPrefs.SetInt ("PlayerCoins", mCoins);
 		PlayerPrefs.Save ();
-		MessageKit<int>.post (6001, mCoins);
+		MessageKit<int>.post (Events.OnlineEvent.TrackLeaderboardScore, mCoins);
 	}
 
 	public void SetCorrectPaletteIndex(int stageIndex, int paletteIndex) {
@@ -482,14 +482,14 @@ public class Player : MonoBehaviour {
 		mReplaysOwned += amount;
 		PlayerPrefs.SetInt ("ReplaysOwned", mReplaysOwned);
 		PlayerPrefs.Save ();
-		MessageKit.post (1048);
+		MessageKit.post (Events.UIEvents.RefreshReplayAmount);
 	}
 
 	public void UseReplay() {
 		mReplaysOwned--;
 		PlayerPrefs.SetInt ("ReplaysOwned", mReplaysOwned);
 		PlayerPrefs.Save ();
-		MessageKit.post (1048);
+		MessageKit.post (Events.UIEvents.RefreshReplayAmount);
 		// Running out starts the refill timer that Update checks.
 		if (mReplaysOwned == 0) {
 			mFreeReplayRefreshExpiry = System.DateTime.Now.AddHours (GameConfig.instance.GetFreeReplaysPerRefreshTimeHours ());
@@ -531,9 +531,8 @@ public class Player : MonoBehaviour {
 
 	public int GetSessionOrLevelDependingOnConfig() {
 		if (GameConfig.instance.GetUseLevelsAsSessionCount ()) {
-			// Integer division runs before the cast: level index 40 gives 40 / 18 = 2, and adding
-			// 1 gives 3.
-			return Mathf.FloorToInt ((float)(GetCurrentLevelIndex () / 18)) + 1;
+			// Integer division runs first: level index 40 gives 40 / 18 = 2, and adding 1 gives 3.
+			return Mathf.FloorToInt (GetCurrentLevelIndex () / LevelManager.STAGES_PER_LEVEL) + 1;
 		} else {
 			return GetSessionNumber ();
 		}

@@ -61,9 +61,9 @@ public class PlayerPaintBrush : MonoBehaviour {
 				}
 
 				if(mPainting){
-					MessageKit<Vector2>.post( 1003, (Vector2)delta );
+					MessageKit<Vector2>.post( Events.UIEvents.PaintMove, (Vector2)delta );
 				}
-				MessageKit<Vector2>.post(1049, (Vector2)delta);
+				MessageKit<Vector2>.post(Events.UIEvents.TouchMove, (Vector2)delta);
 			}
 			break;
 		}
@@ -80,7 +80,7 @@ public class PlayerPaintBrush : MonoBehaviour {
 
 			// Sent with the raw screen position, while later messages carry world positions or
 			// deltas.
-			MessageKit<Vector3>.post( 1001, Input.mousePosition );
+			MessageKit<Vector3>.post( Events.UIEvents.PaintStart, Input.mousePosition );
 			break;
 		}
 
@@ -94,13 +94,13 @@ public class PlayerPaintBrush : MonoBehaviour {
 			// A release without dragging counts as a tap and reports its world position.
 			if( ! mDragging ){
 				Vector3 currentWorldMousePos = cam.ScreenToWorldPoint(Input.mousePosition);
-				MessageKit<Vector3>.post( 1002, currentWorldMousePos );
+				MessageKit<Vector3>.post( Events.UIEvents.PaintStop, currentWorldMousePos );
 			}
 			break;
 		}
 
 		// Posted on every release, even when the stage was not Painting.
-		MessageKit.post(1009);
+		MessageKit.post(Events.UIEvents.TouchReleased);
 	}
 
 	void OnForcePaintStop(){

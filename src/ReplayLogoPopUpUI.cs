@@ -3,7 +3,7 @@ using Prime31.ZestKit;
 
 /// <summary>
 /// A pop-up offering a rewarded video to replay. It is inactive from Start until
-/// SHOW_REPLAY_LOGO_POP_UP.
+/// ShowReplayLogoPopUp.
 /// </summary>
 public class ReplayLogoPopUpUI : MonoBehaviour
 {
@@ -63,8 +63,8 @@ public class ReplayLogoPopUpUI : MonoBehaviour
 
     private void OnWatchVideoAd()
     {
-        // The button is greyed and its collider disabled until NO_REWARD_VIDEO_AVAILABLE or
-        // REWARD_VIDEO_SHOWN turns it back on.
+        // The button is greyed and its collider disabled until NoRewardVideoAvailable or
+        // RewardedVideoShown turns it back on.
         buttonSprite.color = Color.grey;
         buttonCollider.enabled = false;
 

@@ -27,14 +27,14 @@ public class Test : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        MessageKit.addObserver(0, OnNewGame);
-        MessageKit.addObserver(1, OnFloodFill);
+        MessageKit.addObserver((int)Events.ButtonEvents.NewGame, OnNewGame);
+        MessageKit.addObserver((int)Events.ButtonEvents.FloodFill, OnFloodFill);
     }
 
     void OnDestroy()
     {
-        MessageKit.removeObserver(0, OnNewGame);
-        MessageKit.removeObserver(1, OnFloodFill);
+        MessageKit.removeObserver((int)Events.ButtonEvents.NewGame, OnNewGame);
+        MessageKit.removeObserver((int)Events.ButtonEvents.FloodFill, OnFloodFill);
     }
 
     // Update is called once per frame

@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Plays one chained sequence, with each step started by the previous tween's completion handler:
 /// overlay and tips fade in, the two dots pinch toward their end positions, the pan dot visits
-/// three steps, then the dots pinch back out. While the dots move, Update posts OnPinchZoom or
-/// OnPan so the camera follows the demo.
+/// three steps, then the dots pinch back out. While the dots move, Update posts PinchZoom or
+/// Pan so the camera follows the demo.
 /// </summary>
 public class ZoomTutorial : MonoBehaviour
 {

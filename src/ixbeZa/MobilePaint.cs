@@ -526,7 +526,7 @@ namespace ixbeZa
 					}
 
 					// Sections are checked for completion only after every prefilled section is
-					// full. FILLING_SECTION_STATUS false is posted before those checks.
+					// full. PaintFilling false is posted before those checks.
 					if (percent >= 1f) {
 						mFillingSection = false;
 						MessageKit<bool>.post (Events.GameEvents.PaintFilling, mFillingSection);
@@ -932,7 +932,7 @@ namespace ixbeZa
         }
 
         /// <summary>
-        /// Posts PAINT_COMPLETED_SECTION2 when a section counts as done. Outside colouring mode, a
+        /// Posts PaintedSection when a section counts as done. Outside colouring mode, a
         /// palette index at or beyond the palette size returns without posting. Wave and instant fills always count as
         /// done; free-brush colouring counts only when getAreaSize, useLockArea and
         /// useMaskLayerOnly are all on and the pixel check passes.
