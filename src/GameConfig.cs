@@ -29,7 +29,7 @@ public class GameConfig : MonoBehaviour
 		s_Instance = this;
 		Application.targetFrameRate = 60;
 		// make sure we never sleep
-		Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		// create levels
 		mLevelGates = new List<int>();

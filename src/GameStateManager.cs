@@ -14,10 +14,9 @@ public class GameStateManager : MonoBehaviour
 		// hide splash
         SplashScreen.Hide();
 
-		var gameStateMachine = new GameStateMachine();
 		// Starts in the splash state; the other states must be added before any changeState call
 		// targets them.
-		mGameStateMachine = new SKStateMachine<GameStateMachine>( gameStateMachine, new SplashScreenState() );
+		mGameStateMachine = new SKStateMachine<GameStateMachine>( new GameStateMachine(), new SplashScreenState() );
 		mGameStateMachine.addState(new MainGameState());
 		mGameStateMachine.addState(new MainMenuState());
 		mGameStateMachine.addState(new LoadFirstLevelState());

@@ -67,26 +67,26 @@ public class LeaderboardsAchievements : MonoBehaviour {
 	void OnTrackLogoAchievement(int logosCompleted)
 	{
 		if (!GameConfig.instance.AMAZON_BUILD && Social.localUser.authenticated) {			
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_10", (float)logosCompleted / 10f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_20", (float)logosCompleted / 20f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_30", (float)logosCompleted / 30f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_40", (float)logosCompleted / 40f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_50", (float)logosCompleted / 50f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_60", (float)logosCompleted / 60f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_70", (float)logosCompleted / 70f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_80", (float)logosCompleted / 80f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_90", (float)logosCompleted / 90f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_100", (float)logosCompleted / 100f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_110", (float)logosCompleted / 110f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_120", (float)logosCompleted / 120f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_130", (float)logosCompleted / 130f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_140", (float)logosCompleted / 140f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_150", (float)logosCompleted / 150f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_160", (float)logosCompleted / 160f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_170", (float)logosCompleted / 170f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_180", (float)logosCompleted / 180f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_190", (float)logosCompleted / 190f * 100f, OnProgressCallback);
-			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_200", (float)logosCompleted / 200f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_10", logosCompleted / 10f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_20", logosCompleted / 20f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_30", logosCompleted / 30f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_40", logosCompleted / 40f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_50", logosCompleted / 50f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_60", logosCompleted / 60f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_70", logosCompleted / 70f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_80", logosCompleted / 80f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_90", logosCompleted / 90f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_100", logosCompleted / 100f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_110", logosCompleted / 110f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_120", logosCompleted / 120f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_130", logosCompleted / 130f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_140", logosCompleted / 140f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_150", logosCompleted / 150f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_160", logosCompleted / 160f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_170", logosCompleted / 170f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_180", logosCompleted / 180f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_190", logosCompleted / 190f * 100f, OnProgressCallback);
+			Social.ReportProgress ("YOUR_ACHIEVEMENT_ID_LOGOS_200", logosCompleted / 200f * 100f, OnProgressCallback);
 		}
 	}
 

@@ -177,8 +177,7 @@ public class LevelButton : MonoBehaviour
                 mCompletedTextureLoaded = true;
                 mOutlineTextureLoaded = false;
 
-                Texture2D anim = Resources.Load("Logos/Thumbnail_Completed/" + mLevelData.filenameRoot) as Texture2D;
-                logoRenderer.material.mainTexture = anim;
+                logoRenderer.material.mainTexture = Resources.Load("Logos/Thumbnail_Completed/" + mLevelData.filenameRoot) as Texture2D;
             }
            
         }
@@ -189,8 +188,7 @@ public class LevelButton : MonoBehaviour
                 mOutlineTextureLoaded = true;
                 mCompletedTextureLoaded = false;
                 
-                Texture2D anim = Resources.Load("Logos/Thumbnail_Outline/" + mLevelData.filenameRoot) as Texture2D;
-                logoRenderer.material.mainTexture = anim;
+                logoRenderer.material.mainTexture = Resources.Load("Logos/Thumbnail_Outline/" + mLevelData.filenameRoot) as Texture2D;
             }
 
         }

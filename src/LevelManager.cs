@@ -116,7 +116,7 @@ public class LevelManager : MonoBehaviour {
 			// still tested against their own gates.
 			if(starGateForThisSection >= starGateRequired)
 			{
-				GameObject sectionSection = Instantiate(levelSectionPrefab) as GameObject;
+				GameObject sectionSection = Instantiate(levelSectionPrefab);
 				sectionSection.transform.parent = slideMenuRoot.transform;
 				
 				// Sections are stacked 26 units apart vertically, so row 2 sits at y = 52.
@@ -128,7 +128,7 @@ public class LevelManager : MonoBehaviour {
 					mLevelSections.Add(section);
 					
 					//Add lock
-					GameObject levelBoundary = Instantiate(levelLockPrefab) as GameObject;
+					GameObject levelBoundary = Instantiate(levelLockPrefab);
 					levelBoundary.transform.parent = sectionSection.transform;
 					levelBoundary.transform.localPosition = new Vector3(0,-8.25f,0);
 					LevelSeperator seperator = levelBoundary.GetComponent<LevelSeperator>();
@@ -261,9 +261,7 @@ public class LevelManager : MonoBehaviour {
 					}
 					
 					
-					string realLevelName = data[dataCounter]["LevelName"] as string;
-
-					newLevelData.levelname = realLevelName;
+					newLevelData.levelname = data[dataCounter]["LevelName"] as string;
 					
 					break;
 				}
@@ -343,8 +341,7 @@ public class LevelManager : MonoBehaviour {
 				newH += 0.5f;
 			}
 			
-			HSBColor newHSB = new HSBColor(newH, asHSB.s, asHSB.b);
-			outColor = newHSB.ToColor();
+			outColor = new HSBColor(newH, asHSB.s, asHSB.b).ToColor();
 			return 0;
 		}
 		outColor = Color.black;
@@ -472,8 +469,7 @@ public class LevelManager : MonoBehaviour {
 
 	void OnLoadNextLevel()
 	{
-		LevelButton nextLevelButton = GetNextLevelButton();
-		nextLevelButton.OnClick();
+		GetNextLevelButton().OnClick();
 	}
 
 	void OnReceivedGameConfig()

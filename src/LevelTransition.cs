@@ -36,10 +36,9 @@ public class LevelTransition : MonoBehaviour
 	void Start ()
 	{
 		// generate quad for the screenshoit
-		Mesh quadMesh = generateQuadMesh();
 		// Built in Start from the screen size at that moment; a later resolution change leaves the
 		// old aspect.
-		meshFilter.mesh = quadMesh;
+		meshFilter.mesh = generateQuadMesh();
 	}
 
 	void OnDestroy()
@@ -77,9 +76,9 @@ public class LevelTransition : MonoBehaviour
 		float ySize = 5;
 		// Height is fixed at 10 units (plus or minus 5) and width follows aspect, e.g. 1920x1080
 		// gives xSize of about 8.89.
-		float xSize = ySize * ((float)Screen.width/(float)Screen.height);
+		float xSize = ySize * ((float)Screen.width/Screen.height);
 
-		Mesh mesh = new Mesh
+		return new Mesh
 		{
 			vertices = new Vector3[]
 			{
@@ -101,8 +100,6 @@ public class LevelTransition : MonoBehaviour
 				3,2,1
 			}
 		};
-
-		return mesh;
 	}
 
 	/// <summary>

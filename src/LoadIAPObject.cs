@@ -13,12 +13,12 @@ public class LoadIAPObject : MonoBehaviour {
 		// Exactly one store prefab is created, never both.
 		if(!GameConfig.instance.AMAZON_BUILD)
 		{
-			GameObject temp = Instantiate(gplayIAP) as GameObject;
+			GameObject temp = Instantiate(gplayIAP);
 			temp.transform.parent = this.transform;
 		}
 		else
 		{
-			GameObject temp = Instantiate(amazonIAP) as GameObject;
+			GameObject temp = Instantiate(amazonIAP);
 			temp.transform.parent = this.transform;
 		}
 	}

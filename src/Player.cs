@@ -521,8 +521,7 @@ public class Player : MonoBehaviour {
 	public string FreeReplayRefreshExpiry() {
 		System.TimeSpan timeLeft = mFreeReplayRefreshExpiry - System.DateTime.Now;
 		// Uses the Hours component, 0 to 23, so 26 hours left shows 02:00:00.
-		string timeText = string.Format("{0:D2}:{1:D2}:{2:D2}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
-		return timeText;
+		return string.Format("{0:D2}:{1:D2}:{2:D2}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
 	}
 
 	public double GetMillisecondsUntilFreeReplayRefreshExpiry() {

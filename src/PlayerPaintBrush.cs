@@ -61,9 +61,9 @@ public class PlayerPaintBrush : MonoBehaviour {
 				}
 
 				if(mPainting){
-					MessageKit<Vector2>.post( Events.UIEvents.PaintMove, (Vector2)delta );
+					MessageKit<Vector2>.post( Events.UIEvents.PaintMove, delta );
 				}
-				MessageKit<Vector2>.post(Events.UIEvents.TouchMove, (Vector2)delta);
+				MessageKit<Vector2>.post(Events.UIEvents.TouchMove, delta);
 			}
 			break;
 		}

@@ -133,8 +133,7 @@ public class PushNotificationHandler : MonoBehaviour
 		if(DateTime.Now.Hour >= endTime.Hour - GameConfig.instance.GetPushNotificationNonActivityRequiredHours()){
 			endTime=endTime.AddDays(1);
 		}
-		TimeSpan timer = endTime -  startTime;
-		return timer.TotalMilliseconds;
+		return (endTime - startTime).TotalMilliseconds;
 	}
 
 
@@ -150,8 +149,7 @@ public class PushNotificationHandler : MonoBehaviour
 		int min = Mathf.FloorToInt((randomTimeBetweenTime - hour) * 60f); // int of minutes non-rounded to a whole number
 		DateTime endTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hour, min, 0);
 		endTime=endTime.AddDays(1);
-		TimeSpan timer = endTime -  startTime;
-		return timer.TotalMilliseconds;
+		return (endTime - startTime).TotalMilliseconds;
 	}
 	void OnNewGame(){
 	}

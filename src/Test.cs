@@ -106,8 +106,7 @@ public class Test : MonoBehaviour {
         mSimplifiedLogo.Apply();
 
         // The pivot at 0.5, 0.5 centres the sprite on its transform.
-        Sprite updated_texture = Sprite.Create(mSimplifiedLogo, new Rect(0.0f, 0.0f, (float) texWidth, (float) texHeight), new Vector2(0.5f, 0.5f));
-        spriteRenderer.sprite = updated_texture;
+        spriteRenderer.sprite = Sprite.Create(mSimplifiedLogo, new Rect(0.0f, 0.0f, texWidth, texHeight), new Vector2(0.5f, 0.5f));
     }
 
     void TestingSomething()

@@ -76,9 +76,7 @@ public class ZoomTutorial : MonoBehaviour
 	{
 		if (mZooming)
 		{
-			var dot1Pos = mLastZoomDot1Pos;
-			var dot2Pos = mLastZoomDot2Pos;
-			float distance = (dot1Pos - dot2Pos).magnitude;
+			float distance = (mLastZoomDot1Pos - mLastZoomDot2Pos).magnitude;
 			float currDistance = (fingerDot1.transform.localPosition - fingerDot2.transform.localPosition).magnitude;
 
 			// Positive when the dots are closer together than on the last frame.

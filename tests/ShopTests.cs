@@ -82,7 +82,7 @@ public class ShopTests
 	public void PaidPacksAddTheirHintsOrReplaysAndAreRecordedAndPayingCoversOnePurchase()
 	{
 		Launch(hints: 0, config: Play.Config(c => { c["IAPHintPack2"] = 25; c["IAPReplayPack2"] = 30; }));
-		HintStoreUI store = Play.OpenShop();
+		Play.OpenShop();
 		int replays = Player.instance.ReplaysOwned();
 
 		StandardPurchasingModule.PayNextPurchase();

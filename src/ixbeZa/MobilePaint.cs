@@ -320,7 +320,7 @@ namespace ixbeZa
 			 
 			// Screen height relative to 480, so a 960-pixel-tall screen doubles canvasSizeAdjust.
 			// Each call multiplies the current value again.
-			float myAspectFactor = (float)Screen.height * adjustScale * scaleAdjust;
+			float myAspectFactor = Screen.height * adjustScale * scaleAdjust;
 
 			canvasSizeAdjust *= myAspectFactor ;
 
@@ -992,7 +992,7 @@ namespace ixbeZa
 
 					// A section with no pixels gives 0 / 0 = NaN, which fails the test below, so
 					// it never completes.
-					percentageComplete = (float)correctColoredPixels / (float)totalPixelsForArea;
+					percentageComplete = (float)correctColoredPixels / totalPixelsForArea;
 
 					// Strictly more than 99.5% is required. A 2000-pixel section needs at least
 					// 1991 correct pixels; exactly 1990 is not enough.
@@ -1012,10 +1012,8 @@ namespace ixbeZa
                 // prefilled and hinted sections. PixelToWorld returns an offset from the canvas
                 // centre, so the object position is added. The marker is moved 10 units toward
                 // negative z.
-                Vector3 taskBarPos = PixelToWorld ( initialX, initialY ) + gameObject.transform.position + new Vector3 ( 0f, 0f, -10f );
-
                 PaintedSectionData data = new PaintedSectionData();
-                data.initialPaintPosition = taskBarPos;
+                data.initialPaintPosition = PixelToWorld ( initialX, initialY ) + gameObject.transform.position + new Vector3 ( 0f, 0f, -10f );
                 data.x = initialX;
                 data.y = initialY;
                 data.color = colorUsed;
@@ -1317,19 +1315,16 @@ namespace ixbeZa
 
 		public void DrawLine ( int startX, int startY, int endX, int endY )
 		{
-			int xDistance = endX;
-			int yDistance = endY;
-			
-			int absx = xDistance - startX;
+			int absx = endX - startX;
 			// Branch-free absolute value. For -5, absx >> 31 is -1 and (-5 + -1) ^ -1 = 5; for
 			// values of zero or more both shifts are 0.
 			int absXDistance = absx + ( absx >> 31 ) ^ ( absx >> 31 );
 			
-			absx = yDistance - startY;
+			absx = endY - startY;
 			int absYDistance = absx + ( absx >> 31 ) ^ ( absx >> 31 );
 							
-			int stepX = startX < xDistance ? 1 : -1;
-			int stepY = startY < yDistance ? 1 : -1;
+			int stepX = startX < endX ? 1 : -1;
+			int stepY = startY < endY ? 1 : -1;
 			
 			int err = absXDistance - absYDistance;
 			
@@ -1358,7 +1353,7 @@ namespace ixbeZa
 					}	
 				}
 
-				if ( startX == xDistance && startY == yDistance )
+				if ( startX == endX && startY == endY )
 				{
 					break;
 				}
@@ -1590,10 +1585,7 @@ namespace ixbeZa
 			float vertExtent = myRenderer.bounds.size.y;
 			float myFactorX = (( (pixelPoint.x)/mTexWidth) - 0.5f); 
 			float myFactorY = (( (pixelPoint.y)/mTexHeight) - 0.5f); 
-			float myFactorXX = myFactorX*horzExtent;
-			float myFactorYY = myFactorY*vertExtent;
-			
-			return new Vector3 (myFactorXX, myFactorYY, 0); 
+			return new Vector3 (myFactorX*horzExtent, myFactorY*vertExtent, 0); 
 		}
 
 

@@ -46,7 +46,7 @@ public class TrashMan : MonoBehaviour
 
 	static GameObject createInstance(TrashManRecycleBin bin)
 	{
-		GameObject go = UnityEngine.Object.Instantiate(bin.prefab) as GameObject;
+		GameObject go = UnityEngine.Object.Instantiate(bin.prefab);
 		go.name = bin.prefab.name;
 		sBinsByInstance[go] = bin;
 		return go;
