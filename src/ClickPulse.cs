@@ -13,7 +13,7 @@ public class ClickPulse : MonoBehaviour
 		
 	private Color mInitialColor;
 	private Color mClearColor;
-	private float mDuration;
+	private float mFadeProgress;
 
 	public Color spriteColor{
 		get{ return sprite.color;}
@@ -40,8 +40,8 @@ public class ClickPulse : MonoBehaviour
 	{
 		// Fade runs at twice real time, so the colour reaches full transparency after 0.5 s,
 		// matching the scale tween; Lerp clamps past 1, so it stays transparent until despawn.
-		mDuration += Time.deltaTime * 2.0f;
-		spriteColor = Color.Lerp (mInitialColor, mClearColor, mDuration);
+		mFadeProgress += Time.deltaTime * 2.0f;
+		spriteColor = Color.Lerp (mInitialColor, mClearColor, mFadeProgress);
 	}
 
 	void OnCompletePulse( ITween<Vector3> tween )
@@ -53,7 +53,7 @@ public class ClickPulse : MonoBehaviour
 	{
 		// Restarting the fade clock here is what lets a recycled instance fade again; call this
 		// after each spawn.
-		mDuration = 0.0f;
+		mFadeProgress = 0.0f;
 		mInitialColor = c;
 		mClearColor = c;
 		mClearColor.a = 0.0f;

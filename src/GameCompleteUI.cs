@@ -326,19 +326,19 @@ public class GameCompleteUI : MonoBehaviour {
 	void OnCompleteBringInPolaroidGameComplete( Prime31.ZestKit.ITween<Vector3> tween ) {
 		// Maps the result to star count: 0 to 3, one fewer star per wrong colour, none beyond two
 		// wrong.
-		int totalCorrect = 0;
+		int starCount = 0;
 		switch (mHowManyCorrect) {
 		case MainGameState.ColoredCorrect.MORE_THAN_TWO_WRONG:
-			totalCorrect = 0;
+			starCount = 0;
 			break;
 		case MainGameState.ColoredCorrect.TWO_WRONG:
-			totalCorrect = 1;
+			starCount = 1;
 			break;
 		case MainGameState.ColoredCorrect.ONE_WRONG:
-			totalCorrect = 2;
+			starCount = 2;
 			break;
 		case MainGameState.ColoredCorrect.ALL_CORRECT:
-			totalCorrect = 3;
+			starCount = 3;
 			break;
 		}
 
@@ -346,12 +346,12 @@ public class GameCompleteUI : MonoBehaviour {
 		float coinDelay = 0.0f;
 		// Stars start at 0.3, 0.9 and 1.5 s, each lasting 0.3 s, with coin bursts 0.3 s after each
 		// star lands.
-		if (totalCorrect > 0) {
+		if (starCount > 0) {
 			AnimateStar (0, STAR_ANIMATION_DURATION, STAR_ANIMATION_DURATION);
 			coinDelay = STAR_ANIMATION_DURATION * 2;
 			// Coins only for newly earned stars: star k (1-based) pays when mNewStarsEarned + k >
-			// totalCorrect. Example: 3 stars with 1 new pays only the third star.
-			if ((mNewStarsEarned + 1 - totalCorrect) > 0) {
+			// starCount. Example: 3 stars with 1 new pays only the third star.
+			if ((mNewStarsEarned + 1 - starCount) > 0) {
 				SpawnCoin (stars [0].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay);
 				SpawnCoin (stars [0].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay + 0.1f);
 				SpawnCoin (stars [0].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay + 0.2f);
@@ -361,10 +361,10 @@ public class GameCompleteUI : MonoBehaviour {
 			totalDuration += STAR_ANIMATION_DURATION + 0.15f;
 		}
 
-		if (totalCorrect > 1) {
+		if (starCount > 1) {
 			AnimateStar (1, STAR_ANIMATION_DURATION * 3, STAR_ANIMATION_DURATION);
 			coinDelay = STAR_ANIMATION_DURATION * 4;
-			if ((mNewStarsEarned + 2 - totalCorrect) > 0) {
+			if ((mNewStarsEarned + 2 - starCount) > 0) {
 				SpawnCoin (stars [1].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay);
 				SpawnCoin (stars [1].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay + 0.1f);
 				SpawnCoin (stars [1].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay + 0.2f);
@@ -374,10 +374,10 @@ public class GameCompleteUI : MonoBehaviour {
 			totalDuration += STAR_ANIMATION_DURATION * 2;
 		}
 
-		if (totalCorrect > 2) {
+		if (starCount > 2) {
 			AnimateStar (2, STAR_ANIMATION_DURATION * 5, STAR_ANIMATION_DURATION);
 			coinDelay = STAR_ANIMATION_DURATION * 6;
-			if ((mNewStarsEarned + 3 - totalCorrect) > 0) {
+			if ((mNewStarsEarned + 3 - starCount) > 0) {
 				SpawnCoin (stars [2].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay);
 				SpawnCoin (stars [2].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay + 0.1f);
 				SpawnCoin (stars [2].GetFilledStar ().transform.position, coinHeaderPosition.position, coinDelay + 0.2f);
@@ -388,7 +388,7 @@ public class GameCompleteUI : MonoBehaviour {
 		}
 
 		// No zero-star case here, because continue was already enabled in OnGameCompleted.
-		if (totalCorrect != 0) {
+		if (starCount != 0) {
 			// A no-op rotation used as a timer, so continue enables after the last coin delay plus
 			// 0.1 s.
 			base.gameObject.transform.ZKlocalRotationTo (Quaternion.identity, 0.1f).setDelay (Mathf.Max (coinDelay, 0.0f)).setCompletionHandler (OnCompleteLoading).start ();

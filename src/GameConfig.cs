@@ -180,7 +180,7 @@ public class GameConfig : MonoBehaviour
 		
 		// get config string as well, for this version of the game
 		string configLogoOrder = GetConfigString("LogoOrder", String.Empty);
-		string clenaConfigLogoOrder = GetConfigString("CleanLogoOrder", String.Empty);
+		string cleanConfigLogoOrder = GetConfigString("CleanLogoOrder", String.Empty);
 		
 		mAllowPaintBrushMode = GetConfigBool("AllowPaintBrushMode", mAllowPaintBrushMode);
 		
@@ -201,7 +201,7 @@ public class GameConfig : MonoBehaviour
 		} else {
 			// is Clean build
 			mCleanBuild = true;
-			mLogoOrder = clenaConfigLogoOrder;
+			mLogoOrder = cleanConfigLogoOrder;
 		}
 		
 		mPerfectScoreReward = GetConfigInt("PerfectScoreReward", mPerfectScoreReward);
@@ -214,14 +214,14 @@ public class GameConfig : MonoBehaviour
 		mStaticAdString = GetConfigString("StaticAds", mStaticAdString);
 		// Comma pairs of the form "session,iteration"; a value without a comma throws
 		// IndexOutOfRange and non-numbers throw FormatException, aborting the rest of this load.
-		string[] ssa = mStaticAdString.Split(',');
-		mSessionNumberRequiredToShowStaticAd = int.Parse(ssa[0]);
-		mNumLogoIterationToShowStaticAd = int.Parse(ssa[1]);
+		string[] staticAdStrings = mStaticAdString.Split(',');
+		mSessionNumberRequiredToShowStaticAd = int.Parse(staticAdStrings[0]);
+		mNumLogoIterationToShowStaticAd = int.Parse(staticAdStrings[1]);
 	
 		mShowReplayPopUpString = GetConfigString("ShowReplayPopUp", mShowReplayPopUpString);
-		string[] ssa2 = mShowReplayPopUpString.Split(',');
-		mSessionNumberRequiredToShowReplayPopUp	= int.Parse(ssa2[0]);
-		mReplayIterationToShowReplayPopUp = int.Parse(ssa2[1]);
+		string[] replayPopUpStrings = mShowReplayPopUpString.Split(',');
+		mSessionNumberRequiredToShowReplayPopUp	= int.Parse(replayPopUpStrings[0]);
+		mReplayIterationToShowReplayPopUp = int.Parse(replayPopUpStrings[1]);
 
 		mFreeReplayCreditsPerHours = GetConfigString("FreeReplayCreditsPerHours", mFreeReplayCreditsPerHours);
 		string[] refreshStrings = mFreeReplayCreditsPerHours.Split(','); 
@@ -231,9 +231,9 @@ public class GameConfig : MonoBehaviour
 		// video cap
 		string videoCapStr = GetConfigString("VideoCapPerHourPerDay", "2,6");
 		// "2,6" means at most 2 videos per hour and 6 per day.
-		string[] videoSS = videoCapStr.Split(',');
-		mVideoCapPerHour = int.Parse(videoSS[0]);
-		mVideoCapPerDay = int.Parse(videoSS[1]);
+		string[] videoCapStrings = videoCapStr.Split(',');
+		mVideoCapPerHour = int.Parse(videoCapStrings[0]);
+		mVideoCapPerDay = int.Parse(videoCapStrings[1]);
 		
 		string levelGates = GetConfigString("LevelGates", String.Empty);
 		mLevelGates.Clear();
@@ -247,9 +247,9 @@ public class GameConfig : MonoBehaviour
 		mFirstReplayFreeFirstSession = GetConfigBool("FirstReplayFreeFirstSession", mFirstReplayFreeFirstSession);
 		
 		string startHints = GetConfigString("StartHintsReplays", "5,5");
-		string[] ss = startHints.Split(',');
-		mHintsGivenAtStart = int.Parse(ss[0]);
-		mReplaysGivenAtStart = int.Parse(ss[1]);
+		string[] startHintsStrings = startHints.Split(',');
+		mHintsGivenAtStart = int.Parse(startHintsStrings[0]);
+		mReplaysGivenAtStart = int.Parse(startHintsStrings[1]);
 
 		mUseLevelsAsSessionCount = GetConfigBool("UseLevelsAsSessionCount", mUseLevelsAsSessionCount);
 		mFirstReplayFreeOnly = GetConfigInt("FirstReplayFreeOnly", mFirstReplayFreeOnly);
@@ -293,7 +293,7 @@ public class GameConfig : MonoBehaviour
 		return mAllowZoom;
 	}
 
-	// return the total number of pixels shared for a level to unlock
+	// return the total number of stars needed for a level to unlock
 	public int GetLevelGate(int levelIndex)
 	{
 		// The first level is always unlocked.

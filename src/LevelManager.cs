@@ -108,28 +108,28 @@ public class LevelManager : MonoBehaviour {
 		// With 40 stages this runs for rows 0 to 2, since 40/18 rounds up to 3.
 		for(int levelSectionRows = mLevelSectionGameObjects.Count; levelSectionRows < Mathf.CeilToInt(mStageCount/(float)STAGES_PER_LEVEL); levelSectionRows++)
 		{
-			int starGateForThisSection = Player.instance.GetTotalStarsEarned();
+			int totalStarsEarned = Player.instance.GetTotalStarsEarned();
 			// Section 0 has no gate; section N uses the gate at index N-1, the stars needed to
 			// pass the previous section.
 			int starGateRequired = levelSectionRows == 0 ? 0 : GameConfig.instance.GetLevelGate(levelSectionRows-1);
 			// Stops short of nothing: a row that fails the gate is skipped, but later rows are
 			// still tested against their own gates.
-			if(starGateForThisSection >= starGateRequired)
+			if(totalStarsEarned >= starGateRequired)
 			{
-				GameObject sectionSection = Instantiate(levelSectionPrefab);
-				sectionSection.transform.parent = slideMenuRoot.transform;
+				GameObject sectionGameObject = Instantiate(levelSectionPrefab);
+				sectionGameObject.transform.parent = slideMenuRoot.transform;
 				
 				// Sections are stacked 26 units apart vertically, so row 2 sits at y = 52.
-				sectionSection.transform.localPosition = Vector3.zero + new Vector3(0,levelSectionRows*26,0);
+				sectionGameObject.transform.localPosition = Vector3.zero + new Vector3(0,levelSectionRows*26,0);
 				
-				LevelSection section = sectionSection.GetComponent<LevelSection>();
+				LevelSection section = sectionGameObject.GetComponent<LevelSection>();
 				if(section != null)
 				{
 					mLevelSections.Add(section);
 					
 					//Add lock
 					GameObject levelBoundary = Instantiate(levelLockPrefab);
-					levelBoundary.transform.parent = sectionSection.transform;
+					levelBoundary.transform.parent = sectionGameObject.transform;
 					levelBoundary.transform.localPosition = new Vector3(0,-8.25f,0);
 					LevelSeperator seperator = levelBoundary.GetComponent<LevelSeperator>();
 					if(seperator != null)
@@ -149,7 +149,7 @@ public class LevelManager : MonoBehaviour {
 					Debug.LogError("error , can't find level section script");
 				}
 				
-				mLevelSectionGameObjects.Add(sectionSection);
+				mLevelSectionGameObjects.Add(sectionGameObject);
 				
 				// Fills the 18 buttons of this row; stage indices past the end of the level list
 				// are skipped.
@@ -448,10 +448,10 @@ public class LevelManager : MonoBehaviour {
 		int nextLevelIndexForSection = nextLevelNumber % STAGES_PER_LEVEL;
 		if(mLevelSections.Count > nextLevelSectionIndex)
 		{
-			LevelButton tempRef = mLevelSections[nextLevelSectionIndex].GetLevelButton(nextLevelIndexForSection);
-			if(tempRef != null)
+			LevelButton nextLevelButton = mLevelSections[nextLevelSectionIndex].GetLevelButton(nextLevelIndexForSection);
+			if(nextLevelButton != null)
 			{
-				return tempRef;
+				return nextLevelButton;
 			}			
 		}
 		

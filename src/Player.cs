@@ -182,8 +182,8 @@ public class Player : MonoBehaviour {
 		mParseUser.Password = mParsePassword;
 
 		try {
-			mParseUser.SignUpAsync ().ContinueWith (t2 => {
-				if (t2.IsFaulted || t2.IsCanceled) {
+			mParseUser.SignUpAsync ().ContinueWith (t => {
+				if (t.IsFaulted || t.IsCanceled) {
 					Debug.Log ("failed to signup");
 					// Sign-up failure is not retried: Failed becomes Finished on the next frame.
 					mParseState = ParseState.Failed;

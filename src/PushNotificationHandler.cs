@@ -51,12 +51,12 @@ public class PushNotificationHandler : MonoBehaviour
 			AndroidNotifications.cancelNotification(1);
 			AndroidNotifications.cancelNotification(2);
 			AndroidNotifications.cancelNotification(3);
-			LevelData leveData= CurrentLevelDataHolder.instance.GetCurrentLevelData();
-			if(leveData!=null){
+			LevelData levelData= CurrentLevelDataHolder.instance.GetCurrentLevelData();
+			if(levelData!=null){
 				// True only on Friday or Saturday and when config allows it, so the next-morning
 				// reminder lands on Saturday or Sunday.
-				bool isWeekendToday = (GameConfig.instance.SendWeekendPush() && (((DateTime.Now.DayOfWeek == DayOfWeek.Friday)||(DateTime.Now.DayOfWeek == DayOfWeek.Saturday))));
-			string title ="Color in "+leveData.levelname+" now!";
+				bool sendWeekendNotification = (GameConfig.instance.SendWeekendPush() && (((DateTime.Now.DayOfWeek == DayOfWeek.Friday)||(DateTime.Now.DayOfWeek == DayOfWeek.Saturday))));
+			string title ="Color in "+levelData.levelname+" now!";
 				double timeUntilNotification = MillisecondsUntilRandomTimeBetween11amand8pm();  
 				double timeUntilNotificationNextDay = MillisecondsUntilRandomTimeBetween9and11amNextDay();
 				// When the random 11am-8pm slot rolled over to tomorrow, the text switches from
@@ -73,7 +73,7 @@ public class PushNotificationHandler : MonoBehaviour
 
 				AndroidNotifications.scheduleNotification(builder.build());  
 				
-				if(isWeekendToday){
+				if(sendWeekendNotification){
 					NotificationBuilder builderWeekend = new NotificationBuilder(1, "Colorin", title);
 					// Uses the same title as id 0, including the replay wording when that one
 					// rolled to tomorrow.
@@ -83,7 +83,7 @@ public class PushNotificationHandler : MonoBehaviour
 
 				Debug.Log("scheduling notification to show at "+DateTime.Now.AddMilliseconds(timeUntilNotification)+" "+title);
 
-				if(isWeekendToday){
+				if(sendWeekendNotification){
 					Debug.Log("scheduling weekend notification to show at "+DateTime.Now.AddMilliseconds(timeUntilNotificationNextDay));
 				}
 			}

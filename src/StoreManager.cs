@@ -18,7 +18,7 @@ public class StoreManager : MonoBehaviour
 	void Awake()
 	{
 		MessageKit<Dictionary<string,string>>.addObserver(Events.IAPEvent.ProductsLoaded,OnIAPProductsLoaded);
-		MessageKit<Dictionary<string,int>>.addObserver(Events.IAPEvent.LoadIAPPacksFromParse,OnLoadHintPacksFromParse);
+		MessageKit<Dictionary<string,int>>.addObserver(Events.IAPEvent.LoadIAPPacksFromParse,OnLoadIAPPacksFromParse);
 		MessageKit<string,string>.addObserver(Events.IAPEvent.ItemPurchased,OnItemPurchased);
 		MessageKit<PurchaseFailureReason>.addObserver(Events.IAPEvent.PurchaseError,OnPurchaseFailed);
 
@@ -31,7 +31,7 @@ public class StoreManager : MonoBehaviour
 	void OnDestroy()
 	{
 		MessageKit<Dictionary<string,string>>.removeObserver(Events.IAPEvent.ProductsLoaded,OnIAPProductsLoaded);
-		MessageKit<Dictionary<string,int>>.removeObserver(Events.IAPEvent.LoadIAPPacksFromParse,OnLoadHintPacksFromParse);
+		MessageKit<Dictionary<string,int>>.removeObserver(Events.IAPEvent.LoadIAPPacksFromParse,OnLoadIAPPacksFromParse);
 		MessageKit<string,string>.removeObserver(Events.IAPEvent.ItemPurchased,OnItemPurchased);
 		MessageKit<PurchaseFailureReason>.removeObserver(Events.IAPEvent.PurchaseError,OnPurchaseFailed);
 	}
@@ -39,7 +39,7 @@ public class StoreManager : MonoBehaviour
 	/// <summary>
 	/// Runs at most once; later amount updates are ignored because mLoadedIAP stays true.
 	/// </summary>
-	void OnLoadHintPacksFromParse(Dictionary<string,int> hintPackNumbers)
+	void OnLoadIAPPacksFromParse(Dictionary<string,int> hintPackNumbers)
 	{
 		if(mLoadedIAP)
 			return;
@@ -150,16 +150,15 @@ public class StoreManager : MonoBehaviour
 
 
 	/// <summary>
-	/// The second argument is the product id; it is matched by exact ordinal comparison against the
-	/// built list.
+	/// The product id is matched with CompareTo against the built list.
 	/// </summary>
-	void OnItemPurchased(string receiptID,string s)
+	void OnItemPurchased(string receiptID,string productId)
 	{
 
 		IAPProduct purchasedProduct = null;
 		for(int i = 0;i<mIAPProducts.Count;i++)
 		{
-			if(mIAPProducts[i].productId.CompareTo(s) == 0)
+			if(mIAPProducts[i].productId.CompareTo(productId) == 0)
 			{
 				purchasedProduct = mIAPProducts[i];
 				break;

@@ -47,13 +47,13 @@ public class Test : MonoBehaviour {
 
         if(Input.GetKeyUp(KeyCode.S))
         {
-            TestingSomething();
+            FloodFill();
         }
     }
 
     void OnFloodFill()
     {
-        TestingSomething();
+        FloodFill();
     }
 
     void OnNewGame()
@@ -76,7 +76,7 @@ public class Test : MonoBehaviour {
         // Set up a new logo texture
         mSimplifiedLogo = new Texture2D(texWidth, texHeight);
         // Get the original texture's pixels
-        Color32[] originalTexspiceldata = mOriginalLogo.GetPixels32();
+        Color32[] originalTexPixels = mOriginalLogo.GetPixels32();
 
         // The array of all the simplified colors
         Color32[,] processedpixels = new Color32[texWidth, texHeight];
@@ -87,7 +87,7 @@ public class Test : MonoBehaviour {
             for (int x = 0; x < texWidth; x++)
             {
                 // Indexed [x, y], as the array is sized and as GetConnectedPixels reads it.
-                processedpixels[x, y] = originalTexspiceldata[y * texWidth + x];
+                processedpixels[x, y] = originalTexPixels[y * texWidth + x];
             }
         }
 
@@ -97,10 +97,10 @@ public class Test : MonoBehaviour {
         // index / texWidth gives the row.
         for (int index = 0; index < texWidth * texHeight; index++)
         {
-            originalTexspiceldata[index] = processedpixels[index % texWidth, index / texWidth];
+            originalTexPixels[index] = processedpixels[index % texWidth, index / texWidth];
         }
 
-        mSimplifiedLogo.SetPixels32(originalTexspiceldata);
+        mSimplifiedLogo.SetPixels32(originalTexPixels);
         // Point filtering keeps the flat colour regions sharp when the sprite is scaled.
         mSimplifiedLogo.filterMode = FilterMode.Point;
         mSimplifiedLogo.Apply();
@@ -109,7 +109,7 @@ public class Test : MonoBehaviour {
         spriteRenderer.sprite = Sprite.Create(mSimplifiedLogo, new Rect(0.0f, 0.0f, texWidth, texHeight), new Vector2(0.5f, 0.5f));
     }
 
-    void TestingSomething()
+    void FloodFill()
     {
         // Nothing to fill before OnNewGame has loaded the logo and its pixel arrays.
         if (mOriginalLogo == null)

@@ -26,7 +26,7 @@ public class OnlineTests
 	}
 
 	// Achievements, leaderboard, sign-in button shown; signed in; automatic sign-in on.
-	static bool[] SignIn()
+	static bool[] SignInState()
 	{
 		MainGameUI ui = Game.Find<MainGameUI>();
 		return new[] { ui.achievementsButtonRoot.activeSelf, ui.leaderboardsButtonRoot.activeSelf, ui.googlePlayLogin.activeSelf,
@@ -39,23 +39,23 @@ public class OnlineTests
 	public void SigningInShowsAchievementsAndLeaderboardAndSignsInAutomaticallyOnTheNextLaunch()
 	{
 		Launch();
-		Assert.Equal(Out, SignIn());
+		Assert.Equal(Out, SignInState());
 		PlayGamesPlatform.signInSucceeds = false;
 		Game.Click(Game.Find<MainGameUI>().googlePlayLogin);
 		Game.Step(2);
-		Assert.Equal(Out, SignIn());
+		Assert.Equal(Out, SignInState());
 
 		PlayGamesPlatform.signInSucceeds = true;
 		Game.Click(Game.Find<MainGameUI>().googlePlayLogin);
 		Game.Step(2);
-		Assert.Equal(In, SignIn());
+		Assert.Equal(In, SignInState());
 		Game.Click(Game.Find<MainGameUI>().achievementsButtonRoot);
 		Game.Click(Game.Find<MainGameUI>().leaderboardsButtonRoot);
 		Assert.Equal(new[] { "show achievements", "show leaderboard YOUR_LEADERBOARD_ID" }, Local.reports);
 
 		Launch(keepPrefs: true);
 		Game.Step();
-		Assert.Equal(In, SignIn());
+		Assert.Equal(In, SignInState());
 	}
 
 	[Fact]
@@ -92,15 +92,15 @@ public class OnlineTests
 		Game.Step(2);
 		Engine.Pause(true);
 		Engine.Pause(false);
-		Assert.Equal(In, SignIn());
+		Assert.Equal(In, SignInState());
 
 		Engine.Pause(true);
 		PlayGamesPlatform.Instance.SignOut();
 		Engine.Pause(false);
-		Assert.Equal(Out, SignIn());
+		Assert.Equal(Out, SignInState());
 		Launch(keepPrefs: true);
 		Game.Step(2);
-		Assert.Equal(Out, SignIn());
+		Assert.Equal(Out, SignInState());
 	}
 
 	[Fact]
@@ -112,7 +112,7 @@ public class OnlineTests
 		Game.Find<GameConfig>().AMAZON_BUILD = true;
 		Game.Step();
 		Game.StepUntil(() => Game.GameShown, "the first level");
-		Assert.Equal(new[] { false, false, false, false, true }, SignIn());
+		Assert.Equal(new[] { false, false, false, false, true }, SignInState());
 
 		MessageKit.post(Events.OnlineEvent.SignIn);
 		Game.Step(2);
@@ -138,7 +138,7 @@ public class OnlineTests
 		Game.StepUntil(() => Play.Level.stageIndex == 1 && Game.GameShown, "the next level");
 		Game.Step(2);
 		Assert.False(end.root.activeSelf);
-		Assert.Equal(signsIn ? In : Out, SignIn());
+		Assert.Equal(signsIn ? In : Out, SignInState());
 	}
 
 	[Fact]

@@ -51,7 +51,7 @@ namespace ixbeZa
 		private float alphaLerpVal = 0.1f;
 
 		// palette draw helpers
-		int brushSizeX1 = 48;
+		int brushSizeX2 = 48;
 		/// <summary>
 		/// Awake recomputes these from brushSize, so these starting values are overwritten.
 		/// </summary>
@@ -309,7 +309,7 @@ namespace ixbeZa
 		public void InitializeEverything ()
 		{
 			// reset brushSize values
-			brushSizeX1 = brushSize << 1;
+			brushSizeX2 = brushSize << 1;
 			brushSizeXbrushSize = brushSize * brushSize;
 			brushSizeX4 = brushSizeXbrushSize << 2;
 
@@ -325,7 +325,7 @@ namespace ixbeZa
 			canvasSizeAdjust *= myAspectFactor ;
 
 			if(createCanvasMesh)
-				CreateFullScreenQuad ();
+				CreateCanvasQuad ();
 
             if (useMaskImage) {
                 mTexWidth = 512;
@@ -1232,8 +1232,8 @@ namespace ixbeZa
 			// Walks a square of 2r by 2r cells: brushSizeX4 = 4r² cells, with xx and yy running
 			// from -r to r - 1. Cells where xx² + yy² exceeds r² are dropped, which leaves a disc.
 			for ( int i = 0; i < brushSizeX4; ++i ) {
-				int xx = ( i % brushSizeX1 ) - brushSize;
-				int yy = ( i / brushSizeX1 ) - brushSize;
+				int xx = ( i % brushSizeX2 ) - brushSize;
+				int yy = ( i / brushSizeX2 ) - brushSize;
 
 				if ( ( ( xx * xx ) + ( yy * yy ) ) > brushSizeXbrushSize ) {
 					continue;
@@ -1407,11 +1407,11 @@ namespace ixbeZa
 			}
 
 			if (usingClearingImage) {
-				// copy original (mClear) texture to current
+				// copy original (mClearPixels) texture to current
 				ClearImageWithImage();
 			}
 			else {
-				// create image with size [texWidth,texHeight] that has color of clearColor 
+				// create image with size [mTexWidth,mTexHeight] that has color of clearColor 
 				int idx = 0;
 				for (int y=0; y<mTexHeight; ++y) {
 					for (int x=0; x<mTexWidth; ++x) {
@@ -1485,7 +1485,7 @@ namespace ixbeZa
 
 
 		// builds the canvas quad mesh over playfieldBounds
-		void CreateFullScreenQuad ()
+		void CreateCanvasQuad ()
 		{
 			// UV (0,0) sits at the minimum corner of playfieldBounds, so raycast texture
 			// coordinates map onto the canvas. The MeshCollider added below is required because
@@ -1530,12 +1530,12 @@ namespace ixbeZa
 		/// </summary>
 		public void SetBrushSize( int newSize )
 		{
-			// Clamped to 1..999. For r = 24 the precalculated values are brushSizeX1 48,
+			// Clamped to 1..999. For r = 24 the precalculated values are brushSizeX2 48,
 			// brushSizeXbrushSize 576 and brushSizeX4 2304.
 			brushSize = Mathf.Clamp(newSize, 1, 999);
 
 			// reset brush precalculated values
-			brushSizeX1 = brushSize << 1;
+			brushSizeX2 = brushSize << 1;
 			brushSizeXbrushSize = brushSize * brushSize;
 			brushSizeX4 = brushSizeXbrushSize << 2;
 			// Low quality draws one circle every (r / 4) + 1 line steps, so r = 24 draws on every
@@ -1581,11 +1581,11 @@ namespace ixbeZa
 		{
 			Vector3 pixelPoint = new Vector3(x,y,0);
 
-			float horzExtent = myRenderer.bounds.size.x;
-			float vertExtent = myRenderer.bounds.size.y;
+			float horzSize = myRenderer.bounds.size.x;
+			float vertSize = myRenderer.bounds.size.y;
 			float myFactorX = (( (pixelPoint.x)/mTexWidth) - 0.5f); 
 			float myFactorY = (( (pixelPoint.y)/mTexHeight) - 0.5f); 
-			return new Vector3 (myFactorX*horzExtent, myFactorY*vertExtent, 0); 
+			return new Vector3 (myFactorX*horzSize, myFactorY*vertSize, 0); 
 		}
 
 
