@@ -530,8 +530,8 @@ public class Player : MonoBehaviour {
 
 	public int GetSessionOrLevelDependingOnConfig() {
 		if (GameConfig.instance.GetUseLevelsAsSessionCount ()) {
-			// Integer division runs first: level index 40 gives 40 / 18 = 2, and adding 1 gives 3.
-			return Mathf.FloorToInt (GetCurrentLevelIndex () / LevelManager.STAGES_PER_LEVEL) + 1;
+			// Integer division: level index 40 gives 40 / 18 = 2, and adding 1 gives 3.
+			return GetCurrentLevelIndex () / LevelManager.STAGES_PER_LEVEL + 1;
 		} else {
 			return GetSessionNumber ();
 		}
